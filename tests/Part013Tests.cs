@@ -3,15 +3,11 @@ using System.IO;
 using Microsoft.Win32;
 using Xunit;
 
-// Mono's registry is file-backed; MONO_REGISTRY_PATH puts its machine hive in a temporary folder
-// for this process and the programs it starts.
+// Mono's registry is file-backed; test.runsettings sets MONO_REGISTRY_PATH, which puts its
+// machine hive in a temporary folder for the tests and the programs they start.
 public class Part013Tests {
   const string HelpKey = "SOFTWARE\\Microsoft\\Help\\v2.0";
   static readonly string InstallHelp = Path.Combine(Programs.Dir, "InstallHelp.exe");
-
-  static Part013Tests() {
-    Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Programs.TempFolder());
-  }
 
   [Fact]
   public void NoArgumentsPrintsSyntax() {
@@ -22,6 +18,7 @@ public class Part013Tests {
 
   [Fact]
   public void StartsTheContentManagerFromAppRootOrSaysTheKeyIsMissing() {
+    Registry.LocalMachine.DeleteSubKeyTree(HelpKey, false);
     Programs.Run(InstallHelp, "/operation install", out string error);
     Assert.Contains("Registry key HKLM/SOFTWARE/Microsoft/Help/v2.0 not found", error);
 

@@ -2,6 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
+// The window tests share one GDI+ (libgdiplus is not safe for text work on two threads at once).
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 // Runs a program of the kit as its own process (Mono runs a .exe) and returns what it printed.
 static class Programs {
   public static string Dir => AppDomain.CurrentDomain.BaseDirectory;

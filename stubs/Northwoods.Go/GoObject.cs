@@ -1,10 +1,194 @@
 // Stand-in for the core diagram library's GoObject (the library itself is not part of this kit):
-// only the members that the kit's code calls.
+// only the members that the kit's code calls. An object has bounds in document coordinates,
+// belongs to a group or a layer, reports its changes to its document, paints itself and says
+// whether it contains a point.
 using System;
+using System.Drawing;
 
 namespace Northwoods.Go {
   [Serializable]
   public class GoObject {
+    public const int NoSpot = 0;
+    public const int Middle = 1;
+    public const int TopLeft = 2;
+    public const int TopRight = 4;
+    public const int BottomRight = 8;
+    public const int BottomLeft = 16;
+    public const int MiddleTop = 32;
+    public const int MiddleRight = 64;
+    public const int MiddleBottom = 128;
+    public const int MiddleLeft = 256;
+
+    public const int ChangedBounds = 1001;
+
+    public static readonly RectangleF NullRect = new RectangleF();
+
     public GoObject() {}
+
+    // Bounds and the values derived from it
+
+    public virtual RectangleF Bounds {
+      get { return myBounds; }
+      set {
+        RectangleF old = myBounds;
+        if (old == value) return;
+        myBounds = value;
+        Changed(ChangedBounds, 0, null, old, 0, null, value);
+        OnBoundsChanged(old);
+        if (Parent != null) Parent.OnChildBoundsChanged(this, old);
+        else if (Document != null) Document.UpdateBounds(this);
+      }
+    }
+
+    protected virtual void OnBoundsChanged(RectangleF old) {}
+
+    public PointF Position {
+      get { return Bounds.Location; }
+      set { Bounds = new RectangleF(value, Bounds.Size); }
+    }
+
+    public virtual PointF Location {
+      get { return Position; }
+      set { Position = value; }
+    }
+
+    public SizeF Size {
+      get { return Bounds.Size; }
+      set { Bounds = new RectangleF(Bounds.Location, value); }
+    }
+
+    public float Width {
+      get { return Bounds.Width; }
+      set { Size = new SizeF(value, Height); }
+    }
+
+    public float Height {
+      get { return Bounds.Height; }
+      set { Size = new SizeF(Width, value); }
+    }
+
+    public float Left { get { return Bounds.Left; } }
+    public float Top { get { return Bounds.Top; } }
+    public float Right { get { return Bounds.Right; } }
+    public float Bottom { get { return Bounds.Bottom; } }
+
+    public PointF Center {
+      get { return GetSpotLocation(Middle); }
+      set { SetSpotLocation(Middle, value); }
+    }
+
+    public virtual PointF GetSpotLocation(int spot) {
+      RectangleF r = Bounds;
+      float x = r.X + r.Width / 2, y = r.Y + r.Height / 2;
+      if ((spot & (TopLeft | BottomLeft | MiddleLeft)) != 0) x = r.Left;
+      else if ((spot & (TopRight | BottomRight | MiddleRight)) != 0) x = r.Right;
+      if ((spot & (TopLeft | TopRight | MiddleTop)) != 0) y = r.Top;
+      else if ((spot & (BottomLeft | BottomRight | MiddleBottom)) != 0) y = r.Bottom;
+      return new PointF(x, y);
+    }
+
+    public virtual void SetSpotLocation(int spot, PointF p) {
+      PointF now = GetSpotLocation(spot);
+      PointF pos = Position;
+      Position = new PointF(pos.X + p.X - now.X, pos.Y + p.Y - now.Y);
+    }
+
+    // Puts this object's spot at the other object's spot, offset by dx and dy.
+    public void SetSpotLocation(int spot, GoObject obj, int otherSpot, float dx, float dy) {
+      PointF p = obj.GetSpotLocation(otherSpot);
+      SetSpotLocation(spot, new PointF(p.X + dx, p.Y + dy));
+    }
+
+    // Containment
+
+    public GoGroup Parent {
+      get { return myParent; }
+      internal set { myParent = value; }
+    }
+
+    public GoObject TopLevelObject {
+      get {
+        GoObject obj = this;
+        while (obj.Parent != null) obj = obj.Parent;
+        return obj;
+      }
+    }
+
+    // The nearest node that holds this object (or is it), else the top-level object.
+    public GoObject ParentNode {
+      get {
+        for (GoObject obj = this; obj != null; obj = obj.Parent) {
+          if (obj is GoNode) return obj;
+        }
+        return TopLevelObject;
+      }
+    }
+
+    public GoLayer Layer {
+      get { return (Parent != null ? Parent.Layer : myLayer); }
+    }
+
+    internal void SetLayer(GoLayer layer) { myLayer = layer; }
+
+    public GoDocument Document {
+      get { GoLayer layer = Layer; return (layer != null ? layer.Document : null); }
+    }
+
+    // Flags
+
+    public virtual bool Selectable {
+      get { return mySelectable; }
+      set { mySelectable = value; }
+    }
+
+    public virtual bool Movable {
+      get { return myMovable; }
+      set { myMovable = value; }
+    }
+
+    public virtual bool Visible {
+      get { return myVisible; }
+      set {
+        if (myVisible == value) return;
+        myVisible = value;
+        Changed(ChangedVisible, 0, !value, NullRect, 0, value, NullRect);
+      }
+    }
+
+    private const int ChangedVisible = 1003;
+
+    public virtual bool CanSelect() { return Selectable; }
+
+    public virtual bool CanView() { return Visible; }
+
+    // Changes are reported to the document, which raises its Changed event.
+    public virtual void Changed(int subhint, int oldI, object oldVal, RectangleF oldRect, int newI, object newVal, RectangleF newRect) {
+      GoDocument doc = Document;
+      if (doc != null)
+        doc.RaiseChanged(GoLayer.ChangedObject, subhint, this, oldI, oldVal, oldRect, newI, newVal, newRect);
+    }
+
+    // Painting and picking
+
+    public virtual void Paint(Graphics g, GoView view) {}
+
+    public virtual bool ContainsPoint(PointF p) {
+      return Bounds.Contains(p);
+    }
+
+    // The object at p: this one, if it can be seen and (when asked) selected.
+    public virtual GoObject Pick(PointF p, bool selectableOnly) {
+      if (!CanView() || !ContainsPoint(p)) return null;
+      if (selectableOnly && !CanSelect()) return null;
+      return this;
+    }
+
+    private RectangleF myBounds;
+    private GoGroup myParent;
+    [NonSerialized]
+    private GoLayer myLayer;
+    private bool mySelectable = true;
+    private bool myMovable = true;
+    private bool myVisible = true;
   }
 }

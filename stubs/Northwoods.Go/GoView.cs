@@ -1,10 +1,25 @@
 // Stand-in for the core diagram library's GoView (the library itself is not part of this kit):
-// a WinForms control, with only the members that the kit's code calls.
+// a WinForms control that paints its document's layers at DocPosition and DocScale, scrolls
+// over the document's bounds, picks the object under the mouse and raises the events that the
+// kit handles. Only the members that the kit's code calls.
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 namespace Northwoods.Go {
   public class GoView : Control {
-    public GoView() {}
+    public GoView() {
+      SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
+      myHBar.Visible = false;
+      myVBar.Visible = false;
+      myHBar.Scroll += (s, e) => DocPosition = new PointF(e.NewValue, DocPosition.Y);
+      myVBar.Scroll += (s, e) => DocPosition = new PointF(DocPosition.X, e.NewValue);
+      Controls.Add(myHBar);
+      Controls.Add(myVBar);
+      Document = new GoDocument();
+    }
 
     // The library's own version, "major.minor.build"; assigning a licence string keeps it as the key.
     public static string VersionName {
@@ -13,5 +28,254 @@ namespace Northwoods.Go {
     }
 
     public static string LicenseKey { get; set; } = "";
+
+    public GoDocument Document {
+      get { return myDocument; }
+      set {
+        if (value == null || value == myDocument) return;
+        if (myDocument != null) myDocument.Changed -= DocumentChanged;
+        myDocument = value;
+        myDocument.Changed += DocumentChanged;
+        UpdateScrollBars();
+        Invalidate();
+      }
+    }
+
+    private void DocumentChanged(object sender, GoChangedEventArgs e) {
+      UpdateScrollBars();
+      Invalidate();
+    }
+
+    // Scrolling and scale
+
+    // The document point at the view's top-left corner, kept within the document's bounds.
+    public PointF DocPosition {
+      get { return myDocPosition; }
+      set {
+        PointF p = LimitDocPosition(value);
+        if (p == myDocPosition) return;
+        myDocPosition = p;
+        UpdateScrollBars();
+        Invalidate();
+        OnPropertyChanged(new PropertyChangedEventArgs("DocPosition"));
+      }
+    }
+
+    public float DocScale {
+      get { return myDocScale; }
+      set {
+        if (value <= 0 || value == myDocScale) return;
+        myDocScale = value;
+        myDocPosition = LimitDocPosition(myDocPosition);
+        UpdateScrollBars();
+        Invalidate();
+        OnPropertyChanged(new PropertyChangedEventArgs("DocScale"));
+      }
+    }
+
+    // The part of the document that the view shows, less its scroll bars.
+    public RectangleF DocExtent {
+      get {
+        Size s = ClientSize;
+        float w = s.Width - (myVBarShown ? myVBar.Width : 0);
+        float h = s.Height - (myHBarShown ? myHBar.Height : 0);
+        return new RectangleF(myDocPosition, new SizeF(Math.Max(0, w) / myDocScale, Math.Max(0, h) / myDocScale));
+      }
+    }
+
+    private PointF LimitDocPosition(PointF p) {
+      if (myDocument == null) return p;
+      RectangleF doc = myDocument.Bounds;
+      SizeF ext = DocExtent.Size;
+      float x = Math.Min(Math.Max(p.X, doc.Left), Math.Max(doc.Left, doc.Right - ext.Width));
+      float y = Math.Min(Math.Max(p.Y, doc.Top), Math.Max(doc.Top, doc.Bottom - ext.Height));
+      return new PointF(x, y);
+    }
+
+    public GoViewScrollBarVisibility ShowHorizontalScrollBar {
+      get { return myShowHBar; }
+      set { myShowHBar = value; UpdateScrollBars(); }
+    }
+
+    public GoViewScrollBarVisibility ShowVerticalScrollBar {
+      get { return myShowVBar; }
+      set { myShowVBar = value; UpdateScrollBars(); }
+    }
+
+    private void UpdateScrollBars() {
+      if (myDocument == null) return;
+      RectangleF doc = myDocument.Bounds;
+      myHBarShown = myVBarShown = false;
+      // A bar shown for one direction narrows the other, so the needs are looked at twice.
+      for (int pass = 0; pass < 2; pass++) {
+        RectangleF ext = DocExtent;
+        myHBarShown = Shows(myShowHBar, doc.Left < ext.Left || doc.Right > ext.Right);
+        myVBarShown = Shows(myShowVBar, doc.Top < ext.Top || doc.Bottom > ext.Bottom);
+      }
+      RectangleF extent = DocExtent;
+      Size s = ClientSize;
+      SetBar(myHBar, myHBarShown, new Rectangle(0, s.Height - myHBar.Height, s.Width - (myVBarShown ? myVBar.Width : 0), myHBar.Height),
+        Math.Min(doc.Left, extent.Left), Math.Max(doc.Right, extent.Right), extent.Width, extent.Left);
+      SetBar(myVBar, myVBarShown, new Rectangle(s.Width - myVBar.Width, 0, myVBar.Width, s.Height - (myHBarShown ? myHBar.Height : 0)),
+        Math.Min(doc.Top, extent.Top), Math.Max(doc.Bottom, extent.Bottom), extent.Height, extent.Top);
+    }
+
+    private static bool Shows(GoViewScrollBarVisibility vis, bool needed) {
+      return vis == GoViewScrollBarVisibility.Visible || (vis == GoViewScrollBarVisibility.Needed && needed);
+    }
+
+    private static void SetBar(ScrollBar bar, bool shown, Rectangle bounds, float min, float max, float page, float value) {
+      bar.Visible = shown;
+      if (!shown) return;
+      bar.Bounds = bounds;
+      bar.Minimum = (int)Math.Floor(min);
+      bar.Maximum = (int)Math.Ceiling(max);
+      bar.LargeChange = Math.Max(1, (int)page);
+      bar.SmallChange = Math.Max(1, (int)(page / 10));
+      bar.Value = Math.Min(Math.Max((int)value, bar.Minimum), bar.Maximum);
+    }
+
+    protected override void OnSizeChanged(EventArgs e) {
+      base.OnSizeChanged(e);
+      UpdateScrollBars();
+      DocPosition = myDocPosition;
+    }
+
+    protected override void OnMouseWheel(MouseEventArgs e) {
+      base.OnMouseWheel(e);
+      DocPosition = new PointF(myDocPosition.X, myDocPosition.Y - e.Delta / 120f * 48 / myDocScale);
+    }
+
+    public PointF ConvertViewToDoc(Point p) {
+      return new PointF(p.X / myDocScale + myDocPosition.X, p.Y / myDocScale + myDocPosition.Y);
+    }
+
+    // Permissions and options
+
+    public bool AllowCopy { get; set; } = true;
+    public bool AllowDelete { get; set; } = true;
+    public bool AllowDragOut { get; set; } = true;
+    public bool AllowEdit { get; set; } = true;
+    public bool AllowInsert { get; set; } = true;
+    public bool AllowLink { get; set; } = true;
+    public bool AllowMove { get; set; } = true;
+
+    // How far the arrow keys move the selection, without and with Ctrl.
+    public float ArrowMoveSmall { get; set; } = 1;
+    public float ArrowMoveLarge { get; set; } = 10;
+
+    // Painting
+
+    protected override void OnPaint(PaintEventArgs e) {
+      base.OnPaint(e);
+      Graphics g = e.Graphics;
+      GraphicsState state = g.Save();
+      g.SmoothingMode = SmoothingMode.AntiAlias;
+      g.ScaleTransform(myDocScale, myDocScale);
+      g.TranslateTransform(-myDocPosition.X, -myDocPosition.Y);
+      foreach (GoLayer layer in myDocument.Layers) {
+        foreach (GoObject obj in layer) {
+          if (obj.CanView()) obj.Paint(g, this);
+        }
+      }
+      g.Restore(state);
+    }
+
+    // Picking and mouse events
+
+    // The frontmost object at the document point p.
+    public GoObject PickObject(PointF p, bool selectableOnly) {
+      GoObject found = null;
+      foreach (GoLayer layer in myDocument.Layers) {
+        foreach (GoObject obj in layer) {
+          GoObject picked = obj.Pick(p, selectableOnly);
+          if (picked != null) found = picked;
+        }
+      }
+      return found;
+    }
+
+    protected override void OnMouseDown(MouseEventArgs e) {
+      base.OnMouseDown(e);
+      myMouseDownPoint = e.Location;
+      myMouseDown = true;
+    }
+
+    protected override void OnMouseMove(MouseEventArgs e) {
+      base.OnMouseMove(e);
+      SetHoverObject(PickObject(ConvertViewToDoc(e.Location), false));
+    }
+
+    protected override void OnMouseLeave(EventArgs e) {
+      base.OnMouseLeave(e);
+      SetHoverObject(null);
+    }
+
+    protected override void OnMouseUp(MouseEventArgs e) {
+      base.OnMouseUp(e);
+      if (!myMouseDown) return;
+      myMouseDown = false;
+      Size drag = SystemInformation.DragSize;
+      if (Math.Abs(e.X - myMouseDownPoint.X) > drag.Width || Math.Abs(e.Y - myMouseDownPoint.Y) > drag.Height) return;
+      GoObject obj = PickObject(ConvertViewToDoc(e.Location), false);
+      if (obj != null) OnObjectSingleClicked(new GoObjectEventArgs(obj));
+    }
+
+    private void SetHoverObject(GoObject obj) {
+      if (obj == myHoverObject) return;
+      GoObject from = myHoverObject;
+      myHoverObject = obj;
+      OnObjectEnterLeave(new GoObjectEnterLeaveEventArgs(from, obj));
+    }
+
+    public event PropertyChangedEventHandler PropertyChanged;
+    public event GoObjectEventHandler ObjectSingleClicked;
+    public event GoObjectEnterLeaveEventHandler ObjectEnterLeave;
+
+    protected virtual void OnPropertyChanged(PropertyChangedEventArgs e) {
+      if (PropertyChanged != null) PropertyChanged(this, e);
+    }
+
+    protected virtual void OnObjectSingleClicked(GoObjectEventArgs e) {
+      if (ObjectSingleClicked != null) ObjectSingleClicked(this, e);
+    }
+
+    protected virtual void OnObjectEnterLeave(GoObjectEnterLeaveEventArgs e) {
+      if (ObjectEnterLeave != null) ObjectEnterLeave(this, e);
+    }
+
+    private GoDocument myDocument;
+    private PointF myDocPosition;
+    private float myDocScale = 1;
+    private HScrollBar myHBar = new HScrollBar();
+    private VScrollBar myVBar = new VScrollBar();
+    private bool myHBarShown;
+    private bool myVBarShown;
+    private GoViewScrollBarVisibility myShowHBar = GoViewScrollBarVisibility.Needed;
+    private GoViewScrollBarVisibility myShowVBar = GoViewScrollBarVisibility.Needed;
+    private Point myMouseDownPoint;
+    private bool myMouseDown;
+    private GoObject myHoverObject;
   }
+
+  public enum GoViewScrollBarVisibility {
+    Needed,
+    Never,
+    Visible
+  }
+
+  public class GoObjectEventArgs : EventArgs {
+    public GoObjectEventArgs(GoObject obj) { GoObject = obj; }
+    public GoObject GoObject { get; }
+  }
+
+  public delegate void GoObjectEventHandler(object sender, GoObjectEventArgs e);
+
+  public class GoObjectEnterLeaveEventArgs : EventArgs {
+    public GoObjectEnterLeaveEventArgs(GoObject from, GoObject to) { From = from; To = to; }
+    public GoObject From { get; }
+    public GoObject To { get; }
+  }
+
+  public delegate void GoObjectEnterLeaveEventHandler(object sender, GoObjectEnterLeaveEventArgs e);
 }

@@ -1,0 +1,125 @@
+// Stand-in for the core diagram library's GoGroup (the library itself is not part of this kit):
+// an object made of child objects. Its bounds are the union of its children's; moving or
+// resizing it moves or scales them, and a change of a child lets LayoutChildren arrange them.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace Northwoods.Go {
+  [Serializable]
+  public class GoGroup : GoObject, IEnumerable<GoObject> {
+    public const int InsertedObject = 1051;
+    public const int RemovedObject = 1052;
+
+    public GoGroup() {}
+
+    public int Count { get { return myObjects.Count; } }
+
+    public GoObject this[int index] { get { return myObjects[index]; } }
+
+    public IEnumerator<GoObject> GetEnumerator() {
+      return myObjects.GetEnumerator();
+    }
+
+    IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+
+    public virtual void Add(GoObject obj) {
+      if (obj == null || obj.Parent == this) return;
+      if (obj.Parent != null) obj.Parent.Remove(obj);
+      else if (obj.Layer != null) obj.Layer.Remove(obj);
+      obj.Parent = this;
+      myObjects.Add(obj);
+      Changed(InsertedObject, 0, null, NullRect, 0, obj, obj.Bounds);
+      Relayout(obj);
+    }
+
+    public virtual void Remove(GoObject obj) {
+      if (obj == null || obj.Parent != this) return;
+      myObjects.Remove(obj);
+      obj.Parent = null;
+      Changed(RemovedObject, 0, obj, obj.Bounds, 0, null, NullRect);
+      Relayout(null);
+    }
+
+    // Arranges the children after childchanged (or, when null, any of them) changed.
+    public virtual void LayoutChildren(GoObject childchanged) {}
+
+    // The union of the visible children's bounds.
+    public virtual RectangleF ComputeBounds() {
+      RectangleF r = RectangleF.Empty;
+      bool any = false;
+      foreach (GoObject obj in myObjects) {
+        if (!obj.Visible) continue;
+        r = any ? RectangleF.Union(r, obj.Bounds) : obj.Bounds;
+        any = true;
+      }
+      return any ? r : new RectangleF(Position, SizeF.Empty);
+    }
+
+    internal void OnChildBoundsChanged(GoObject child, RectangleF old) {
+      if (!mySuspended) Relayout(child);
+    }
+
+    internal void Relayout(GoObject child) {
+      mySuspended = true;
+      try {
+        LayoutChildren(child);
+        Bounds = ComputeBounds();
+      } finally {
+        mySuspended = false;
+      }
+    }
+
+    // A move or resize of the group (not one that follows its children) moves and scales them.
+    protected override void OnBoundsChanged(RectangleF old) {
+      base.OnBoundsChanged(old);
+      if (mySuspended) return;
+      RectangleF now = Bounds;
+      float sx = (old.Width > 0 ? now.Width / old.Width : 1);
+      float sy = (old.Height > 0 ? now.Height / old.Height : 1);
+      mySuspended = true;
+      try {
+        foreach (GoObject obj in myObjects) {
+          RectangleF r = obj.Bounds;
+          obj.Bounds = new RectangleF(now.X + (r.X - old.X) * sx, now.Y + (r.Y - old.Y) * sy, r.Width * sx, r.Height * sy);
+        }
+      } finally {
+        mySuspended = false;
+      }
+    }
+
+    public override void Paint(Graphics g, GoView view) {
+      foreach (GoObject obj in myObjects) {
+        if (obj.CanView()) obj.Paint(g, view);
+      }
+    }
+
+    public override bool ContainsPoint(PointF p) {
+      foreach (GoObject obj in myObjects) {
+        if (obj.CanView() && obj.ContainsPoint(p)) return true;
+      }
+      return false;
+    }
+
+    // The frontmost child at p; when only selectable objects are wanted, that child or the
+    // nearest of its parents that can be selected.
+    public override GoObject Pick(PointF p, bool selectableOnly) {
+      if (!CanView()) return null;
+      for (int i = myObjects.Count - 1; i >= 0; i--) {
+        GoObject obj = myObjects[i].Pick(p, false);
+        if (obj == null) continue;
+        if (!selectableOnly) return obj;
+        for (; obj != null; obj = (obj == this ? null : obj.Parent)) {
+          if (obj.CanSelect()) return obj;
+        }
+        return null;
+      }
+      return null;
+    }
+
+    private List<GoObject> myObjects = new List<GoObject>();
+    [NonSerialized]
+    private bool mySuspended;
+  }
+}
