@@ -8,7 +8,7 @@ using System.Drawing;
 
 namespace Northwoods.Go {
   [Serializable]
-  public class GoDocument {
+  public class GoDocument : IEnumerable<GoObject> {
     private const int ChangedDocumentBounds = 204;
 
     public GoDocument() {
@@ -19,6 +19,17 @@ namespace Northwoods.Go {
     public event GoChangedEventHandler Changed;
 
     public GoLayerCollection Layers { get { return myLayers; } }
+
+    public GoLayer DefaultLayer { get { return myLayers.Default; } }
+
+    // The top-level objects of all the layers, in painting order (a snapshot).
+    public IEnumerator<GoObject> GetEnumerator() {
+      var all = new List<GoObject>();
+      foreach (GoLayer layer in myLayers) all.AddRange(layer);
+      return all.GetEnumerator();
+    }
+
+    IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 
     public virtual void Add(GoObject obj) {
       myLayers.Default.Add(obj);
@@ -105,6 +116,15 @@ namespace Northwoods.Go {
 
     public virtual void Clear() {
       for (int i = myObjects.Count - 1; i >= 0; i--) Remove(myObjects[i]);
+    }
+
+    // Moves obj, an object of this layer, just before dest in painting order (to the very first
+    // place when dest is null).
+    public void MoveBefore(GoObject dest, GoObject obj) {
+      if (obj == null || obj == dest || !myObjects.Remove(obj)) return;
+      int i = (dest != null ? myObjects.IndexOf(dest) : 0);
+      myObjects.Insert(i < 0 ? 0 : i, obj);
+      myDocument.RaiseChanged(ChangedObject, 0, obj, 0, null, GoObject.NullRect, 0, null, GoObject.NullRect);
     }
 
     private GoDocument myDocument;

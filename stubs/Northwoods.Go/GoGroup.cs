@@ -71,7 +71,8 @@ namespace Northwoods.Go {
       }
     }
 
-    // A move or resize of the group (not one that follows its children) moves and scales them.
+    // A move or resize of the group (not one that follows its children) moves and scales them;
+    // after a resize LayoutChildren arranges them.
     protected override void OnBoundsChanged(RectangleF old) {
       base.OnBoundsChanged(old);
       if (mySuspended) return;
@@ -84,8 +85,28 @@ namespace Northwoods.Go {
           RectangleF r = obj.Bounds;
           obj.Bounds = new RectangleF(now.X + (r.X - old.X) * sx, now.Y + (r.Y - old.Y) * sy, r.Width * sx, r.Height * sy);
         }
+        if (now.Size != old.Size) {
+          LayoutChildren(null);
+          Bounds = ComputeBounds();
+        }
       } finally {
         mySuspended = false;
+      }
+    }
+
+    public override GoObject CopyObject(GoCopyDictionary env) {
+      GoGroup copy = (GoGroup)base.CopyObject(env);
+      copy.myObjects = new List<GoObject>();
+      CopyChildren(copy, env);
+      return copy;
+    }
+
+    // Adds a copy of each child to newgroup; env maps each child to its copy.
+    protected virtual void CopyChildren(GoGroup newgroup, GoCopyDictionary env) {
+      foreach (GoObject obj in myObjects) {
+        GoObject copy = env.CopyComplete(obj);
+        copy.Parent = newgroup;
+        newgroup.myObjects.Add(copy);
       }
     }
 

@@ -1,13 +1,61 @@
 // Stand-in for the core diagram library's nodes (the library itself is not part of this kit):
-// GoNode, and GoIconicNode, an icon with a text label centred below it.
+// IGoNode and GoNode, whose links are those of its ports; GoIconicNode, an icon with a label
+// centred below it; GoBasicNode, a shape with a label and a port; GoBoxNode, a body inside a
+// rectangular port; GoComment and GoBalloon, texts on a background.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Resources;
 
 namespace Northwoods.Go {
+  public interface IGoNode {
+    int UserFlags { get; set; }
+    IEnumerable<IGoNode> Sources { get; }
+    IEnumerable<IGoNode> Destinations { get; }
+    GoObject GoObject { get; }
+  }
+
   [Serializable]
-  public class GoNode : GoGroup {
+  public class GoNode : GoGroup, IGoNode {
     public GoNode() {}
+
+    public int UserFlags { get; set; }
+
+    public GoObject GoObject { get { return this; } }
+
+    // The ports among this node's parts.
+    public IEnumerable<GoPort> Ports {
+      get {
+        var ports = new List<GoPort>();
+        CollectPorts(this, ports);
+        return ports;
+      }
+    }
+
+    private static void CollectPorts(GoGroup group, List<GoPort> ports) {
+      foreach (GoObject obj in group) {
+        if (obj is GoPort) ports.Add((GoPort)obj);
+        else if (obj is GoGroup) CollectPorts((GoGroup)obj, ports);
+      }
+    }
+
+    // The nodes at the other ends of the links that come into this node's ports.
+    public IEnumerable<IGoNode> Sources { get { return Neighbors(false); } }
+
+    // The nodes at the other ends of the links that go out of this node's ports.
+    public IEnumerable<IGoNode> Destinations { get { return Neighbors(true); } }
+
+    private List<IGoNode> Neighbors(bool outward) {
+      var nodes = new List<IGoNode>();
+      foreach (GoPort port in Ports) {
+        foreach (GoLink link in port.Links) {
+          GoPort other = (outward ? (link.FromPort == port ? link.ToPort : null) : (link.ToPort == port ? link.FromPort : null));
+          IGoNode node = (other != null ? other.Node as IGoNode : null);
+          if (node != null && !nodes.Contains(node)) nodes.Add(node);
+        }
+      }
+      return nodes;
+    }
   }
 
   [Serializable]
@@ -57,5 +105,312 @@ namespace Northwoods.Go {
 
     private GoObject myIcon;
     private GoText myLabel;
+  }
+}
+
+namespace Northwoods.Go {
+  // A shape with a label and a port covering the shape. With LabelSpot Middle the label sits
+  // inside the shape and the shape fits around it; otherwise the label sits outside, at that spot
+  // of the shape.
+  [Serializable]
+  public class GoBasicNode : GoNode {
+    public GoBasicNode() {
+      GoEllipse shape = new GoEllipse();
+      shape.Size = new SizeF(20, 20);
+      shape.Brush = Brushes.White;
+      myShape = shape;
+      myShape.Selectable = false;
+      Add(myShape);
+      myPort = new GoPort();
+      myPort.Style = GoPortStyle.None;
+      myPort.FromSpot = NoSpot;
+      myPort.ToSpot = NoSpot;
+      Add(myPort);
+      myLabel = new GoText();
+      myLabel.Selectable = false;
+      myLabel.Alignment = MiddleTop;
+      Add(myLabel);
+    }
+
+    public GoShape Shape {
+      get { return myShape; }
+      set {
+        if (value == null || value == myShape) return;
+        GoShape old = myShape;
+        value.Bounds = old.Bounds;
+        value.Selectable = false;
+        if (value.Brush == null) value.Brush = old.Brush;
+        myShape = value;
+        Remove(old);
+        Add(value);
+      }
+    }
+
+    public GoText Label { get { return myLabel; } }
+
+    public GoPort Port { get { return myPort; } }
+
+    public string Text {
+      get { return myLabel.Text; }
+      set { myLabel.Text = value; }
+    }
+
+    public int LabelSpot {
+      get { return myLabelSpot; }
+      set {
+        myLabelSpot = value;
+        myLabel.Alignment = (value == Middle ? Middle : OppositeSpot(value));
+        Relayout(null);
+      }
+    }
+
+    private static int OppositeSpot(int spot) {
+      switch (spot) {
+        case TopLeft: return BottomRight;
+        case TopRight: return BottomLeft;
+        case BottomRight: return TopLeft;
+        case BottomLeft: return TopRight;
+        case MiddleTop: return MiddleBottom;
+        case MiddleRight: return MiddleLeft;
+        case MiddleBottom: return MiddleTop;
+        case MiddleLeft: return MiddleRight;
+        default: return spot;
+      }
+    }
+
+    public override void LayoutChildren(GoObject childchanged) {
+      if (myShape == null || myLabel == null || myPort == null) return;
+      if (myLabelSpot == Middle) {
+        if (childchanged == myShape) {
+          myLabel.Center = myShape.Center;
+        } else {
+          RectangleF r = myLabel.Bounds;
+          r.Inflate(10, 5);
+          myShape.Bounds = r;
+        }
+      } else {
+        myLabel.SetSpotLocation(OppositeSpot(myLabelSpot), myShape, myLabelSpot, 0, 0);
+      }
+      myPort.Bounds = myShape.Bounds;
+    }
+
+    protected override void CopyChildren(GoGroup newgroup, GoCopyDictionary env) {
+      base.CopyChildren(newgroup, env);
+      GoBasicNode copy = (GoBasicNode)newgroup;
+      copy.myShape = (GoShape)env[myShape];
+      copy.myLabel = (GoText)env[myLabel];
+      copy.myPort = (GoPort)env[myPort];
+    }
+
+    private GoShape myShape;
+    private GoText myLabel;
+    private GoPort myPort;
+    private int myLabelSpot = MiddleBottom;
+  }
+
+  // A node whose port is a rectangle around its Body, PortBorderMargin away from it.
+  [Serializable]
+  public class GoBoxNode : GoNode {
+    public GoBoxNode() {
+      GoText text = new GoText();
+      text.Selectable = false;
+      myBody = text;
+      Add(myBody);
+      myPort = new GoBoxPort();
+      myPort.Style = GoPortStyle.None;
+      myPort.FromSpot = NoSpot;
+      myPort.ToSpot = NoSpot;
+      Add(myPort);
+    }
+
+    public GoObject Body {
+      get { return myBody; }
+      set {
+        if (value == null || value == myBody) return;
+        GoObject old = myBody;
+        myBody = value;
+        Remove(old);
+        Add(value);
+        // The port stays in front of the body.
+        Remove(myPort);
+        Add(myPort);
+      }
+    }
+
+    public GoPort Port { get { return myPort; } }
+
+    public SizeF PortBorderMargin {
+      get { return myPortBorderMargin; }
+      set { myPortBorderMargin = value; Relayout(null); }
+    }
+
+    // Links that leave or enter the same side of the port are spread along that side.
+    public bool LinkPointsSpread { get; set; }
+
+    public override void LayoutChildren(GoObject childchanged) {
+      if (myBody == null || myPort == null) return;
+      RectangleF r = myBody.Bounds;
+      r.Inflate(myPortBorderMargin);
+      myPort.Bounds = r;
+    }
+
+    protected override void CopyChildren(GoGroup newgroup, GoCopyDictionary env) {
+      base.CopyChildren(newgroup, env);
+      GoBoxNode copy = (GoBoxNode)newgroup;
+      copy.myBody = (GoObject)env[myBody];
+      copy.myPort = (GoPort)env[myPort];
+    }
+
+    private GoObject myBody;
+    private GoPort myPort;
+    private SizeF myPortBorderMargin = new SizeF(4, 4);
+  }
+
+  // The rectangular port of a GoBoxNode, drawn as its outline.
+  [Serializable]
+  public class GoBoxPort : GoPort {
+    public GoBoxPort() {
+      Brush = null;
+    }
+
+    public override void Paint(Graphics g, GoView view) {
+      RectangleF r = Bounds;
+      if (Brush != null) g.FillRectangle(Brush, r);
+      if (Pen != null) g.DrawRectangle(Pen, r.X, r.Y, r.Width, r.Height);
+    }
+
+    public override PointF GetFromLinkPoint(GoLink link) {
+      return Spread(GetLinkPoint(FromSpot, link.ToPort), FromSpot, link);
+    }
+
+    public override PointF GetToLinkPoint(GoLink link) {
+      return Spread(GetLinkPoint(ToSpot, link.FromPort), ToSpot, link);
+    }
+
+    // Among the links that use the same side, in the order of their other ends along it, this one
+    // gets an even share of the side.
+    private PointF Spread(PointF p, int spot, GoLink link) {
+      GoBoxNode node = Parent as GoBoxNode;
+      if (node == null || !node.LinkPointsSpread || (spot != MiddleTop && spot != MiddleBottom && spot != MiddleLeft && spot != MiddleRight))
+        return p;
+      bool horizontal = (spot == MiddleTop || spot == MiddleBottom);
+      var others = new List<float>();
+      float mine = 0;
+      foreach (GoLink l in Links) {
+        GoPort other;
+        if (l.FromPort == this && FromSpot == spot) other = l.ToPort;
+        else if (l.ToPort == this && ToSpot == spot) other = l.FromPort;
+        else continue;
+        if (other == null) continue;
+        float key = (horizontal ? other.Center.X : other.Center.Y);
+        others.Add(key);
+        if (l == link) mine = key;
+      }
+      others.Sort();
+      int i = others.IndexOf(mine);
+      if (others.Count < 2 || i < 0) return p;
+      RectangleF r = Bounds;
+      float t = (i + 1f) / (others.Count + 1f);
+      return horizontal ? new PointF(r.X + r.Width * t, p.Y) : new PointF(p.X, r.Y + r.Height * t);
+    }
+  }
+
+  // A text on a background shape that fits around it.
+  [Serializable]
+  public class GoComment : GoGroup {
+    public GoComment() {
+      myBackground = new GoRectangle();
+      myBackground.Selectable = false;
+      myBackground.Brush = new SolidBrush(Color.LemonChiffon);
+      myBackground.Pen = Pens.DimGray;
+      Add(myBackground);
+      myLabel = new GoText();
+      myLabel.Selectable = false;
+      myLabel.Multiline = true;
+      Add(myLabel);
+    }
+
+    public GoShape Background { get { return myBackground; } }
+
+    public GoText Label { get { return myLabel; } }
+
+    public string Text {
+      get { return myLabel.Text; }
+      set { myLabel.Text = value; }
+    }
+
+    public override void LayoutChildren(GoObject childchanged) {
+      if (myBackground == null || myLabel == null) return;
+      if (childchanged == myBackground) {
+        myLabel.Position = new PointF(myBackground.Left + 4, myBackground.Top + 4);
+      } else {
+        RectangleF r = myLabel.Bounds;
+        r.Inflate(4, 4);
+        myBackground.Bounds = r;
+      }
+    }
+
+    protected override void CopyChildren(GoGroup newgroup, GoCopyDictionary env) {
+      base.CopyChildren(newgroup, env);
+      GoComment copy = (GoComment)newgroup;
+      copy.myBackground = (GoShape)env[myBackground];
+      copy.myLabel = (GoText)env[myLabel];
+    }
+
+    private GoShape myBackground;
+    private GoText myLabel;
+  }
+
+  // A comment with a pointer to its Anchor; it keeps its place beside the anchor when the anchor
+  // moves.
+  [Serializable]
+  public class GoBalloon : GoComment {
+    public GoBalloon() {}
+
+    public GoObject Anchor {
+      get { return myAnchor; }
+      set {
+        if (myAnchor != null) myAnchor.RemoveObserver(this);
+        myAnchor = value;
+        if (value != null) {
+          value.AddObserver(this);
+          SetSpotLocation(BottomLeft, new PointF(value.Right + 10, value.Top - 10));
+        }
+      }
+    }
+
+    protected override void OnObservedChanged(GoObject observed, int subhint, int oldI, object oldVal, RectangleF oldRect, int newI, object newVal, RectangleF newRect) {
+      base.OnObservedChanged(observed, subhint, oldI, oldVal, oldRect, newI, newVal, newRect);
+      if (observed == myAnchor && subhint == ChangedBounds) {
+        PointF p = Position;
+        Position = new PointF(p.X + newRect.X - oldRect.X, p.Y + newRect.Y - oldRect.Y);
+      }
+    }
+
+    // The pointer goes from the middle of the balloon to the nearest point of the anchor.
+    public override void Paint(Graphics g, GoView view) {
+      if (myAnchor != null) {
+        RectangleF a = myAnchor.Bounds;
+        PointF c = Background.Center;
+        PointF tip = new PointF(Math.Max(a.Left, Math.Min(c.X, a.Right)), Math.Max(a.Top, Math.Min(c.Y, a.Bottom)));
+        float dx = tip.X - c.X, dy = tip.Y - c.Y, len = (float)Math.Sqrt(dx * dx + dy * dy);
+        if (len > 0) {
+          float w = Math.Min(Background.Width, Background.Height) / 4;
+          PointF[] pointer = { tip, new PointF(c.X - dy / len * w, c.Y + dx / len * w), new PointF(c.X + dy / len * w, c.Y - dx / len * w) };
+          if (Background.Brush != null) g.FillPolygon(Background.Brush, pointer);
+          if (Background.Pen != null) g.DrawPolygon(Background.Pen, pointer);
+        }
+      }
+      base.Paint(g, view);
+    }
+
+    public override GoObject CopyObject(GoCopyDictionary env) {
+      GoBalloon copy = (GoBalloon)base.CopyObject(env);
+      copy.myAnchor = null;
+      return copy;
+    }
+
+    [NonSerialized]
+    private GoObject myAnchor;
   }
 }

@@ -35,6 +35,9 @@ namespace Northwoods.Go {
         myBounds = value;
         Changed(ChangedBounds, 0, null, old, 0, null, value);
         OnBoundsChanged(old);
+        if (myObservers != null) {
+          foreach (GoObject obj in myObservers.ToArray()) obj.OnObservedChanged(this, ChangedBounds, 0, null, old, 0, null, value);
+        }
         if (Parent != null) Parent.OnChildBoundsChanged(this, old);
         else if (Document != null) Document.UpdateBounds(this);
       }
@@ -157,7 +160,61 @@ namespace Northwoods.Go {
 
     private const int ChangedVisible = 1003;
 
+    public virtual bool Resizable {
+      get { return myResizable; }
+      set { myResizable = value; }
+    }
+
+    // Whether a resize by the view's handles changes the bounds while the mouse moves.
+    public virtual bool ResizesRealtime {
+      get { return myResizesRealtime; }
+      set { myResizesRealtime = value; }
+    }
+
     public virtual bool CanSelect() { return Selectable; }
+
+    public virtual bool CanResize() { return Resizable; }
+
+    // Resizing: the handle at spot whichHandle of origRect is dragged to newPoint; the new size
+    // stays within min and max, and the opposite side stays in place.
+    public virtual void DoResize(GoView view, RectangleF origRect, PointF newPoint, int whichHandle, GoInputState evttype, SizeF min, SizeF max) {
+      float left = origRect.Left, top = origRect.Top, right = origRect.Right, bottom = origRect.Bottom;
+      if ((whichHandle & (TopLeft | BottomLeft | MiddleLeft)) != 0) left = Math.Max(right - max.Width, Math.Min(newPoint.X, right - min.Width));
+      if ((whichHandle & (TopRight | BottomRight | MiddleRight)) != 0) right = Math.Min(left + max.Width, Math.Max(newPoint.X, left + min.Width));
+      if ((whichHandle & (TopLeft | TopRight | MiddleTop)) != 0) top = Math.Max(bottom - max.Height, Math.Min(newPoint.Y, bottom - min.Height));
+      if ((whichHandle & (BottomLeft | BottomRight | MiddleBottom)) != 0) bottom = Math.Min(top + max.Height, Math.Max(newPoint.Y, top + min.Height));
+      if (ResizesRealtime || evttype == GoInputState.Finish)
+        Bounds = new RectangleF(left, top, right - left, bottom - top);
+    }
+
+    // Copying
+
+    public GoObject Copy() {
+      return CopyObject(new GoCopyDictionary());
+    }
+
+    // A shallow copy of this object, outside any group or layer, recorded in env.
+    public virtual GoObject CopyObject(GoCopyDictionary env) {
+      GoObject copy = (GoObject)MemberwiseClone();
+      copy.myParent = null;
+      copy.myLayer = null;
+      copy.myObservers = null;
+      env[this] = copy;
+      return copy;
+    }
+
+    // Observers hear of this object's changes of bounds.
+
+    public void AddObserver(GoObject obj) {
+      if (myObservers == null) myObservers = new System.Collections.Generic.List<GoObject>();
+      if (!myObservers.Contains(obj)) myObservers.Add(obj);
+    }
+
+    public void RemoveObserver(GoObject obj) {
+      if (myObservers != null) myObservers.Remove(obj);
+    }
+
+    protected virtual void OnObservedChanged(GoObject observed, int subhint, int oldI, object oldVal, RectangleF oldRect, int newI, object newVal, RectangleF newRect) {}
 
     public virtual bool CanView() { return Visible; }
 
@@ -190,5 +247,9 @@ namespace Northwoods.Go {
     private bool mySelectable = true;
     private bool myMovable = true;
     private bool myVisible = true;
+    private bool myResizable = true;
+    private bool myResizesRealtime;
+    [NonSerialized]
+    private System.Collections.Generic.List<GoObject> myObservers;
   }
 }

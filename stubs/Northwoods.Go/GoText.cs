@@ -1,6 +1,7 @@
 // Stand-in for the core diagram library's GoText (the library itself is not part of this kit):
-// a string drawn in a font; its size is measured from its text, keeping its Alignment spot in
-// place. Without Multiline only the first line is shown.
+// a string drawn in a font; unless AutoResizes is off, its size is measured from its text (within
+// WrappingWidth when Wrapping), keeping its Alignment spot in place. Without Multiline only the
+// first line is shown.
 using System;
 using System.Drawing;
 
@@ -55,8 +56,51 @@ namespace Northwoods.Go {
       set { int old = myAlignment; myAlignment = value; Changed(ChangedAlignment, old, null, NullRect, value, null, NullRect); }
     }
 
+    public bool Bold {
+      get { return myBold; }
+      set { bool old = myBold; myBold = value; Changed(ChangedBold, 0, old, NullRect, 0, value, NullRect); UpdateSize(); }
+    }
+
+    public bool AutoResizes {
+      get { return myAutoResizes; }
+      set { myAutoResizes = value; UpdateSize(); }
+    }
+
+    public bool Wrapping {
+      get { return myWrapping; }
+      set { myWrapping = value; UpdateSize(); }
+    }
+
+    public float WrappingWidth {
+      get { return myWrappingWidth; }
+      set { myWrappingWidth = value; UpdateSize(); }
+    }
+
+    public StringTrimming StringTrimming {
+      get { return myStringTrimming; }
+      set { myStringTrimming = value; Changed(ChangedStringTrimming, 0, null, NullRect, 0, value, NullRect); }
+    }
+
+    public bool Clipping { get; set; }
+
+    public bool Editable { get; set; } = true;
+
+    public Color BackgroundColor {
+      get { return myBackgroundColor; }
+      set { myBackgroundColor = value; Changed(ChangedBackgroundColor, 0, null, NullRect, 0, value, NullRect); }
+    }
+
+    public bool TransparentBackground {
+      get { return myTransparentBackground; }
+      set { myTransparentBackground = value; Changed(ChangedBackgroundColor, 0, null, NullRect, 0, value, NullRect); }
+    }
+
+    private const int ChangedBold = 1507;
+    private const int ChangedStringTrimming = 1521;
+    private const int ChangedBackgroundColor = 1510;
+
     public Font Font {
-      get { return new Font(myFamilyName, myFontSize); }
+      get { return new Font(myFamilyName, myFontSize, myBold ? FontStyle.Bold : FontStyle.Regular); }
     }
 
     private string ShownText {
@@ -68,11 +112,13 @@ namespace Northwoods.Go {
     }
 
     private void UpdateSize() {
+      if (!myAutoResizes) return;
       SizeF size;
       using (Bitmap bmp = new Bitmap(1, 1))
       using (Graphics g = Graphics.FromImage(bmp))
       using (Font font = Font) {
-        size = g.MeasureString(ShownText.Length > 0 ? ShownText : " ", font);
+        string text = (ShownText.Length > 0 ? ShownText : " ");
+        size = (myWrapping ? g.MeasureString(text, font, (int)myWrappingWidth) : g.MeasureString(text, font));
       }
       int spot = (myAlignment == NoSpot ? TopLeft : myAlignment);
       PointF keep = GetSpotLocation(spot);
@@ -81,9 +127,15 @@ namespace Northwoods.Go {
     }
 
     public override void Paint(Graphics g, GoView view) {
+      if (!myTransparentBackground) {
+        using (Brush back = new SolidBrush(myBackgroundColor)) g.FillRectangle(back, Bounds);
+      }
       using (Font font = Font)
       using (Brush brush = new SolidBrush(myTextColor))
       using (StringFormat format = new StringFormat()) {
+        format.Trimming = myStringTrimming;
+        if (!myWrapping) format.FormatFlags |= StringFormatFlags.NoWrap;
+        if (!Clipping) format.FormatFlags |= StringFormatFlags.NoClip;
         if ((myAlignment & (TopLeft | MiddleLeft | BottomLeft)) != 0) format.Alignment = StringAlignment.Near;
         else if ((myAlignment & (TopRight | MiddleRight | BottomRight)) != 0) format.Alignment = StringAlignment.Far;
         else if (myAlignment != NoSpot) format.Alignment = StringAlignment.Center;
@@ -97,5 +149,12 @@ namespace Northwoods.Go {
     private Color myTextColor = Color.Black;
     private bool myMultiline;
     private int myAlignment = TopLeft;
+    private bool myBold;
+    private bool myAutoResizes = true;
+    private bool myWrapping;
+    private float myWrappingWidth = 150;
+    private StringTrimming myStringTrimming = StringTrimming.None;
+    private Color myBackgroundColor = Color.White;
+    private bool myTransparentBackground = true;
   }
 }

@@ -1,0 +1,25 @@
+// Stand-in for the core diagram library's GoCopyDictionary (the library itself is not part of
+// this kit): maps each object that was copied to its copy.
+using System;
+using System.Collections;
+
+namespace Northwoods.Go {
+  [Serializable]
+  public class GoCopyDictionary : Hashtable {
+    public GoCopyDictionary() {}
+
+    // The copy of obj, made now if it was not copied yet.
+    public GoObject CopyComplete(GoObject obj) {
+      if (obj == null) return null;
+      GoObject copy = this[obj] as GoObject;
+      return copy ?? obj.CopyObject(this);
+    }
+  }
+
+  public enum GoInputState {
+    Cancel,
+    Start,
+    Continue,
+    Finish
+  }
+}
