@@ -57,12 +57,11 @@ public class Part004Tests {
   }
 
   void Mouse(string name, PointF doc, int delta = 0) {
-    Point p = Point.Round(new PointF((doc.X - view.DocPosition.X) * view.DocScale, (doc.Y - view.DocPosition.Y) * view.DocScale));
-    typeof(Control).GetMethod(name, Any).Invoke(view, new object[] { new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, delta) });
+    Forms.Mouse(view, name, doc, delta);
   }
 
   void Click(GoObject obj) {
-    WithMessageBoxesClosed(() => { Mouse("OnMouseDown", obj.Center); Mouse("OnMouseUp", obj.Center); });
+    WithMessageBoxesClosed(() => Forms.Click(view, obj.Center));
   }
 
   [Fact]

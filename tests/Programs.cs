@@ -28,3 +28,36 @@ static class Programs {
     return dir;
   }
 }
+
+// Drives a form of the kit as its program does, from a test.
+static class Forms {
+  const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+
+  // Runs the form's constructor until the layout licence check refuses it, and returns the form
+  // as the constructor left it there.
+  public static T ConstructUntilLicenceCheck<T>() where T : System.Windows.Forms.Form {
+    var form = (T)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(T));
+    var e = Xunit.Assert.Throws<System.Reflection.TargetInvocationException>(() => typeof(T).GetConstructor(Type.EmptyTypes).Invoke(form, null));
+    Xunit.Assert.IsType<System.ComponentModel.LicenseException>(e.InnerException);
+    return form;
+  }
+
+  public static object Field(object obj, string name) {
+    return obj.GetType().GetField(name, Any).GetValue(obj);
+  }
+
+  public static object Call(object obj, string name, params object[] args) {
+    return obj.GetType().GetMethod(name, Any).Invoke(obj, args);
+  }
+
+  // A mouse event at a document point of the view.
+  public static void Mouse(Northwoods.Go.GoView view, string name, System.Drawing.PointF doc, int delta = 0) {
+    var p = System.Drawing.Point.Round(new System.Drawing.PointF((doc.X - view.DocPosition.X) * view.DocScale, (doc.Y - view.DocPosition.Y) * view.DocScale));
+    typeof(System.Windows.Forms.Control).GetMethod(name, Any).Invoke(view, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, p.X, p.Y, delta) });
+  }
+
+  public static void Click(Northwoods.Go.GoView view, System.Drawing.PointF doc) {
+    Mouse(view, "OnMouseDown", doc);
+    Mouse(view, "OnMouseUp", doc);
+  }
+}

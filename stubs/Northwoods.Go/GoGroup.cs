@@ -25,11 +25,18 @@ namespace Northwoods.Go {
     IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 
     public virtual void Add(GoObject obj) {
+      InsertBefore(null, obj);
+    }
+
+    // Adds obj just before dest in painting order (at the end when dest is null).
+    internal void InsertBefore(GoObject dest, GoObject obj) {
       if (obj == null || obj.Parent == this) return;
       if (obj.Parent != null) obj.Parent.Remove(obj);
       else if (obj.Layer != null) obj.Layer.Remove(obj);
       obj.Parent = this;
-      myObjects.Add(obj);
+      int i = (dest != null ? myObjects.IndexOf(dest) : -1);
+      if (i < 0) myObjects.Add(obj);
+      else myObjects.Insert(i, obj);
       Changed(InsertedObject, 0, null, NullRect, 0, obj, obj.Bounds);
       Relayout(obj);
     }
@@ -71,8 +78,8 @@ namespace Northwoods.Go {
       }
     }
 
-    // A move or resize of the group (not one that follows its children) moves and scales them;
-    // after a resize LayoutChildren arranges them.
+    // A move or resize of the group (not one that follows its children) moves and scales them
+    // (texts only move); after a resize LayoutChildren arranges them.
     protected override void OnBoundsChanged(RectangleF old) {
       base.OnBoundsChanged(old);
       if (mySuspended) return;
@@ -82,8 +89,10 @@ namespace Northwoods.Go {
       mySuspended = true;
       try {
         foreach (GoObject obj in myObjects) {
+          // A text keeps the size of its string.
           RectangleF r = obj.Bounds;
-          obj.Bounds = new RectangleF(now.X + (r.X - old.X) * sx, now.Y + (r.Y - old.Y) * sy, r.Width * sx, r.Height * sy);
+          SizeF size = (obj is GoText ? r.Size : new SizeF(r.Width * sx, r.Height * sy));
+          obj.Bounds = new RectangleF(new PointF(now.X + (r.X - old.X) * sx, now.Y + (r.Y - old.Y) * sy), size);
         }
         if (now.Size != old.Size) {
           LayoutChildren(null);

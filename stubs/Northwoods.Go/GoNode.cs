@@ -141,8 +141,8 @@ namespace Northwoods.Go {
         value.Selectable = false;
         if (value.Brush == null) value.Brush = old.Brush;
         myShape = value;
+        InsertBefore(old, value);
         Remove(old);
-        Add(value);
       }
     }
 

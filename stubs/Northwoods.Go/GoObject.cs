@@ -176,14 +176,15 @@ namespace Northwoods.Go {
     public virtual bool CanResize() { return Resizable; }
 
     // Resizing: the handle at spot whichHandle of origRect is dragged to newPoint; the new size
-    // stays within min and max, and the opposite side stays in place.
+    // stays within min and max, and the opposite side stays in place. The bounds change as the
+    // mouse moves when ResizesRealtime, else when the resize finishes.
     public virtual void DoResize(GoView view, RectangleF origRect, PointF newPoint, int whichHandle, GoInputState evttype, SizeF min, SizeF max) {
       float left = origRect.Left, top = origRect.Top, right = origRect.Right, bottom = origRect.Bottom;
       if ((whichHandle & (TopLeft | BottomLeft | MiddleLeft)) != 0) left = Math.Max(right - max.Width, Math.Min(newPoint.X, right - min.Width));
       if ((whichHandle & (TopRight | BottomRight | MiddleRight)) != 0) right = Math.Min(left + max.Width, Math.Max(newPoint.X, left + min.Width));
       if ((whichHandle & (TopLeft | TopRight | MiddleTop)) != 0) top = Math.Max(bottom - max.Height, Math.Min(newPoint.Y, bottom - min.Height));
       if ((whichHandle & (BottomLeft | BottomRight | MiddleBottom)) != 0) bottom = Math.Min(top + max.Height, Math.Max(newPoint.Y, top + min.Height));
-      if (ResizesRealtime || evttype == GoInputState.Finish)
+      if ((ResizesRealtime && evttype == GoInputState.Continue) || evttype == GoInputState.Finish)
         Bounds = new RectangleF(left, top, right - left, bottom - top);
     }
 

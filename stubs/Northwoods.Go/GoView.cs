@@ -1,11 +1,15 @@
 // Stand-in for the core diagram library's GoView (the library itself is not part of this kit):
 // a WinForms control that paints its document's layers at DocPosition and DocScale, scrolls
 // over the document's bounds, picks the object under the mouse and raises the events that the
-// kit handles. Only the members that the kit's code calls.
+// kit handles, selects objects by clicking, resizes the selected object by its handles, moves
+// the selection with the arrow keys, and prints. Only the members that the kit's code calls.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Drawing.Printing;
 using System.Windows.Forms;
 
 namespace Northwoods.Go {
@@ -18,6 +22,7 @@ namespace Northwoods.Go {
       myVBar.Scroll += (s, e) => DocPosition = new PointF(DocPosition.X, e.NewValue);
       Controls.Add(myHBar);
       Controls.Add(myVBar);
+      mySelection = new GoSelection(this);
       Document = new GoDocument();
     }
 
@@ -42,9 +47,16 @@ namespace Northwoods.Go {
     }
 
     private void DocumentChanged(object sender, GoChangedEventArgs e) {
+      if (e.Hint == GoLayer.RemovedObject && e.GoObject != null) mySelection.Remove(e.GoObject);
       UpdateScrollBars();
       Invalidate();
     }
+
+    public SizeF DocumentSize { get { return myDocument.Bounds.Size; } }
+
+    public PointF DocumentTopLeft { get { return myDocument.Bounds.Location; } }
+
+    public GoSelection Selection { get { return mySelection; } }
 
     // Scrolling and scale
 
@@ -173,12 +185,103 @@ namespace Northwoods.Go {
       g.SmoothingMode = SmoothingMode.AntiAlias;
       g.ScaleTransform(myDocScale, myDocScale);
       g.TranslateTransform(-myDocPosition.X, -myDocPosition.Y);
+      PaintObjects(g);
+      PaintHandles(g);
+      g.Restore(state);
+    }
+
+    private void PaintObjects(Graphics g) {
       foreach (GoLayer layer in myDocument.Layers) {
         foreach (GoObject obj in layer) {
           if (obj.CanView()) obj.Paint(g, this);
         }
       }
+    }
+
+    private static readonly int[] HandleSpots = {
+      GoObject.TopLeft, GoObject.MiddleTop, GoObject.TopRight, GoObject.MiddleRight,
+      GoObject.BottomRight, GoObject.MiddleBottom, GoObject.BottomLeft, GoObject.MiddleLeft
+    };
+
+    private float HandleSize { get { return 6 / myDocScale; } }
+
+    // A selected object that can be resized shows eight handles; any other, a box around it.
+    private void PaintHandles(Graphics g) {
+      float h = HandleSize;
+      foreach (GoObject obj in mySelection) {
+        RectangleF r = obj.Bounds;
+        if (!obj.CanResize()) {
+          using (Pen pen = new Pen(Color.DodgerBlue, 2 / myDocScale)) g.DrawRectangle(pen, r.X - 2, r.Y - 2, r.Width + 4, r.Height + 4);
+          continue;
+        }
+        foreach (int spot in HandleSpots) {
+          PointF p = obj.GetSpotLocation(spot);
+          g.FillRectangle(Brushes.DodgerBlue, p.X - h / 2, p.Y - h / 2, h, h);
+          g.DrawRectangle(Pens.Black, p.X - h / 2, p.Y - h / 2, h, h);
+        }
+      }
+    }
+
+    // The resize handle of the primary selection at the document point p, else NoSpot.
+    private int PickHandle(PointF p) {
+      GoObject obj = mySelection.Primary;
+      if (obj == null || !obj.CanResize()) return GoObject.NoSpot;
+      float h = HandleSize;
+      foreach (int spot in HandleSpots) {
+        PointF s = obj.GetSpotLocation(spot);
+        if (Math.Abs(p.X - s.X) <= h && Math.Abs(p.Y - s.Y) <= h) return spot;
+      }
+      return GoObject.NoSpot;
+    }
+
+    // Printing: the whole document, scaled down to fit the page's margins when needed.
+
+    public virtual void Print() {
+      using (PrintDocument pd = new PrintDocument()) {
+        pd.PrintPage += PrintDocumentPage;
+        pd.Print();
+      }
+    }
+
+    protected virtual void PrintDocumentPage(object sender, PrintPageEventArgs e) {
+      RectangleF doc = myDocument.Bounds;
+      Rectangle m = e.MarginBounds;
+      float scale = 1;
+      if (doc.Width > 0 && doc.Height > 0) scale = Math.Min(1, Math.Min(m.Width / doc.Width, m.Height / doc.Height));
+      Graphics g = e.Graphics;
+      GraphicsState state = g.Save();
+      g.SmoothingMode = SmoothingMode.AntiAlias;
+      g.TranslateTransform(m.X, m.Y);
+      g.ScaleTransform(scale, scale);
+      g.TranslateTransform(-doc.X, -doc.Y);
+      PaintObjects(g);
       g.Restore(state);
+      e.HasMorePages = false;
+    }
+
+    // The arrow keys move the selected objects by ArrowMoveSmall, or ArrowMoveLarge with Ctrl.
+    protected override bool IsInputKey(Keys keyData) {
+      switch (keyData & Keys.KeyCode) {
+        case Keys.Left: case Keys.Right: case Keys.Up: case Keys.Down: return true;
+      }
+      return base.IsInputKey(keyData);
+    }
+
+    protected override void OnKeyDown(KeyEventArgs e) {
+      base.OnKeyDown(e);
+      float d = (e.Control ? ArrowMoveLarge : ArrowMoveSmall), dx = 0, dy = 0;
+      switch (e.KeyCode) {
+        case Keys.Left: dx = -d; break;
+        case Keys.Right: dx = d; break;
+        case Keys.Up: dy = -d; break;
+        case Keys.Down: dy = d; break;
+        default: return;
+      }
+      if (!AllowMove) return;
+      foreach (GoObject obj in new List<GoObject>(mySelection)) {
+        if (obj.Movable) obj.Position = new PointF(obj.Position.X + dx, obj.Position.Y + dy);
+      }
+      e.Handled = true;
     }
 
     // Picking and mouse events
@@ -195,15 +298,38 @@ namespace Northwoods.Go {
       return found;
     }
 
+    // A press on a handle of the primary selection starts a resize; anywhere else it selects the
+    // selectable object there, or clears the selection.
     protected override void OnMouseDown(MouseEventArgs e) {
       base.OnMouseDown(e);
+      Focus();
       myMouseDownPoint = e.Location;
       myMouseDown = true;
+      if (e.Button != MouseButtons.Left) return;
+      PointF p = ConvertViewToDoc(e.Location);
+      myResizeHandle = PickHandle(p);
+      if (myResizeHandle != GoObject.NoSpot) {
+        myResizing = mySelection.Primary;
+        myResizeOriginal = myResizing.Bounds;
+        myResizing.DoResize(this, myResizeOriginal, p, myResizeHandle, GoInputState.Start, MinimumResizeSize, MaximumResizeSize);
+        return;
+      }
+      GoObject obj = PickObject(p, true);
+      if (obj != null) mySelection.Select(obj);
+      else mySelection.Clear();
     }
+
+    private static readonly SizeF MinimumResizeSize = new SizeF(1, 1);
+    private static readonly SizeF MaximumResizeSize = new SizeF(1e6f, 1e6f);
 
     protected override void OnMouseMove(MouseEventArgs e) {
       base.OnMouseMove(e);
-      SetHoverObject(PickObject(ConvertViewToDoc(e.Location), false));
+      PointF p = ConvertViewToDoc(e.Location);
+      if (myResizing != null) {
+        myResizing.DoResize(this, myResizeOriginal, p, myResizeHandle, GoInputState.Continue, MinimumResizeSize, MaximumResizeSize);
+        return;
+      }
+      SetHoverObject(PickObject(p, false));
     }
 
     protected override void OnMouseLeave(EventArgs e) {
@@ -215,6 +341,12 @@ namespace Northwoods.Go {
       base.OnMouseUp(e);
       if (!myMouseDown) return;
       myMouseDown = false;
+      if (myResizing != null) {
+        GoObject resized = myResizing;
+        myResizing = null;
+        resized.DoResize(this, myResizeOriginal, ConvertViewToDoc(e.Location), myResizeHandle, GoInputState.Finish, MinimumResizeSize, MaximumResizeSize);
+        return;
+      }
       Size drag = SystemInformation.DragSize;
       if (Math.Abs(e.X - myMouseDownPoint.X) > drag.Width || Math.Abs(e.Y - myMouseDownPoint.Y) > drag.Height) return;
       GoObject obj = PickObject(ConvertViewToDoc(e.Location), false);
@@ -256,6 +388,46 @@ namespace Northwoods.Go {
     private Point myMouseDownPoint;
     private bool myMouseDown;
     private GoObject myHoverObject;
+    private GoSelection mySelection;
+    private GoObject myResizing;
+    private RectangleF myResizeOriginal;
+    private int myResizeHandle;
+  }
+
+  // The selected objects of a view; the first is the primary one.
+  public class GoSelection : IEnumerable<GoObject> {
+    internal GoSelection(GoView view) { myView = view; }
+
+    public int Count { get { return myObjects.Count; } }
+
+    public GoObject Primary { get { return (myObjects.Count > 0 ? myObjects[0] : null); } }
+
+    public bool Contains(GoObject obj) { return myObjects.Contains(obj); }
+
+    public IEnumerator<GoObject> GetEnumerator() { return myObjects.GetEnumerator(); }
+
+    IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+
+    // Makes obj the only selected object.
+    public void Select(GoObject obj) {
+      if (myObjects.Count == 1 && myObjects[0] == obj) return;
+      myObjects.Clear();
+      if (obj != null) myObjects.Add(obj);
+      myView.Invalidate();
+    }
+
+    public void Remove(GoObject obj) {
+      if (myObjects.Remove(obj)) myView.Invalidate();
+    }
+
+    public void Clear() {
+      if (myObjects.Count == 0) return;
+      myObjects.Clear();
+      myView.Invalidate();
+    }
+
+    private GoView myView;
+    private List<GoObject> myObjects = new List<GoObject>();
   }
 
   public enum GoViewScrollBarVisibility {
