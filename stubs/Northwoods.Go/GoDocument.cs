@@ -39,6 +39,11 @@ namespace Northwoods.Go {
       if (obj != null && obj.Layer != null && obj.Layer.Document == this) obj.Layer.Remove(obj);
     }
 
+    // Removes every object from every layer.
+    public virtual void Clear() {
+      foreach (GoLayer layer in myLayers) layer.Clear();
+    }
+
     public RectangleF Bounds {
       get { return myBounds; }
       set {

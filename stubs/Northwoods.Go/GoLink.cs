@@ -61,6 +61,13 @@ namespace Northwoods.Go {
       return copy;
     }
 
+    public GoStrokeStyle Style {
+      get { return myStyle; }
+      set { myStyle = value; Changed(ChangedStyle, 0, null, NullRect, 0, value, NullRect); }
+    }
+
+    private const int ChangedStyle = 1236;
+
     public bool ToArrow {
       get { return myToArrow; }
       set { myToArrow = value; Changed(ChangedToArrow, 0, !value, NullRect, 0, value, NullRect); }
@@ -80,13 +87,39 @@ namespace Northwoods.Go {
           PointF back = new PointF(end.X - dx * length, end.Y - dy * length);
           pts[pts.Length - 1] = back;
           PointF[] head = { end, new PointF(back.X - dy * width, back.Y + dx * width), new PointF(back.X + dy * width, back.Y - dx * width) };
-          g.DrawLines(Pen, pts);
+          DrawLines(g, pts);
           if (Brush != null) g.FillPolygon(Brush, head);
           g.DrawPolygon(Pen, head);
           return;
         }
       }
-      g.DrawLines(Pen, pts);
+      DrawLines(g, pts);
+    }
+
+    // RoundedLine turns each corner with a curve of up to 10 units.
+    private void DrawLines(Graphics g, PointF[] pts) {
+      if (myStyle != GoStrokeStyle.RoundedLine || pts.Length < 3) {
+        g.DrawLines(Pen, pts);
+        return;
+      }
+      using (var path = new System.Drawing.Drawing2D.GraphicsPath()) {
+        PointF from = pts[0];
+        for (int i = 1; i < pts.Length - 1; i++) {
+          PointF c = pts[i];
+          PointF a = Toward(c, pts[i - 1]), b = Toward(c, pts[i + 1]);
+          path.AddLine(from, a);
+          path.AddBezier(a, c, c, b);
+          from = b;
+        }
+        path.AddLine(from, pts[pts.Length - 1]);
+        g.DrawPath(Pen, path);
+      }
+    }
+
+    private static PointF Toward(PointF corner, PointF p) {
+      float dx = p.X - corner.X, dy = p.Y - corner.Y, len = (float)Math.Sqrt(dx * dx + dy * dy);
+      float r = Math.Min(10, len / 2);
+      return (len > 0 ? new PointF(corner.X + dx / len * r, corner.Y + dy / len * r) : corner);
     }
 
     // Near one of the segments.
@@ -104,8 +137,14 @@ namespace Northwoods.Go {
 
     private List<PointF> myPoints = new List<PointF>();
     private bool myToArrow;
+    private GoStrokeStyle myStyle = GoStrokeStyle.Line;
     [NonSerialized]
     private bool myFollowingPoints;
+  }
+
+  public enum GoStrokeStyle {
+    Line,
+    RoundedLine
   }
 
   // A stroke from one port to another. An orthogonal route leaves and enters the ports in the
@@ -144,6 +183,12 @@ namespace Northwoods.Go {
       set { myOrthogonal = value; CalculateStroke(); }
     }
 
+    // An orthogonal route that goes around the other nodes of the document.
+    public bool AvoidsNodes {
+      get { return myAvoidsNodes; }
+      set { myAvoidsNodes = value; CalculateStroke(); }
+    }
+
     public override GoObject CopyObject(GoCopyDictionary env) {
       GoLink copy = (GoLink)base.CopyObject(env);
       copy.myFromPort = null;
@@ -164,6 +209,13 @@ namespace Northwoods.Go {
       float len1 = myFromPort.EndSegmentLength, len2 = myToPort.EndSegmentLength;
       PointF e1 = new PointF(from.X + d1.Width * len1, from.Y + d1.Height * len1);
       PointF e2 = new PointF(to.X + d2.Width * len2, to.Y + d2.Height * len2);
+      List<PointF> around = (myAvoidsNodes ? RouteAround(e1, e2) : null);
+      if (around != null) {
+        around.Insert(0, from);
+        around.Add(to);
+        SetPoints(around.ToArray());
+        return;
+      }
       PointF m1, m2;
       if (d1.Height != 0) {
         float y = (e1.Y + e2.Y) / 2;
@@ -177,11 +229,94 @@ namespace Northwoods.Go {
       SetPoints(new PointF[] { from, e1, m1, m2, e2, to });
     }
 
+    // The shortest orthogonal path from a to b on a grid of Cell units, with a cost for each
+    // bend, that crosses no other node; null when the nodes leave no way or there is no document.
+    private List<PointF> RouteAround(PointF a, PointF b) {
+      GoDocument doc = (Document ?? (myFromPort.Document));
+      if (doc == null) return null;
+      GoObject fromNode = myFromPort.Node, toNode = myToPort.Node;
+      var obstacles = new List<RectangleF>();
+      foreach (GoObject obj in doc) {
+        if (obj is IGoNode && obj != fromNode && obj != toNode) {
+          RectangleF r = obj.Bounds;
+          r.Inflate(4, 4);
+          obstacles.Add(r);
+        }
+      }
+      const float Cell = 8;
+      // The grid has a on one of its points.
+      float left = a.X - Cell * (float)Math.Ceiling((a.X - Math.Min(a.X, b.X) + 100) / Cell);
+      float top = a.Y - Cell * (float)Math.Ceiling((a.Y - Math.Min(a.Y, b.Y) + 100) / Cell);
+      RectangleF area = RectangleF.FromLTRB(left, top, Math.Max(a.X, b.X) + 100, Math.Max(a.Y, b.Y) + 100);
+      int cols = (int)(area.Width / Cell) + 1, rows = (int)(area.Height / Cell) + 1;
+      Func<int, int, PointF> at = (c, r) => new PointF(area.X + c * Cell, area.Y + r * Cell);
+      var blocked = new bool?[cols, rows];
+      Func<int, int, bool> free = (c, r) => !(blocked[c, r] ?? (blocked[c, r] = obstacles.Exists(o => o.Contains(at(c, r)))).Value);
+      int sc = (int)Math.Round((a.X - area.X) / Cell), sr = (int)Math.Round((a.Y - area.Y) / Cell);
+      int tc = (int)Math.Round((b.X - area.X) / Cell), tr = (int)Math.Round((b.Y - area.Y) / Cell);
+      // A* over (cell, direction), guided by the distance left; a bend costs as much as five cells.
+      int[] dc = { 1, -1, 0, 0 }, dr = { 0, 0, 1, -1 };
+      var cost = new Dictionary<long, float>();
+      var back = new Dictionary<long, long>();
+      var queue = new SortedSet<Tuple<float, long>>();
+      Func<int, int, int, long> key = (c, r, d) => ((long)c * rows + r) * 4 + d;
+      Func<int, int, float> guess = (c, r) => Math.Abs(c - tc) + Math.Abs(r - tr);
+      for (int d = 0; d < 4; d++) { cost[key(sc, sr, d)] = 0; queue.Add(Tuple.Create(guess(sc, sr), key(sc, sr, d))); }
+      long goal = -1;
+      while (queue.Count > 0) {
+        var first = queue.Min;
+        queue.Remove(first);
+        long k = first.Item2;
+        int dir = (int)(k % 4), cr = (int)(k / 4 % rows), cc = (int)(k / 4 / rows);
+        if (cc == tc && cr == tr) { goal = k; break; }
+        float here = cost[k];
+        if (first.Item1 > here + guess(cc, cr)) continue;
+        for (int d = 0; d < 4; d++) {
+          int nc = cc + dc[d], nr = cr + dr[d];
+          if (nc < 0 || nr < 0 || nc >= cols || nr >= rows || !free(nc, nr)) continue;
+          float ncost = here + 1 + (d != dir ? 5 : 0);
+          long nk = key(nc, nr, d);
+          float old;
+          if (cost.TryGetValue(nk, out old) && old <= ncost) continue;
+          cost[nk] = ncost;
+          back[nk] = k;
+          queue.Add(Tuple.Create(ncost + guess(nc, nr), nk));
+        }
+      }
+      if (goal < 0) return null;
+      var path = new List<PointF>();
+      for (long k = goal; ; k = back[k]) {
+        path.Insert(0, at((int)(k / 4 / rows), (int)(k / 4 % rows)));
+        if (!back.ContainsKey(k)) break;
+      }
+      path[0] = a;
+      // Only the corners are kept.
+      var corners = new List<PointF> { path[0] };
+      for (int i = 1; i < path.Count - 1; i++) {
+        PointF p = corners[corners.Count - 1], q = path[i + 1];
+        if (!(p.X == path[i].X && path[i].X == q.X) && !(p.Y == path[i].Y && path[i].Y == q.Y)) corners.Add(path[i]);
+      }
+      corners.Add(path[path.Count - 1]);
+      // b may lie off the grid: the last corner moves with it, keeping the segments straight.
+      PointF g = corners[corners.Count - 1];
+      corners[corners.Count - 1] = b;
+      if (corners.Count > 2) {
+        PointF c = corners[corners.Count - 2];
+        corners[corners.Count - 2] = (c.X == g.X ? new PointF(b.X, c.Y) : new PointF(c.X, b.Y));
+      } else if (a.X != b.X && a.Y != b.Y) {
+        bool vertical = (a.X == g.X);
+        float m = (vertical ? (a.Y + b.Y) / 2 : (a.X + b.X) / 2);
+        corners.InsertRange(1, vertical ? new[] { new PointF(a.X, m), new PointF(b.X, m) } : new[] { new PointF(m, a.Y), new PointF(m, b.Y) });
+      }
+      return corners;
+    }
+
     [NonSerialized]
     private GoPort myFromPort;
     [NonSerialized]
     private GoPort myToPort;
     private bool myOrthogonal;
+    private bool myAvoidsNodes;
   }
 
   // A group holding a GoLink (RealLink) and a label laid out at the link's middle.

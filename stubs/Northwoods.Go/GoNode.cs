@@ -150,7 +150,7 @@ namespace Northwoods.Go {
 
     public GoPort Port { get { return myPort; } }
 
-    public string Text {
+    public virtual string Text {
       get { return myLabel.Text; }
       set { myLabel.Text = value; }
     }

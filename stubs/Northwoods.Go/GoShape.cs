@@ -37,7 +37,10 @@ namespace Northwoods.Go {
       set { Brush = new SolidBrush(value); }
     }
 
-    protected float PenWidth { get { return (myPen != null ? myPen.Width : 0); } }
+    public float PenWidth {
+      get { return (myPen != null ? myPen.Width : 0); }
+      set { Pen = new Pen(myPen != null ? myPen.Color : Color.Black, value); }
+    }
 
     // A linear gradient from c1 at the spot's side of the shape to c2 at the opposite side.
     public void FillSimpleGradient(Color c1, Color c2, int spot) {

@@ -16,6 +16,7 @@ namespace Northwoods.Go {
   public class GoView : Control {
     public GoView() {
       SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
+      AllowDrop = true;
       myHBar.Visible = false;
       myVBar.Visible = false;
       myHBar.Scroll += (s, e) => DocPosition = new PointF(e.NewValue, DocPosition.Y);
@@ -47,6 +48,10 @@ namespace Northwoods.Go {
     }
 
     private void DocumentChanged(object sender, GoChangedEventArgs e) {
+      OnDocumentChanged(sender, e);
+    }
+
+    protected virtual void OnDocumentChanged(object sender, GoChangedEventArgs e) {
       if (e.Hint == GoLayer.RemovedObject && e.GoObject != null) mySelection.Remove(e.GoObject);
       UpdateScrollBars();
       Invalidate();
@@ -98,6 +103,7 @@ namespace Northwoods.Go {
     private PointF LimitDocPosition(PointF p) {
       if (myDocument == null) return p;
       RectangleF doc = myDocument.Bounds;
+      if (!ShowsNegativeCoordinates) doc = RectangleF.FromLTRB(Math.Max(0, doc.Left), Math.Max(0, doc.Top), Math.Max(0, doc.Right), Math.Max(0, doc.Bottom));
       SizeF ext = DocExtent.Size;
       float x = Math.Min(Math.Max(p.X, doc.Left), Math.Max(doc.Left, doc.Right - ext.Width));
       float y = Math.Min(Math.Max(p.Y, doc.Top), Math.Max(doc.Top, doc.Bottom - ext.Height));
@@ -171,6 +177,17 @@ namespace Northwoods.Go {
     public bool AllowInsert { get; set; } = true;
     public bool AllowLink { get; set; } = true;
     public bool AllowMove { get; set; } = true;
+    public bool AllowResize { get; set; } = true;
+    public bool AllowReshape { get; set; } = true;
+
+    // Whether a moved selection follows the mouse, or jumps there when the mouse is released.
+    public bool DragsRealtime { get; set; }
+
+    // The margin along the edges where a drag would scroll the view.
+    public Size AutoScrollRegion { get; set; } = new Size(16, 16);
+
+    // Whether the view may scroll to negative document coordinates.
+    public bool ShowsNegativeCoordinates { get; set; } = true;
 
     // How far the arrow keys move the selection, without and with Ctrl.
     public float ArrowMoveSmall { get; set; } = 1;
@@ -187,6 +204,7 @@ namespace Northwoods.Go {
       g.TranslateTransform(-myDocPosition.X, -myDocPosition.Y);
       PaintObjects(g);
       PaintHandles(g);
+      if (myMode == Mode.Linking) g.DrawLine(Pens.Black, myLinkStart.Center, myLinkEnd);
       g.Restore(state);
     }
 
@@ -210,7 +228,7 @@ namespace Northwoods.Go {
       float h = HandleSize;
       foreach (GoObject obj in mySelection) {
         RectangleF r = obj.Bounds;
-        if (!obj.CanResize()) {
+        if (!AllowResize || !obj.CanResize()) {
           using (Pen pen = new Pen(Color.DodgerBlue, 2 / myDocScale)) g.DrawRectangle(pen, r.X - 2, r.Y - 2, r.Width + 4, r.Height + 4);
           continue;
         }
@@ -225,7 +243,7 @@ namespace Northwoods.Go {
     // The resize handle of the primary selection at the document point p, else NoSpot.
     private int PickHandle(PointF p) {
       GoObject obj = mySelection.Primary;
-      if (obj == null || !obj.CanResize()) return GoObject.NoSpot;
+      if (obj == null || !AllowResize || !obj.CanResize()) return GoObject.NoSpot;
       float h = HandleSize;
       foreach (int spot in HandleSpots) {
         PointF s = obj.GetSpotLocation(spot);
@@ -299,21 +317,27 @@ namespace Northwoods.Go {
     }
 
     // A press on a handle of the primary selection starts a resize; anywhere else it selects the
-    // selectable object there, or clears the selection.
+    // selectable object there, or clears the selection. Dragging from a port draws a new link
+    // (AllowLink), dragging a selected object moves it (AllowMove), or, where moving is off,
+    // drags a copy of it out to another view (AllowDragOut).
     protected override void OnMouseDown(MouseEventArgs e) {
       base.OnMouseDown(e);
       Focus();
       myMouseDownPoint = e.Location;
       myMouseDown = true;
+      myMode = Mode.None;
       if (e.Button != MouseButtons.Left) return;
       PointF p = ConvertViewToDoc(e.Location);
+      myDragPoint = p;
       myResizeHandle = PickHandle(p);
       if (myResizeHandle != GoObject.NoSpot) {
+        myMode = Mode.Resizing;
         myResizing = mySelection.Primary;
         myResizeOriginal = myResizing.Bounds;
         myResizing.DoResize(this, myResizeOriginal, p, myResizeHandle, GoInputState.Start, MinimumResizeSize, MaximumResizeSize);
         return;
       }
+      myLinkStart = (AllowLink ? PickObject(p, false) as GoPort : null);
       GoObject obj = PickObject(p, true);
       if (obj != null) mySelection.Select(obj);
       else mySelection.Clear();
@@ -325,11 +349,45 @@ namespace Northwoods.Go {
     protected override void OnMouseMove(MouseEventArgs e) {
       base.OnMouseMove(e);
       PointF p = ConvertViewToDoc(e.Location);
-      if (myResizing != null) {
-        myResizing.DoResize(this, myResizeOriginal, p, myResizeHandle, GoInputState.Continue, MinimumResizeSize, MaximumResizeSize);
-        return;
+      if (myMode == Mode.None && myMouseDown && (e.Button & MouseButtons.Left) != 0 && Dragged(e.Location)) {
+        GoObject primary = mySelection.Primary;
+        if (myLinkStart != null) {
+          myMode = Mode.Linking;
+        } else if (primary != null && AllowMove && primary.Movable) {
+          myMode = Mode.Moving;
+        } else if (primary != null && AllowDragOut) {
+          myMouseDown = false;
+          DoDragDrop(new DataObject(typeof(GoObject).FullName, primary), DragDropEffects.Copy);
+          return;
+        }
+      }
+      switch (myMode) {
+        case Mode.Resizing:
+          myResizing.DoResize(this, myResizeOriginal, p, myResizeHandle, GoInputState.Continue, MinimumResizeSize, MaximumResizeSize);
+          return;
+        case Mode.Linking:
+          myLinkEnd = p;
+          Invalidate();
+          return;
+        case Mode.Moving:
+          if (DragsRealtime) {
+            MoveSelection(p.X - myDragPoint.X, p.Y - myDragPoint.Y);
+            myDragPoint = p;
+          }
+          return;
       }
       SetHoverObject(PickObject(p, false));
+    }
+
+    private bool Dragged(Point p) {
+      Size drag = SystemInformation.DragSize;
+      return Math.Abs(p.X - myMouseDownPoint.X) > drag.Width || Math.Abs(p.Y - myMouseDownPoint.Y) > drag.Height;
+    }
+
+    private void MoveSelection(float dx, float dy) {
+      foreach (GoObject obj in new List<GoObject>(mySelection)) {
+        if (obj.Movable) obj.Position = new PointF(obj.Position.X + dx, obj.Position.Y + dy);
+      }
     }
 
     protected override void OnMouseLeave(EventArgs e) {
@@ -341,16 +399,61 @@ namespace Northwoods.Go {
       base.OnMouseUp(e);
       if (!myMouseDown) return;
       myMouseDown = false;
-      if (myResizing != null) {
-        GoObject resized = myResizing;
-        myResizing = null;
-        resized.DoResize(this, myResizeOriginal, ConvertViewToDoc(e.Location), myResizeHandle, GoInputState.Finish, MinimumResizeSize, MaximumResizeSize);
-        return;
+      PointF p = ConvertViewToDoc(e.Location);
+      Mode mode = myMode;
+      myMode = Mode.None;
+      switch (mode) {
+        case Mode.Resizing:
+          GoObject resized = myResizing;
+          myResizing = null;
+          resized.DoResize(this, myResizeOriginal, p, myResizeHandle, GoInputState.Finish, MinimumResizeSize, MaximumResizeSize);
+          return;
+        case Mode.Linking:
+          GoPort to = PickObject(p, false) as GoPort;
+          if (to != null && to != myLinkStart) CreateLink(myLinkStart, to);
+          Invalidate();
+          return;
+        case Mode.Moving:
+          if (!DragsRealtime) MoveSelection(p.X - myDragPoint.X, p.Y - myDragPoint.Y);
+          return;
       }
-      Size drag = SystemInformation.DragSize;
-      if (Math.Abs(e.X - myMouseDownPoint.X) > drag.Width || Math.Abs(e.Y - myMouseDownPoint.Y) > drag.Height) return;
-      GoObject obj = PickObject(ConvertViewToDoc(e.Location), false);
+      if (Dragged(e.Location)) return;
+      GoObject obj = PickObject(p, false);
       if (obj != null) OnObjectSingleClicked(new GoObjectEventArgs(obj));
+    }
+
+    // Linking: a copy of NewLinkPrototype (a plain GoLink without one) joins the two ports.
+
+    public GoObject NewLinkPrototype { get; set; }
+
+    private void CreateLink(GoPort from, GoPort to) {
+      GoObject link = (NewLinkPrototype != null ? NewLinkPrototype.Copy() : new GoLink());
+      if (link is GoLabeledLink) { ((GoLabeledLink)link).FromPort = from; ((GoLabeledLink)link).ToPort = to; }
+      else if (link is GoLink) { ((GoLink)link).FromPort = from; ((GoLink)link).ToPort = to; }
+      else return;
+      myDocument.Add(link);
+    }
+
+    // Dropping: an object dragged out of another view is copied to where it is dropped.
+
+    protected override void OnDragOver(DragEventArgs e) {
+      base.OnDragOver(e);
+      e.Effect = (AllowInsert && e.Data.GetDataPresent(typeof(GoObject).FullName) ? DragDropEffects.Copy : DragDropEffects.None);
+    }
+
+    protected override void OnDragEnter(DragEventArgs e) {
+      base.OnDragEnter(e);
+      OnDragOver(e);
+    }
+
+    protected override void OnDragDrop(DragEventArgs e) {
+      base.OnDragDrop(e);
+      GoObject obj = e.Data.GetData(typeof(GoObject).FullName) as GoObject;
+      if (obj == null || !AllowInsert || obj.Document == myDocument) return;
+      GoObject copy = obj.Copy();
+      copy.Center = ConvertViewToDoc(PointToClient(new Point(e.X, e.Y)));
+      myDocument.Add(copy);
+      mySelection.Select(copy);
     }
 
     private void SetHoverObject(GoObject obj) {
@@ -363,6 +466,11 @@ namespace Northwoods.Go {
     public event PropertyChangedEventHandler PropertyChanged;
     public event GoObjectEventHandler ObjectSingleClicked;
     public event GoObjectEnterLeaveEventHandler ObjectEnterLeave;
+    public event GoSelectionEventHandler ObjectGotSelection;
+
+    protected internal virtual void OnObjectGotSelection(GoSelectionEventArgs e) {
+      if (ObjectGotSelection != null) ObjectGotSelection(this, e);
+    }
 
     protected virtual void OnPropertyChanged(PropertyChangedEventArgs e) {
       if (PropertyChanged != null) PropertyChanged(this, e);
@@ -392,6 +500,11 @@ namespace Northwoods.Go {
     private GoObject myResizing;
     private RectangleF myResizeOriginal;
     private int myResizeHandle;
+    private enum Mode { None, Resizing, Linking, Moving }
+    private Mode myMode;
+    private PointF myDragPoint;
+    private GoPort myLinkStart;
+    private PointF myLinkEnd;
   }
 
   // The selected objects of a view; the first is the primary one.
@@ -414,6 +527,7 @@ namespace Northwoods.Go {
       myObjects.Clear();
       if (obj != null) myObjects.Add(obj);
       myView.Invalidate();
+      if (obj != null) myView.OnObjectGotSelection(new GoSelectionEventArgs(obj));
     }
 
     public void Remove(GoObject obj) {
@@ -450,4 +564,11 @@ namespace Northwoods.Go {
   }
 
   public delegate void GoObjectEnterLeaveEventHandler(object sender, GoObjectEnterLeaveEventArgs e);
+
+  public class GoSelectionEventArgs : EventArgs {
+    public GoSelectionEventArgs(GoObject obj) { GoObject = obj; }
+    public GoObject GoObject { get; }
+  }
+
+  public delegate void GoSelectionEventHandler(object sender, GoSelectionEventArgs e);
 }

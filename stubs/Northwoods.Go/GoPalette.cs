@@ -1,0 +1,113 @@
+// Stand-ins for the core diagram library's GoPalette and GoOverview (the library itself is not
+// part of this kit). A palette is a view whose objects sit in a grid of cells, left to right and
+// wrapping at its width, and are dragged out into other views as copies. An overview shows its
+// Observed view's document scaled down, with a box for the part that the observed view shows;
+// pressing or dragging in the overview moves that box and so scrolls the observed view.
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Northwoods.Go {
+  public class GoPalette : GoView {
+    public GoPalette() {}
+
+    public float GridCellSizeWidth { get { return myCellWidth; } set { myCellWidth = value; ArrangeItems(); } }
+    public float GridCellSizeHeight { get { return myCellHeight; } set { myCellHeight = value; ArrangeItems(); } }
+    public float GridOriginX { get { return myOriginX; } set { myOriginX = value; ArrangeItems(); } }
+    public float GridOriginY { get { return myOriginY; } set { myOriginY = value; ArrangeItems(); } }
+
+    protected override void OnDocumentChanged(object sender, GoChangedEventArgs e) {
+      base.OnDocumentChanged(sender, e);
+      if (e.Hint == GoLayer.InsertedObject || e.Hint == GoLayer.RemovedObject) ArrangeItems();
+    }
+
+    protected override void OnSizeChanged(EventArgs e) {
+      base.OnSizeChanged(e);
+      ArrangeItems();
+    }
+
+    // Each object is centred in its cell.
+    private void ArrangeItems() {
+      if (Document == null || myCellWidth <= 0 || myCellHeight <= 0) return;
+      int cols = Math.Max(1, (int)((DocExtent.Width - myOriginX) / myCellWidth));
+      int i = 0;
+      foreach (GoObject obj in Document) {
+        int col = i % cols, row = i / cols;
+        obj.Center = new PointF(myOriginX + col * myCellWidth + myCellWidth / 2, myOriginY + row * myCellHeight + myCellHeight / 2);
+        i++;
+      }
+    }
+
+    private float myCellWidth = 60;
+    private float myCellHeight = 60;
+    private float myOriginX;
+    private float myOriginY;
+  }
+
+  public class GoOverview : GoView {
+    public GoOverview() {
+      DocScale = 0.125f;
+    }
+
+    public GoView Observed {
+      get { return myObserved; }
+      set {
+        if (myObserved != null) myObserved.PropertyChanged -= ObservedChanged;
+        myObserved = value;
+        if (value != null) {
+          Document = value.Document;
+          value.PropertyChanged += ObservedChanged;
+        }
+        Invalidate();
+      }
+    }
+
+    private void ObservedChanged(object sender, PropertyChangedEventArgs e) {
+      Invalidate();
+    }
+
+    // The observed view's extent, in this view's coordinates.
+    private RectangleF Box {
+      get {
+        RectangleF r = myObserved.DocExtent;
+        return new RectangleF((r.X - DocPosition.X) * DocScale, (r.Y - DocPosition.Y) * DocScale, r.Width * DocScale, r.Height * DocScale);
+      }
+    }
+
+    protected override void OnPaint(PaintEventArgs e) {
+      base.OnPaint(e);
+      if (myObserved == null) return;
+      RectangleF box = Box;
+      using (Pen pen = new Pen(Color.Magenta, 2)) e.Graphics.DrawRectangle(pen, box.X, box.Y, box.Width, box.Height);
+    }
+
+    protected override void OnMouseDown(MouseEventArgs e) {
+      if (myObserved == null || e.Button != MouseButtons.Left) { base.OnMouseDown(e); return; }
+      RectangleF box = Box;
+      // Pressing outside the box centres it there first.
+      myGrab = (box.Contains(e.Location) ? new SizeF(e.X - box.X, e.Y - box.Y) : new SizeF(box.Width / 2, box.Height / 2));
+      myDragging = true;
+      MoveBox(e.Location);
+    }
+
+    protected override void OnMouseMove(MouseEventArgs e) {
+      if (myDragging) MoveBox(e.Location);
+      else base.OnMouseMove(e);
+    }
+
+    protected override void OnMouseUp(MouseEventArgs e) {
+      if (myDragging) { MoveBox(e.Location); myDragging = false; }
+      else base.OnMouseUp(e);
+    }
+
+    private void MoveBox(Point p) {
+      PointF doc = ConvertViewToDoc(new Point(p.X - (int)myGrab.Width, p.Y - (int)myGrab.Height));
+      myObserved.DocPosition = doc;
+    }
+
+    private GoView myObserved;
+    private bool myDragging;
+    private SizeF myGrab;
+  }
+}
