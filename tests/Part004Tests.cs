@@ -48,12 +48,7 @@ public class Part004Tests {
   string[] IconLabels => Icons.Select(n => ((GoIconicNode)n).Label.Text).ToArray();
 
   void WithMessageBoxesClosed(Action action) {
-    EventHandler close = (s, e) => {
-      foreach (Form f in new ArrayList(Application.OpenForms))
-        if (f.GetType().Name == "MessageBoxForm") { messageBoxes++; f.Close(); }
-    };
-    Application.Idle += close;
-    try { action(); } finally { Application.Idle -= close; }
+    messageBoxes += Forms.WithDialogsClosed(action);
   }
 
   void Mouse(string name, PointF doc, int delta = 0) {

@@ -56,6 +56,20 @@ static class Forms {
     typeof(System.Windows.Forms.Control).GetMethod(name, Any).Invoke(view, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, p.X, p.Y, delta) });
   }
 
+  // Runs action, closing each window that it opens (message boxes, file dialogs) as soon as the
+  // window waits for the user; returns how many were closed.
+  public static int WithDialogsClosed(Action action) {
+    var before = new System.Collections.ArrayList(System.Windows.Forms.Application.OpenForms);
+    int closed = 0;
+    EventHandler close = (s, e) => {
+      foreach (System.Windows.Forms.Form f in new System.Collections.ArrayList(System.Windows.Forms.Application.OpenForms))
+        if (!before.Contains(f) && f.Visible) { closed++; f.Close(); }
+    };
+    System.Windows.Forms.Application.Idle += close;
+    try { action(); } finally { System.Windows.Forms.Application.Idle -= close; }
+    return closed;
+  }
+
   public static void Click(Northwoods.Go.GoView view, System.Drawing.PointF doc) {
     Mouse(view, "OnMouseDown", doc);
     Mouse(view, "OnMouseUp", doc);

@@ -88,7 +88,20 @@ namespace FunctionBlockDiagram {
       this.goView1.RequestFocus();
     }
 
+    /// <summary>
+    /// Writes the current file when there is one; an embedded sample or a new diagram has none,
+    /// so it goes through Save As.
+    /// </summary>
     private void saveToolStripButton_Click(object sender, EventArgs e) {
+      if (CurrentFile.Length == 0) {
+        SaveAs();
+        return;
+      }
+      try {
+        WriteXml(CurrentFile);
+      } catch (Exception ex) {
+        MessageBox.Show(this, ex.Message, "Error in saving file");
+      }
     }
 
     private void toolStripButtonSaveAs_Click(object sender, EventArgs e) {

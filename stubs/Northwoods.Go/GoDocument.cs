@@ -35,6 +35,47 @@ namespace Northwoods.Go {
       myLayers.Default.Add(obj);
     }
 
+    // Part IDs: while MaintainsPartID, each identifiable part added (and each one inside an added
+    // group) without an ID gets the next number after LastPartID.
+    public bool MaintainsPartID {
+      get { return myMaintainsPartID; }
+      set {
+        myMaintainsPartID = value;
+        if (value) foreach (GoObject obj in this) AssignPartIDs(obj);
+      }
+    }
+
+    public int LastPartID { get; set; }
+
+    internal void AssignPartIDs(GoObject obj) {
+      if (!myMaintainsPartID) return;
+      IGoIdentifiablePart part = obj as IGoIdentifiablePart;
+      if (part != null && part.PartID < 0) part.PartID = ++LastPartID;
+      GoGroup group = obj as GoGroup;
+      if (group != null) foreach (GoObject child in group) AssignPartIDs(child);
+    }
+
+    public GoUndoManager UndoManager { get; set; }
+
+    // Changes made while this is set are not edits: they are not recorded and leave IsModified.
+    public bool SkipsUndoManager { get; set; }
+
+    // Whether the document was edited since this was last cleared.
+    public bool IsModified { get; set; }
+
+    public const int StartedTransaction = 104;
+    public const int FinishedTransaction = 105;
+
+    public bool StartTransaction() {
+      RaiseChanged(StartedTransaction, 0, null, 0, null, GoObject.NullRect, 0, null, GoObject.NullRect);
+      return true;
+    }
+
+    public bool FinishTransaction(string name) {
+      RaiseChanged(FinishedTransaction, 0, null, 0, name, GoObject.NullRect, 0, name, GoObject.NullRect);
+      return true;
+    }
+
     public virtual void Remove(GoObject obj) {
       if (obj != null && obj.Layer != null && obj.Layer.Document == this) obj.Layer.Remove(obj);
     }
@@ -77,11 +118,25 @@ namespace Northwoods.Go {
     }
 
     protected virtual void OnChanged(GoChangedEventArgs e) {
+      if (!SkipsUndoManager && (e.Hint == GoLayer.ChangedObject || e.Hint == GoLayer.InsertedObject || e.Hint == GoLayer.RemovedObject))
+        IsModified = true;
       if (Changed != null) Changed(this, e);
     }
 
     private GoLayerCollection myLayers;
     private RectangleF myBounds;
+    private bool myMaintainsPartID;
+  }
+
+  // A part with a number that identifies it within its document.
+  public interface IGoIdentifiablePart {
+    int PartID { get; set; }
+  }
+
+  // Holds a document's edit history.
+  [Serializable]
+  public class GoUndoManager {
+    public GoUndoManager() {}
   }
 
   // A list of top-level objects, painted in order; the layers of a document are painted in order.
@@ -107,8 +162,11 @@ namespace Northwoods.Go {
       if (obj == null || obj.Layer == this && obj.Parent == null) return;
       if (obj.Parent != null) obj.Parent.Remove(obj);
       else if (obj.Layer != null) obj.Layer.Remove(obj);
+      GoLayer old = obj.Layer;
       myObjects.Add(obj);
       obj.SetLayer(this);
+      myDocument.AssignPartIDs(obj);
+      obj.LayerChanged(old, this, obj);
       myDocument.RaiseChanged(InsertedObject, 0, obj, 0, null, GoObject.NullRect, 0, null, obj.Bounds);
       myDocument.UpdateBounds(obj);
     }
@@ -116,6 +174,7 @@ namespace Northwoods.Go {
     public virtual void Remove(GoObject obj) {
       if (obj == null || obj.Parent != null || !myObjects.Remove(obj)) return;
       obj.SetLayer(null);
+      obj.LayerChanged(this, null, obj);
       myDocument.RaiseChanged(RemovedObject, 0, obj, 0, null, obj.Bounds, 0, null, GoObject.NullRect);
     }
 

@@ -37,6 +37,7 @@ namespace Northwoods.Go {
       int i = (dest != null ? myObjects.IndexOf(dest) : -1);
       if (i < 0) myObjects.Add(obj);
       else myObjects.Insert(i, obj);
+      if (Document != null) Document.AssignPartIDs(obj);
       Changed(InsertedObject, 0, null, NullRect, 0, obj, obj.Bounds);
       Relayout(obj);
     }

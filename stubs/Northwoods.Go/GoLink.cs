@@ -75,9 +75,20 @@ namespace Northwoods.Go {
 
     private const int ChangedToArrow = 1220;
 
+    // A highlighted stroke is drawn over a wide pale band.
+    public bool Highlight {
+      get { return myHighlight; }
+      set { myHighlight = value; Changed(ChangedHighlight, 0, !value, NullRect, 0, value, NullRect); }
+    }
+
+    private const int ChangedHighlight = 1236 + 1;
+
     public override void Paint(Graphics g, GoView view) {
       if (myPoints.Count < 2 || Pen == null) return;
       PointF[] pts = myPoints.ToArray();
+      if (myHighlight) {
+        using (Pen band = new Pen(Color.FromArgb(128, Color.Gold), PenWidth + 6)) g.DrawLines(band, pts);
+      }
       if (myToArrow) {
         PointF end = pts[pts.Length - 1], prev = pts[pts.Length - 2];
         float dx = end.X - prev.X, dy = end.Y - prev.Y, len = (float)Math.Sqrt(dx * dx + dy * dy);
@@ -96,24 +107,84 @@ namespace Northwoods.Go {
       DrawLines(g, pts);
     }
 
-    // RoundedLine turns each corner with a curve of up to 10 units.
+    // RoundedLine turns each corner with a curve of up to 10 units; the jump styles also hop over
+    // (or leave a gap in) each crossing with another stroke of the document.
     private void DrawLines(Graphics g, PointF[] pts) {
-      if (myStyle != GoStrokeStyle.RoundedLine || pts.Length < 3) {
+      if (myStyle == GoStrokeStyle.Line || pts.Length < 2) {
         g.DrawLines(Pen, pts);
         return;
       }
+      bool jumps = (myStyle == GoStrokeStyle.RoundedLineWithJumpOvers || myStyle == GoStrokeStyle.RoundedLineWithJumpGaps);
+      List<PointF[]> others = (jumps ? OtherStrokes() : null);
       using (var path = new System.Drawing.Drawing2D.GraphicsPath()) {
         PointF from = pts[0];
-        for (int i = 1; i < pts.Length - 1; i++) {
+        for (int i = 1; i < pts.Length; i++) {
           PointF c = pts[i];
-          PointF a = Toward(c, pts[i - 1]), b = Toward(c, pts[i + 1]);
-          path.AddLine(from, a);
+          bool last = (i == pts.Length - 1);
+          PointF a = (last ? c : Toward(c, pts[i - 1]));
+          AddSegment(path, from, a, others);
+          if (last) break;
+          PointF b = Toward(c, pts[i + 1]);
           path.AddBezier(a, c, c, b);
           from = b;
         }
-        path.AddLine(from, pts[pts.Length - 1]);
         g.DrawPath(Pen, path);
       }
+    }
+
+    private const float JumpRadius = 5;
+
+    // A straight piece from a to b, hopping each crossing with the other strokes' segments.
+    private void AddSegment(System.Drawing.Drawing2D.GraphicsPath path, PointF a, PointF b, List<PointF[]> others) {
+      float dx = b.X - a.X, dy = b.Y - a.Y, len = (float)Math.Sqrt(dx * dx + dy * dy);
+      var crossings = new List<float>();
+      if (others != null && len > 0) {
+        foreach (PointF[] o in others) {
+          for (int j = 0; j < o.Length - 1; j++) {
+            float t = Crossing(a, b, o[j], o[j + 1]);
+            if (t * len > JumpRadius && (1 - t) * len > JumpRadius) crossings.Add(t);
+          }
+        }
+      }
+      crossings.Sort();
+      PointF from = a;
+      foreach (float t in crossings) {
+        PointF c = new PointF(a.X + dx * t, a.Y + dy * t);
+        PointF p1 = new PointF(c.X - dx / len * JumpRadius, c.Y - dy / len * JumpRadius);
+        PointF p2 = new PointF(c.X + dx / len * JumpRadius, c.Y + dy / len * JumpRadius);
+        path.AddLine(from, p1);
+        if (myStyle == GoStrokeStyle.RoundedLineWithJumpOvers) {
+          // The hop bulges to the left of the direction of travel.
+          PointF n = new PointF(dy / len * JumpRadius * 1.5f, -dx / len * JumpRadius * 1.5f);
+          path.AddBezier(p1, new PointF(p1.X + n.X, p1.Y + n.Y), new PointF(p2.X + n.X, p2.Y + n.Y), p2);
+        } else {
+          path.StartFigure();
+        }
+        from = p2;
+      }
+      path.AddLine(from, b);
+    }
+
+    // Where a..b crosses c..d, as a fraction of a..b, or -1.
+    private static float Crossing(PointF a, PointF b, PointF c, PointF d) {
+      float rx = b.X - a.X, ry = b.Y - a.Y, sx = d.X - c.X, sy = d.Y - c.Y;
+      float den = rx * sy - ry * sx;
+      if (Math.Abs(den) < 1e-6f) return -1;
+      float t = ((c.X - a.X) * sy - (c.Y - a.Y) * sx) / den;
+      float u = ((c.X - a.X) * ry - (c.Y - a.Y) * rx) / den;
+      return (t > 0 && t < 1 && u > 0 && u < 1 ? t : -1);
+    }
+
+    // The points of the document's other strokes (links inside labeled links included).
+    private List<PointF[]> OtherStrokes() {
+      var list = new List<PointF[]>();
+      GoDocument doc = Document;
+      if (doc == null) return list;
+      foreach (GoObject obj in doc) {
+        GoStroke s = (obj as GoStroke) ?? (obj is GoLabeledLink ? ((GoLabeledLink)obj).RealLink : null);
+        if (s != null && s != this) list.Add(s.myPoints.ToArray());
+      }
+      return list;
     }
 
     private static PointF Toward(PointF corner, PointF p) {
@@ -138,23 +209,28 @@ namespace Northwoods.Go {
     private List<PointF> myPoints = new List<PointF>();
     private bool myToArrow;
     private GoStrokeStyle myStyle = GoStrokeStyle.Line;
+    private bool myHighlight;
     [NonSerialized]
     private bool myFollowingPoints;
   }
 
   public enum GoStrokeStyle {
     Line,
-    RoundedLine
+    RoundedLine,
+    RoundedLineWithJumpOvers,
+    RoundedLineWithJumpGaps
   }
 
   // A stroke from one port to another. An orthogonal route leaves and enters the ports in the
   // direction of their spots, with an end segment at each, and meets in the middle.
   [Serializable]
-  public class GoLink : GoStroke {
+  public class GoLink : GoStroke, IGoIdentifiablePart {
     public GoLink() {
       Selectable = true;
       Resizable = false;
     }
+
+    public int PartID { get; set; } = -1;
 
     public GoPort FromPort {
       get { return myFromPort; }
@@ -321,7 +397,7 @@ namespace Northwoods.Go {
 
   // A group holding a GoLink (RealLink) and a label laid out at the link's middle.
   [Serializable]
-  public class GoLabeledLink : GoGroup {
+  public class GoLabeledLink : GoGroup, IGoIdentifiablePart {
     public GoLabeledLink() {
       myRealLink = new GoLink();
       myRealLink.Selectable = false;
@@ -330,8 +406,11 @@ namespace Northwoods.Go {
 
     public GoLink RealLink { get { return myRealLink; } }
 
-    public GoPort FromPort { get { return myRealLink.FromPort; } set { myRealLink.FromPort = value; } }
-    public GoPort ToPort { get { return myRealLink.ToPort; } set { myRealLink.ToPort = value; } }
+    public int PartID { get; set; } = -1;
+
+    public virtual GoPort FromPort { get { return myRealLink.FromPort; } set { myRealLink.FromPort = value; } }
+    public virtual GoPort ToPort { get { return myRealLink.ToPort; } set { myRealLink.ToPort = value; } }
+    public GoStrokeStyle Style { get { return myRealLink.Style; } set { myRealLink.Style = value; } }
     public bool Orthogonal { get { return myRealLink.Orthogonal; } set { myRealLink.Orthogonal = value; } }
     public bool ToArrow { get { return myRealLink.ToArrow; } set { myRealLink.ToArrow = value; } }
     public Color PenColor { get { return myRealLink.PenColor; } set { myRealLink.PenColor = value; } }

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Resources;
+using System.Windows.Forms;
 
 namespace Northwoods.Go {
   public interface IGoNode {
@@ -16,8 +17,10 @@ namespace Northwoods.Go {
   }
 
   [Serializable]
-  public class GoNode : GoGroup, IGoNode {
+  public class GoNode : GoGroup, IGoNode, IGoIdentifiablePart {
     public GoNode() {}
+
+    public int PartID { get; set; } = -1;
 
     public int UserFlags { get; set; }
 
@@ -332,11 +335,29 @@ namespace Northwoods.Go {
 
     public GoShape Background { get { return myBackground; } }
 
+    public GoShape Shape { get { return myBackground; } }
+
+    public bool Editable {
+      get { return myLabel.Editable; }
+      set { myLabel.Editable = value; }
+    }
+
+    // Whether the note casts a shadow.
+    public bool Shadowed { get; set; } = true;
+
     public GoText Label { get { return myLabel; } }
 
     public string Text {
       get { return myLabel.Text; }
       set { myLabel.Text = value; }
+    }
+
+    public override void Paint(Graphics g, GoView view) {
+      if (Shadowed && !(this is GoBalloon)) {
+        RectangleF r = myBackground.Bounds;
+        using (Brush shadow = new SolidBrush(Color.FromArgb(60, Color.Black))) g.FillRectangle(shadow, r.X + 4, r.Y + 4, r.Width, r.Height);
+      }
+      base.Paint(g, view);
     }
 
     public override void LayoutChildren(GoObject childchanged) {
@@ -412,5 +433,243 @@ namespace Northwoods.Go {
 
     [NonSerialized]
     private GoObject myAnchor;
+  }
+}
+
+namespace Northwoods.Go {
+  // A node with an Icon in the middle, a label above and below, input ports along its left side
+  // and output ports along its right side (top and bottom when Orientation is Vertical), each
+  // port with a label of its Name beside it, outside the icon or, when asked, inside it.
+  [Serializable]
+  public class GoGeneralNode : GoNode {
+    public GoGeneralNode() {}
+
+    public virtual void Initialize(ResourceManager res, string iconname, string toptext, string bottomtext, int numinports, int numoutports) {
+      Icon = CreateIcon(res, iconname);
+      myTopLabel = CreateLabel(toptext);
+      myBottomLabel = CreateLabel(bottomtext);
+      for (int i = 0; i < numinports; i++) Add(MakePort(true));
+      for (int i = 0; i < numoutports; i++) Add(MakePort(false));
+      Relayout(null);
+    }
+
+    protected virtual GoObject CreateIcon(ResourceManager res, string iconname) {
+      GoImage img = new GoImage();
+      img.Selectable = false;
+      if (res != null && iconname != null) img.Image = res.GetObject(iconname) as Image;
+      if (img.Image == null) img.Size = new SizeF(30, 30);
+      return img;
+    }
+
+    // No label for an empty text.
+    private GoText CreateLabel(string text) {
+      if (string.IsNullOrEmpty(text)) return null;
+      GoText label = new GoText();
+      label.Selectable = false;
+      label.Alignment = MiddleTop;
+      label.Text = text;
+      Add(label);
+      return label;
+    }
+
+    public virtual GoGeneralNodePort MakePort(bool input) {
+      GoGeneralNodePort port = CreatePort();
+      port.LeftSide = input;
+      return port;
+    }
+
+    protected virtual GoGeneralNodePort CreatePort() {
+      return new GoGeneralNodePort();
+    }
+
+    // A new icon takes the old one's place, centred where it was.
+    public GoObject Icon {
+      get { return myIcon; }
+      set {
+        if (value == null || value == myIcon) return;
+        GoObject old = myIcon;
+        myIcon = value;
+        if (old != null) {
+          value.Center = old.Center;
+          InsertBefore(old, value);
+          Remove(old);
+        } else {
+          InsertBefore(Count > 0 ? this[0] : null, value);
+        }
+      }
+    }
+
+    public GoText TopLabel { get { return myTopLabel; } }
+    public GoText BottomLabel { get { return myBottomLabel; } }
+
+    public string TopText {
+      get { return (myTopLabel != null ? myTopLabel.Text : ""); }
+      set { if (myTopLabel == null) myTopLabel = CreateLabel(value); else myTopLabel.Text = value; }
+    }
+
+    public string BottomText {
+      get { return (myBottomLabel != null ? myBottomLabel.Text : ""); }
+      set { if (myBottomLabel == null) myBottomLabel = CreateLabel(value); else myBottomLabel.Text = value; }
+    }
+
+    public int LeftPortsCount { get { return myLeftPorts.Count; } }
+    public int RightPortsCount { get { return myRightPorts.Count; } }
+    public GoGeneralNodePort GetLeftPort(int i) { return myLeftPorts[i]; }
+    public GoGeneralNodePort GetRightPort(int i) { return myRightPorts[i]; }
+
+    public Orientation Orientation {
+      get { return myOrientation; }
+      set { myOrientation = value; Relayout(null); }
+    }
+
+    public bool LeftPortLabelsInside {
+      get { return myLeftInside; }
+      set { myLeftInside = value; Relayout(null); }
+    }
+
+    public bool RightPortLabelsInside {
+      get { return myRightInside; }
+      set { myRightInside = value; Relayout(null); }
+    }
+
+    // A port joins the ports of its side, with its label.
+    public override void Add(GoObject obj) {
+      GoGeneralNodePort port = obj as GoGeneralNodePort;
+      if (port != null) {
+        Sort(port);
+        if (port.Label != null && port.Label.Parent != this) base.Add(port.Label);
+      }
+      base.Add(obj);
+    }
+
+    public override void Remove(GoObject obj) {
+      GoGeneralNodePort port = obj as GoGeneralNodePort;
+      if (port != null) {
+        myLeftPorts.Remove(port);
+        myRightPorts.Remove(port);
+        if (port.Label != null && port.Label.Parent == this) base.Remove(port.Label);
+      }
+      base.Remove(obj);
+    }
+
+    internal void Sort(GoGeneralNodePort port) {
+      myLeftPorts.Remove(port);
+      myRightPorts.Remove(port);
+      (port.LeftSide ? myLeftPorts : myRightPorts).Add(port);
+      Relayout(null);
+    }
+
+    // The side of the icon where the left (input) or right (output) ports go.
+    protected virtual int GetSideSpot(bool left) {
+      if (myOrientation == Orientation.Horizontal) return (left ? MiddleLeft : MiddleRight);
+      return (left ? MiddleTop : MiddleBottom);
+    }
+
+    public override void LayoutChildren(GoObject childchanged) {
+      if (myIcon == null) return;
+      RectangleF r = myIcon.Bounds;
+      LayoutPorts(myLeftPorts, GetSideSpot(true), myLeftInside);
+      LayoutPorts(myRightPorts, GetSideSpot(false), myRightInside);
+      if (myTopLabel != null) myTopLabel.SetSpotLocation(MiddleBottom, myIcon, MiddleTop, 0, -2);
+      if (myBottomLabel != null) myBottomLabel.SetSpotLocation(MiddleTop, myIcon, MiddleBottom, 0, 2);
+    }
+
+    private void LayoutPorts(List<GoGeneralNodePort> ports, int side, bool inside) {
+      RectangleF r = myIcon.Bounds;
+      // The outward direction of the side.
+      float dx = (side == MiddleLeft ? -1 : side == MiddleRight ? 1 : 0), dy = (side == MiddleTop ? -1 : side == MiddleBottom ? 1 : 0);
+      const float gap = 2;
+      for (int i = 0; i < ports.Count; i++) {
+        GoGeneralNodePort port = ports[i];
+        float t = (i + 1f) / (ports.Count + 1f);
+        PointF at = (dx != 0 ? new PointF(dx < 0 ? r.Left : r.Right, r.Top + r.Height * t) : new PointF(r.Left + r.Width * t, dy < 0 ? r.Top : r.Bottom));
+        port.SetSpotLocation(OppositeOf(side), at);
+        port.FromSpot = side;
+        port.ToSpot = side;
+        GoText label = port.Label;
+        if (label == null) continue;
+        // Outside, the label sits beyond the port; inside, just within the icon's edge.
+        if (inside) label.SetSpotLocation(side, new PointF(at.X - dx * gap, at.Y - dy * gap));
+        else {
+          PointF outer = port.GetSpotLocation(side);
+          label.SetSpotLocation(OppositeOf(side), new PointF(outer.X + dx * gap, outer.Y + dy * gap));
+        }
+      }
+    }
+
+    private static int OppositeOf(int spot) {
+      switch (spot) {
+        case MiddleLeft: return MiddleRight;
+        case MiddleRight: return MiddleLeft;
+        case MiddleTop: return MiddleBottom;
+        default: return MiddleTop;
+      }
+    }
+
+    protected override void CopyChildren(GoGroup newgroup, GoCopyDictionary env) {
+      base.CopyChildren(newgroup, env);
+      GoGeneralNode copy = (GoGeneralNode)newgroup;
+      copy.myIcon = (myIcon != null ? (GoObject)env[myIcon] : null);
+      copy.myTopLabel = (myTopLabel != null ? (GoText)env[myTopLabel] : null);
+      copy.myBottomLabel = (myBottomLabel != null ? (GoText)env[myBottomLabel] : null);
+      copy.myLeftPorts = myLeftPorts.ConvertAll(p => (GoGeneralNodePort)env[p]);
+      copy.myRightPorts = myRightPorts.ConvertAll(p => (GoGeneralNodePort)env[p]);
+    }
+
+    private GoObject myIcon;
+    private GoText myTopLabel;
+    private GoText myBottomLabel;
+    private List<GoGeneralNodePort> myLeftPorts = new List<GoGeneralNodePort>();
+    private List<GoGeneralNodePort> myRightPorts = new List<GoGeneralNodePort>();
+    private Orientation myOrientation = Orientation.Horizontal;
+    private bool myLeftInside;
+    private bool myRightInside;
+  }
+
+  // A port of a GoGeneralNode: an input on the left side or an output on the right, with a label
+  // of its Name.
+  [Serializable]
+  public class GoGeneralNodePort : GoPort {
+    public GoGeneralNodePort() {
+      Size = new SizeF(8, 8);
+      Brush = Brushes.Black;
+      myLabel = new GoText();
+      myLabel.Selectable = false;
+      myLabel.FontSize = 7;
+    }
+
+    public bool LeftSide {
+      get { return myLeftSide; }
+      set {
+        myLeftSide = value;
+        IsValidFrom = !value;
+        IsValidTo = value;
+        GoGeneralNode node = Parent as GoGeneralNode;
+        if (node != null) node.Sort(this);
+      }
+    }
+
+    public string Name {
+      get { return myLabel.Text; }
+      set { myLabel.Text = value; }
+    }
+
+    public GoText Label { get { return myLabel; } }
+
+    // A small square.
+    public override void Paint(Graphics g, GoView view) {
+      RectangleF r = Bounds;
+      if (Brush != null) g.FillRectangle(Brush, r);
+      if (Pen != null) g.DrawRectangle(Pen, r.X, r.Y, r.Width, r.Height);
+    }
+
+    public override GoObject CopyObject(GoCopyDictionary env) {
+      GoGeneralNodePort copy = (GoGeneralNodePort)base.CopyObject(env);
+      copy.myLabel = (GoText)env.CopyComplete(myLabel);
+      return copy;
+    }
+
+    private bool myLeftSide;
+    private GoText myLabel;
   }
 }

@@ -96,6 +96,10 @@ namespace Northwoods.Go {
       Position = new PointF(pos.X + p.X - now.X, pos.Y + p.Y - now.Y);
     }
 
+    public void SetSpotLocation(int spot, GoObject obj, int otherSpot) {
+      SetSpotLocation(spot, obj, otherSpot, 0, 0);
+    }
+
     // Puts this object's spot at the other object's spot, offset by dx and dy.
     public void SetSpotLocation(int spot, GoObject obj, int otherSpot, float dx, float dy) {
       PointF p = obj.GetSpotLocation(otherSpot);
@@ -155,6 +159,7 @@ namespace Northwoods.Go {
         if (myVisible == value) return;
         myVisible = value;
         Changed(ChangedVisible, 0, !value, NullRect, 0, value, NullRect);
+        if (Parent != null) Parent.OnChildBoundsChanged(this, Bounds);
       }
     }
 
@@ -200,6 +205,8 @@ namespace Northwoods.Go {
       copy.myParent = null;
       copy.myLayer = null;
       copy.myObservers = null;
+      // A copy is a new part: its document numbers it anew.
+      if (copy is IGoIdentifiablePart) ((IGoIdentifiablePart)copy).PartID = -1;
       env[this] = copy;
       return copy;
     }
@@ -214,6 +221,18 @@ namespace Northwoods.Go {
     public void RemoveObserver(GoObject obj) {
       if (myObservers != null) myObservers.Remove(obj);
     }
+
+    // The object (mainObj, the top-level object that holds it) moved from one layer to another.
+    protected virtual void OnLayerChanged(GoLayer oldlayer, GoLayer newlayer, GoObject mainObj) {}
+
+    internal void LayerChanged(GoLayer oldlayer, GoLayer newlayer, GoObject mainObj) {
+      OnLayerChanged(oldlayer, newlayer, mainObj);
+      GoGroup group = this as GoGroup;
+      if (group != null) foreach (GoObject child in group) child.LayerChanged(oldlayer, newlayer, mainObj);
+    }
+
+    // The mouse moved from one object to another over view; called for both and their parents.
+    public virtual void OnEnterLeave(GoObject from, GoObject to, GoView view) {}
 
     protected virtual void OnObservedChanged(GoObject observed, int subhint, int oldI, object oldVal, RectangleF oldRect, int newI, object newVal, RectangleF newRect) {}
 

@@ -12,10 +12,10 @@ namespace Northwoods.Go {
   public class GoPalette : GoView {
     public GoPalette() {}
 
-    public float GridCellSizeWidth { get { return myCellWidth; } set { myCellWidth = value; ArrangeItems(); } }
-    public float GridCellSizeHeight { get { return myCellHeight; } set { myCellHeight = value; ArrangeItems(); } }
-    public float GridOriginX { get { return myOriginX; } set { myOriginX = value; ArrangeItems(); } }
-    public float GridOriginY { get { return myOriginY; } set { myOriginY = value; ArrangeItems(); } }
+    protected override void OnGridChanged() {
+      base.OnGridChanged();
+      ArrangeItems();
+    }
 
     protected override void OnDocumentChanged(object sender, GoChangedEventArgs e) {
       base.OnDocumentChanged(sender, e);
@@ -29,20 +29,16 @@ namespace Northwoods.Go {
 
     // Each object is centred in its cell.
     private void ArrangeItems() {
-      if (Document == null || myCellWidth <= 0 || myCellHeight <= 0) return;
-      int cols = Math.Max(1, (int)((DocExtent.Width - myOriginX) / myCellWidth));
+      float w = GridCellSizeWidth, h = GridCellSizeHeight;
+      if (Document == null || w <= 0 || h <= 0) return;
+      int cols = Math.Max(1, (int)((DocExtent.Width - GridOriginX) / w));
       int i = 0;
       foreach (GoObject obj in Document) {
         int col = i % cols, row = i / cols;
-        obj.Center = new PointF(myOriginX + col * myCellWidth + myCellWidth / 2, myOriginY + row * myCellHeight + myCellHeight / 2);
+        obj.Center = new PointF(GridOriginX + col * w + w / 2, GridOriginY + row * h + h / 2);
         i++;
       }
     }
-
-    private float myCellWidth = 60;
-    private float myCellHeight = 60;
-    private float myOriginX;
-    private float myOriginY;
   }
 
   public class GoOverview : GoView {

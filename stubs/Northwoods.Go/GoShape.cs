@@ -1,14 +1,36 @@
 // Stand-in for the core diagram library's shapes (the library itself is not part of this kit):
-// GoShape with its pen and brush, and the rectangle, ellipse and port that the kit uses.
+// GoShape with its pen and brush (plain, gradient or hatched, made from its brush properties),
+// and the rectangle, ellipse and port that the kit uses.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 
 namespace Northwoods.Go {
+  // How a shape's brush is made from its BrushColor, BrushForeColor, BrushMidColor and
+  // BrushMidFraction over its bounds. A gradient goes from BrushColor at the style's start (top,
+  // left, the corner named, or the centre) to BrushForeColor at the other end; the hatches draw
+  // BrushForeColor on BrushColor. Hatch styles are HatchBase plus the value of their HatchStyle.
+  public enum GoBrushStyle {
+    None = 0,
+    Solid = 1,
+    GradientVertical = 2,
+    GradientHorizontal = 3,
+    GradientForwardDiagonal = 4,
+    GradientBackwardDiagonal = 5,
+    GradientTopLeftCorner = 6,
+    GradientBottomRightCorner = 7,
+    GradientCenter = 8,
+    HatchHorizontal = GoShape.HatchBase + (int)HatchStyle.Horizontal,
+    HatchBackwardDiagonal = GoShape.HatchBase + (int)HatchStyle.BackwardDiagonal
+  }
+
   [Serializable]
   public class GoShape : GoObject {
     public const int ChangedPen = 1101;
     public const int ChangedBrush = 1102;
+
+    internal const int HatchBase = 256;
 
     public GoShape() {}
 
@@ -17,62 +39,236 @@ namespace Northwoods.Go {
       set { Pen old = myPen; myPen = value; Changed(ChangedPen, 0, old, NullRect, 0, value, NullRect); }
     }
 
+    // Setting a brush directly: a SolidBrush makes the style Solid, null makes it None, and a
+    // hatch of a known style that hatch style; any other brush is kept as it is (it does not
+    // follow the bounds) until a brush property changes.
     public virtual Brush Brush {
       get { return myBrush; }
       set {
-        Brush old = myBrush;
-        myBrush = value;
-        if (!(value is System.Drawing.Drawing2D.LinearGradientBrush)) myGradient = null;
-        Changed(ChangedBrush, 0, old, NullRect, 0, value, NullRect);
+        if (value == null) {
+          myBrushStyle = GoBrushStyle.None;
+        } else if (value is SolidBrush) {
+          myBrushStyle = GoBrushStyle.Solid;
+          myBrushColor = ((SolidBrush)value).Color;
+        } else if (value is HatchBrush && Enum.IsDefined(typeof(GoBrushStyle), HatchBase + (int)((HatchBrush)value).HatchStyle)) {
+          HatchBrush h = (HatchBrush)value;
+          myBrushStyle = (GoBrushStyle)(HatchBase + (int)h.HatchStyle);
+          myBrushColor = h.BackgroundColor;
+          myBrushForeColor = h.ForegroundColor;
+        } else {
+          myCustomBrush = true;
+          SetBrush(value);
+          return;
+        }
+        myCustomBrush = false;
+        SetBrush(value);
       }
     }
 
-    public Color PenColor {
-      get { return (myPen != null ? myPen.Color : Color.Empty); }
-      set { Pen = new Pen(value, (myPen != null ? myPen.Width : 1)); }
+    private void SetBrush(Brush value) {
+      Brush old = myBrush;
+      myBrush = value;
+      Changed(ChangedBrush, 0, old, NullRect, 0, value, NullRect);
     }
 
+    public GoBrushStyle BrushStyle {
+      get { return myBrushStyle; }
+      set { myBrushStyle = value; RebuildBrush(); }
+    }
+
+    // Changing the colour keeps a gradient or hatch style; a shape without a brush gets a solid one.
     public Color BrushColor {
-      get { SolidBrush b = myBrush as SolidBrush; return (b != null ? b.Color : Color.Empty); }
-      set { Brush = new SolidBrush(value); }
+      get { return myBrushColor; }
+      set {
+        myBrushColor = value;
+        if (myBrushStyle == GoBrushStyle.None) myBrushStyle = GoBrushStyle.Solid;
+        RebuildBrush();
+      }
+    }
+
+    public Color BrushForeColor {
+      get { return myBrushForeColor; }
+      set { myBrushForeColor = value; RebuildBrush(); }
+    }
+
+    public Color BrushMidColor {
+      get { return myBrushMidColor; }
+      set { myBrushMidColor = value; RebuildBrush(); }
+    }
+
+    // Where BrushMidColor lies between the start (0) and the end (1) of a gradient; 0 means
+    // the gradient has no middle colour.
+    public float BrushMidFraction {
+      get { return myBrushMidFraction; }
+      set { myBrushMidFraction = value; RebuildBrush(); }
+    }
+
+    // Setting one keeps the other (and the rest of the pen).
+    public Color PenColor {
+      get { return (myPen != null ? myPen.Color : Color.Empty); }
+      set {
+        Pen pen = (myPen != null ? (Pen)myPen.Clone() : new Pen(value));
+        pen.Color = value;
+        Pen = pen;
+      }
     }
 
     public float PenWidth {
       get { return (myPen != null ? myPen.Width : 0); }
-      set { Pen = new Pen(myPen != null ? myPen.Color : Color.Black, value); }
+      set {
+        Pen pen = (myPen != null ? (Pen)myPen.Clone() : new Pen(Color.Black));
+        pen.Width = value;
+        Pen = pen;
+      }
     }
 
-    // A linear gradient from c1 at the spot's side of the shape to c2 at the opposite side.
+    // Whether resizing the shape's node rescales the shape.
+    public bool AutoRescales {
+      get { return myAutoRescales; }
+      set { myAutoRescales = value; }
+    }
+
+    // Gradients by spot: the spot's side gets the first colour, the opposite side the last.
+
+    // A linear gradient from c1 at the spot's side of the shape to c2 at the opposite side (from
+    // c1 at the centre to c2 at the edge for Middle).
     public void FillSimpleGradient(Color c1, Color c2, int spot) {
-      RectangleF r = Bounds;
-      if (r.Width <= 0 || r.Height <= 0) r = new RectangleF(r.Location, new SizeF(Math.Max(1, r.Width), Math.Max(1, r.Height)));
-      PointF a = new PointF(r.X + r.Width / 2, r.Y + r.Height / 2);
-      float dx = 0, dy = 0;
-      if ((spot & (TopLeft | BottomLeft | MiddleLeft)) != 0) dx = -1;
-      else if ((spot & (TopRight | BottomRight | MiddleRight)) != 0) dx = 1;
-      if ((spot & (TopLeft | TopRight | MiddleTop)) != 0) dy = -1;
-      else if ((spot & (BottomLeft | BottomRight | MiddleBottom)) != 0) dy = 1;
-      if (dx == 0 && dy == 0) { Brush = new SolidBrush(c2); return; }
-      PointF p1 = new PointF(a.X + dx * r.Width / 2, a.Y + dy * r.Height / 2);
-      PointF p2 = new PointF(a.X - dx * r.Width / 2, a.Y - dy * r.Height / 2);
-      myGradient = new Color[] { c1, c2 };
-      myGradientSpot = spot;
-      Brush = new System.Drawing.Drawing2D.LinearGradientBrush(p1, p2, c1, c2);
+      FillSpot(spot, c1, Color.Empty, 0, c2);
     }
 
-    // A gradient follows the shape when it moves or resizes.
+    // From a light tint of c at the spot's side to c at the opposite side.
+    public void FillSimpleGradient(Color c, int spot) {
+      FillSpot(spot, Tint(c, 0.75f), Color.Empty, 0, c);
+    }
+
+    // From c1 at the spot's side to c2 halfway across, and c2 beyond.
+    public void FillHalfGradient(Color c1, Color c2, int spot) {
+      FillSpot(spot, c1, c2, 0.5f, c2);
+    }
+
+    // From c1 at the spot's side through c2 halfway across to c3 at the opposite side.
+    public void FillMiddleGradient(Color c1, Color c2, Color c3, int spot) {
+      FillSpot(spot, c1, c2, 0.5f, c3);
+    }
+
+    // From a nearly white centre to c at the edge.
+    public void FillShapeFringe(Color c) {
+      FillSpot(Middle, Tint(c, 0.9f), Color.Empty, 0, c);
+    }
+
+    private static Color Tint(Color c, float whiteness) {
+      return Color.FromArgb(c.A, c.R + (int)((255 - c.R) * whiteness), c.G + (int)((255 - c.G) * whiteness), c.B + (int)((255 - c.B) * whiteness));
+    }
+
+    // The style for a spot, and whether the spot lies at the style's end rather than its start.
+    private void FillSpot(int spot, Color first, Color mid, float fraction, Color last) {
+      GoBrushStyle style;
+      bool swap = false;
+      switch (spot) {
+        case Middle: style = GoBrushStyle.GradientCenter; break;
+        case MiddleTop: style = GoBrushStyle.GradientVertical; break;
+        case MiddleBottom: style = GoBrushStyle.GradientVertical; swap = true; break;
+        case MiddleLeft: style = GoBrushStyle.GradientHorizontal; break;
+        case MiddleRight: style = GoBrushStyle.GradientHorizontal; swap = true; break;
+        case TopLeft: style = GoBrushStyle.GradientForwardDiagonal; break;
+        case BottomRight: style = GoBrushStyle.GradientForwardDiagonal; swap = true; break;
+        case TopRight: style = GoBrushStyle.GradientBackwardDiagonal; break;
+        case BottomLeft: style = GoBrushStyle.GradientBackwardDiagonal; swap = true; break;
+        default: style = GoBrushStyle.Solid; first = last; break;
+      }
+      myBrushStyle = style;
+      myBrushColor = (swap ? last : first);
+      myBrushForeColor = (swap ? first : last);
+      myBrushMidColor = mid;
+      myBrushMidFraction = (swap && fraction > 0 ? 1 - fraction : fraction);
+      RebuildBrush();
+    }
+
+    private void RebuildBrush() {
+      myCustomBrush = false;
+      SetBrush(MakeBrush());
+    }
+
+    // The brush that the style and colours give over the current bounds.
+    private Brush MakeBrush() {
+      GoBrushStyle style = myBrushStyle;
+      if (style == GoBrushStyle.None) return null;
+      if ((int)style >= HatchBase) return new HatchBrush((HatchStyle)((int)style - HatchBase), myBrushForeColor, myBrushColor);
+      if (style == GoBrushStyle.Solid || (int)style > (int)GoBrushStyle.GradientCenter) return new SolidBrush(myBrushColor);
+      RectangleF r = Bounds;
+      r.Width = Math.Max(1, r.Width);
+      r.Height = Math.Max(1, r.Height);
+      Color[] colors;
+      float[] positions;
+      if (myBrushMidFraction > 0) {
+        float f = Math.Max(0.001f, Math.Min(0.999f, myBrushMidFraction));
+        colors = new Color[] { myBrushColor, myBrushMidColor, myBrushForeColor };
+        positions = new float[] { 0, f, 1 };
+      } else {
+        colors = new Color[] { myBrushColor, myBrushForeColor };
+        positions = new float[] { 0, 1 };
+      }
+      LinearGradientMode mode;
+      switch (style) {
+        case GoBrushStyle.GradientVertical: mode = LinearGradientMode.Vertical; break;
+        case GoBrushStyle.GradientHorizontal: mode = LinearGradientMode.Horizontal; break;
+        case GoBrushStyle.GradientForwardDiagonal: mode = LinearGradientMode.ForwardDiagonal; break;
+        case GoBrushStyle.GradientBackwardDiagonal: mode = LinearGradientMode.BackwardDiagonal; break;
+        default: {
+          // A path gradient from a centre (the middle, or a corner) out to an ellipse through
+          // the farthest corners.
+          PointF c;
+          float rx, ry;
+          if (style == GoBrushStyle.GradientCenter) {
+            c = new PointF(r.X + r.Width / 2, r.Y + r.Height / 2);
+            rx = r.Width / (float)Math.Sqrt(2); ry = r.Height / (float)Math.Sqrt(2);
+          } else {
+            c = (style == GoBrushStyle.GradientTopLeftCorner ? new PointF(r.Left, r.Top) : new PointF(r.Right, r.Bottom));
+            rx = r.Width * (float)Math.Sqrt(2); ry = r.Height * (float)Math.Sqrt(2);
+          }
+          using (GraphicsPath path = new GraphicsPath()) {
+            path.AddEllipse(c.X - rx, c.Y - ry, 2 * rx, 2 * ry);
+            PathGradientBrush pb = new PathGradientBrush(path);
+            pb.CenterPoint = c;
+            // A path gradient's blend runs from the rim (0) to the centre (1).
+            Array.Reverse(colors);
+            for (int i = 0; i < positions.Length; i++) positions[i] = 1 - positions[i];
+            Array.Reverse(positions);
+            pb.InterpolationColors = new ColorBlend { Colors = colors, Positions = positions };
+            return pb;
+          }
+        }
+      }
+      LinearGradientBrush lb = new LinearGradientBrush(r, myBrushColor, myBrushForeColor, mode);
+      lb.InterpolationColors = new ColorBlend { Colors = colors, Positions = positions };
+      lb.WrapMode = WrapMode.TileFlipXY;
+      return lb;
+    }
+
+    // A gradient follows the shape when it moves or resizes (its style and colours stay, so no
+    // change is reported).
     protected override void OnBoundsChanged(RectangleF old) {
       base.OnBoundsChanged(old);
-      if (myGradient != null && myBrush is System.Drawing.Drawing2D.LinearGradientBrush)
-        FillSimpleGradient(myGradient[0], myGradient[1], myGradientSpot);
+      if (!myCustomBrush && myBrushStyle > GoBrushStyle.Solid && (int)myBrushStyle < HatchBase) myBrush = MakeBrush();
     }
 
-    [NonSerialized]
-    private Color[] myGradient;
-    private int myGradientSpot;
+    // The copy has a pen of its own.
+    public override GoObject CopyObject(GoCopyDictionary env) {
+      GoShape copy = (GoShape)base.CopyObject(env);
+      if (myPen != null) copy.myPen = (Pen)myPen.Clone();
+      return copy;
+    }
+
+    private GoBrushStyle myBrushStyle = GoBrushStyle.None;
+    private Color myBrushColor = Color.Empty;
+    private Color myBrushForeColor = Color.Empty;
+    private Color myBrushMidColor = Color.Empty;
+    private float myBrushMidFraction;
+    private bool myCustomBrush;
+    private bool myAutoRescales = true;
 
     [NonSerialized]
-    private Pen myPen = Pens.Black;
+    private Pen myPen = new Pen(Color.Black);
     [NonSerialized]
     private Brush myBrush;
   }
@@ -149,7 +345,7 @@ namespace Northwoods.Go {
   // routes when it moves; a link ends at the port's FromSpot/ToSpot, or, with NoSpot, where the
   // line toward the other end crosses the port's edge.
   [Serializable]
-  public class GoPort : GoShape {
+  public partial class GoPort : GoShape {
     public GoPort() {
       Selectable = false;
     }

@@ -61,6 +61,21 @@ namespace Northwoods.Go {
       set { bool old = myBold; myBold = value; Changed(ChangedBold, 0, old, NullRect, 0, value, NullRect); UpdateSize(); }
     }
 
+    public bool Italic {
+      get { return myItalic; }
+      set { bool old = myItalic; myItalic = value; Changed(ChangedItalic, 0, old, NullRect, 0, value, NullRect); UpdateSize(); }
+    }
+
+    public bool Underline {
+      get { return myUnderline; }
+      set { bool old = myUnderline; myUnderline = value; Changed(ChangedUnderline, 0, old, NullRect, 0, value, NullRect); UpdateSize(); }
+    }
+
+    public bool StrikeThrough {
+      get { return myStrikeThrough; }
+      set { bool old = myStrikeThrough; myStrikeThrough = value; Changed(ChangedStrikeThrough, 0, old, NullRect, 0, value, NullRect); UpdateSize(); }
+    }
+
     public bool AutoResizes {
       get { return myAutoResizes; }
       set { myAutoResizes = value; UpdateSize(); }
@@ -95,12 +110,23 @@ namespace Northwoods.Go {
       set { myTransparentBackground = value; Changed(ChangedBackgroundColor, 0, null, NullRect, 0, value, NullRect); }
     }
 
-    private const int ChangedBold = 1507;
-    private const int ChangedStringTrimming = 1521;
-    private const int ChangedBackgroundColor = 1510;
+    // The hints that 016 reads.
+    private const int ChangedBackgroundColor = 1506;
+    private const int ChangedBold = 1508;
+    private const int ChangedItalic = 1509;
+    private const int ChangedUnderline = 1510;
+    private const int ChangedStrikeThrough = 1511;
+    private const int ChangedStringTrimming = 1522;
 
     public Font Font {
-      get { return new Font(myFamilyName, myFontSize, myBold ? FontStyle.Bold : FontStyle.Regular); }
+      get {
+        FontStyle style = FontStyle.Regular;
+        if (myBold) style |= FontStyle.Bold;
+        if (myItalic) style |= FontStyle.Italic;
+        if (myUnderline) style |= FontStyle.Underline;
+        if (myStrikeThrough) style |= FontStyle.Strikeout;
+        return new Font(myFamilyName, myFontSize, style);
+      }
     }
 
     private string ShownText {
@@ -150,6 +176,9 @@ namespace Northwoods.Go {
     private bool myMultiline;
     private int myAlignment = TopLeft;
     private bool myBold;
+    private bool myItalic;
+    private bool myUnderline;
+    private bool myStrikeThrough;
     private bool myAutoResizes = true;
     private bool myWrapping;
     private float myWrappingWidth = 150;

@@ -39,15 +39,15 @@ namespace Northwoods.Go {
       get { return myDocument; }
       set {
         if (value == null || value == myDocument) return;
-        if (myDocument != null) myDocument.Changed -= DocumentChanged;
+        if (myDocument != null) myDocument.Changed -= DocumentWasChanged;
         myDocument = value;
-        myDocument.Changed += DocumentChanged;
+        myDocument.Changed += DocumentWasChanged;
         UpdateScrollBars();
         Invalidate();
       }
     }
 
-    private void DocumentChanged(object sender, GoChangedEventArgs e) {
+    private void DocumentWasChanged(object sender, GoChangedEventArgs e) {
       OnDocumentChanged(sender, e);
     }
 
@@ -55,6 +55,111 @@ namespace Northwoods.Go {
       if (e.Hint == GoLayer.RemovedObject && e.GoObject != null) mySelection.Remove(e.GoObject);
       UpdateScrollBars();
       Invalidate();
+      if (DocumentChanged != null) DocumentChanged(this, e);
+    }
+
+    // Every change of the view's document.
+    public event GoChangedEventHandler DocumentChanged;
+
+    // The mouse rests over the background.
+    public event GoInputEventHandler BackgroundHover;
+
+    protected override void OnMouseHover(EventArgs e) {
+      base.OnMouseHover(e);
+      Point p = PointToClient(Control.MousePosition);
+      PointF doc = ConvertViewToDoc(p);
+      if (PickObject(doc, false) == null && BackgroundHover != null)
+        BackgroundHover(this, new GoInputEventArgs(doc, p, Control.MouseButtons, Control.ModifierKeys));
+    }
+
+    public void RequestFocus() {
+      Focus();
+    }
+
+    // The grid: cells of GridCellSizeWidth by GridCellSizeHeight from the grid origin, drawn as
+    // lines when GridStyle is Line.
+    public float GridCellSizeWidth { get { return myCellWidth; } set { myCellWidth = value; OnGridChanged(); } }
+    public float GridCellSizeHeight { get { return myCellHeight; } set { myCellHeight = value; OnGridChanged(); } }
+    public float GridOriginX { get { return myGridOriginX; } set { myGridOriginX = value; OnGridChanged(); } }
+    public float GridOriginY { get { return myGridOriginY; } set { myGridOriginY = value; OnGridChanged(); } }
+    public GoViewGridStyle GridStyle { get { return myGridStyle; } set { myGridStyle = value; OnGridChanged(); } }
+
+    protected virtual void OnGridChanged() {
+      Invalidate();
+    }
+
+    private void PaintGrid(Graphics g) {
+      if (myGridStyle != GoViewGridStyle.Line || myCellWidth <= 0 || myCellHeight <= 0) return;
+      RectangleF r = DocExtent;
+      float x0 = myGridOriginX + (float)Math.Floor((r.Left - myGridOriginX) / myCellWidth) * myCellWidth;
+      float y0 = myGridOriginY + (float)Math.Floor((r.Top - myGridOriginY) / myCellHeight) * myCellHeight;
+      using (Pen pen = new Pen(Color.LightGray, 0)) {
+        for (float x = x0; x <= r.Right; x += myCellWidth) g.DrawLine(pen, x, r.Top, x, r.Bottom);
+        for (float y = y0; y <= r.Bottom; y += myCellHeight) g.DrawLine(pen, r.Left, y, r.Right, y);
+      }
+    }
+
+    // Editing through a clipboard shared by the views of this program.
+
+    private static List<GoObject> ourClipboard = new List<GoObject>();
+
+    // Copies of the selected objects, with the links among them joined to the copied ports.
+    private static List<GoObject> CopyObjects(IEnumerable<GoObject> objects) {
+      var env = new GoCopyDictionary();
+      var copies = new List<GoObject>();
+      var links = new List<GoObject>();
+      foreach (GoObject obj in objects) {
+        if (obj is GoLink || obj is GoLabeledLink) links.Add(obj);
+        else copies.Add(env.CopyComplete(obj));
+      }
+      foreach (GoObject obj in links) {
+        GoPort from = (obj is GoLink ? ((GoLink)obj).FromPort : ((GoLabeledLink)obj).FromPort);
+        GoPort to = (obj is GoLink ? ((GoLink)obj).ToPort : ((GoLabeledLink)obj).ToPort);
+        GoPort newFrom = (from != null ? env[from] as GoPort : null), newTo = (to != null ? env[to] as GoPort : null);
+        if (newFrom == null || newTo == null) continue;
+        GoObject copy = env.CopyComplete(obj);
+        if (copy is GoLink) { ((GoLink)copy).FromPort = newFrom; ((GoLink)copy).ToPort = newTo; }
+        else { ((GoLabeledLink)copy).FromPort = newFrom; ((GoLabeledLink)copy).ToPort = newTo; }
+        copies.Add(copy);
+      }
+      return copies;
+    }
+
+    public virtual void EditCopy() {
+      if (!AllowCopy || mySelection.Count == 0) return;
+      ourClipboard = CopyObjects(mySelection);
+    }
+
+    // Copies the selection and deletes it, with the links of deleted nodes.
+    public virtual void EditCut() {
+      if (!AllowCopy || !AllowDelete || mySelection.Count == 0) return;
+      EditCopy();
+      foreach (GoObject obj in new List<GoObject>(mySelection)) {
+        if (obj is GoNode) {
+          foreach (GoPort port in ((GoNode)obj).Ports) {
+            foreach (GoLink link in new List<GoLink>(port.Links)) {
+              GoObject top = link.TopLevelObject;
+              myDocument.Remove(top);
+              link.FromPort = null;
+              link.ToPort = null;
+            }
+          }
+        }
+        myDocument.Remove(obj);
+      }
+    }
+
+    // Adds a copy of what was copied, 10 units down and to the right, and selects it.
+    public virtual void EditPaste() {
+      if (!AllowInsert || ourClipboard.Count == 0) return;
+      List<GoObject> pasted = CopyObjects(ourClipboard);
+      mySelection.Clear();
+      foreach (GoObject obj in pasted) {
+        if (!(obj is GoLink || obj is GoLabeledLink)) obj.Position = new PointF(obj.Position.X + 10, obj.Position.Y + 10);
+        myDocument.Add(obj);
+      }
+      foreach (GoObject obj in pasted) mySelection.Add(obj);
+      ourClipboard = pasted;
     }
 
     public SizeF DocumentSize { get { return myDocument.Bounds.Size; } }
@@ -202,6 +307,7 @@ namespace Northwoods.Go {
       g.SmoothingMode = SmoothingMode.AntiAlias;
       g.ScaleTransform(myDocScale, myDocScale);
       g.TranslateTransform(-myDocPosition.X, -myDocPosition.Y);
+      PaintGrid(g);
       PaintObjects(g);
       PaintHandles(g);
       if (myMode == Mode.Linking) g.DrawLine(Pens.Black, myLinkStart.Center, myLinkEnd);
@@ -338,6 +444,7 @@ namespace Northwoods.Go {
         return;
       }
       myLinkStart = (AllowLink ? PickObject(p, false) as GoPort : null);
+      if (myLinkStart != null && !myLinkStart.CanLinkFrom()) myLinkStart = null;
       GoObject obj = PickObject(p, true);
       if (obj != null) mySelection.Select(obj);
       else mySelection.Clear();
@@ -410,7 +517,7 @@ namespace Northwoods.Go {
           return;
         case Mode.Linking:
           GoPort to = PickObject(p, false) as GoPort;
-          if (to != null && to != myLinkStart) CreateLink(myLinkStart, to);
+          if (to != null && to != myLinkStart && to.CanLinkTo()) CreateLink(myLinkStart, to);
           Invalidate();
           return;
         case Mode.Moving:
@@ -456,10 +563,13 @@ namespace Northwoods.Go {
       mySelection.Select(copy);
     }
 
+    // The objects the mouse leaves and enters hear of it (OnEnterLeave), with their parents.
     private void SetHoverObject(GoObject obj) {
       if (obj == myHoverObject) return;
       GoObject from = myHoverObject;
       myHoverObject = obj;
+      for (GoObject o = from; o != null; o = o.Parent) o.OnEnterLeave(from, obj, this);
+      for (GoObject o = obj; o != null; o = o.Parent) o.OnEnterLeave(from, obj, this);
       OnObjectEnterLeave(new GoObjectEnterLeaveEventArgs(from, obj));
     }
 
@@ -500,6 +610,11 @@ namespace Northwoods.Go {
     private GoObject myResizing;
     private RectangleF myResizeOriginal;
     private int myResizeHandle;
+    private float myCellWidth = 50;
+    private float myCellHeight = 50;
+    private float myGridOriginX;
+    private float myGridOriginY;
+    private GoViewGridStyle myGridStyle = GoViewGridStyle.None;
     private enum Mode { None, Resizing, Linking, Moving }
     private Mode myMode;
     private PointF myDragPoint;
@@ -528,6 +643,14 @@ namespace Northwoods.Go {
       if (obj != null) myObjects.Add(obj);
       myView.Invalidate();
       if (obj != null) myView.OnObjectGotSelection(new GoSelectionEventArgs(obj));
+    }
+
+    // Adds obj to the selected objects.
+    public void Add(GoObject obj) {
+      if (obj == null || myObjects.Contains(obj)) return;
+      myObjects.Add(obj);
+      myView.Invalidate();
+      myView.OnObjectGotSelection(new GoSelectionEventArgs(obj));
     }
 
     public void Remove(GoObject obj) {
@@ -564,6 +687,26 @@ namespace Northwoods.Go {
   }
 
   public delegate void GoObjectEnterLeaveEventHandler(object sender, GoObjectEnterLeaveEventArgs e);
+
+  public enum GoViewGridStyle {
+    None,
+    Line
+  }
+
+  public class GoInputEventArgs : EventArgs {
+    public GoInputEventArgs(PointF docPoint, Point viewPoint, MouseButtons buttons, Keys modifiers) {
+      DocPoint = docPoint;
+      ViewPoint = viewPoint;
+      Buttons = buttons;
+      Modifiers = modifiers;
+    }
+    public PointF DocPoint { get; }
+    public Point ViewPoint { get; }
+    public MouseButtons Buttons { get; }
+    public Keys Modifiers { get; }
+  }
+
+  public delegate void GoInputEventHandler(object sender, GoInputEventArgs e);
 
   public class GoSelectionEventArgs : EventArgs {
     public GoSelectionEventArgs(GoObject obj) { GoObject = obj; }
