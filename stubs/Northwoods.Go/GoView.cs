@@ -23,8 +23,14 @@ namespace Northwoods.Go {
       myVBar.Scroll += (s, e) => DocPosition = new PointF(DocPosition.X, e.NewValue);
       Controls.Add(myHBar);
       Controls.Add(myVBar);
-      mySelection = new GoSelection(this);
-      Document = new GoDocument();
+      mySelection = new GoSelection(this, true);
+      CreateTools();
+      SetDocument(new GoDocument());
+    }
+
+    // A view of doc; no property change is reported from here, before a subclass is set up.
+    public GoView(GoDocument doc) : this() {
+      if (doc != null) SetDocument(doc);
     }
 
     // The library's own version, "major.minor.build"; assigning a licence string keeps it as the key.
@@ -39,13 +45,102 @@ namespace Northwoods.Go {
       get { return myDocument; }
       set {
         if (value == null || value == myDocument) return;
-        if (myDocument != null) myDocument.Changed -= DocumentWasChanged;
-        myDocument = value;
-        myDocument.Changed += DocumentWasChanged;
-        UpdateScrollBars();
-        Invalidate();
+        SetDocument(value);
+        RaisePropertyChangedEvent("Document");
       }
     }
+
+    private void SetDocument(GoDocument doc) {
+      if (myDocument != null) myDocument.Changed -= DocumentWasChanged;
+      mySelection.Clear();
+      myDocument = doc;
+      myDocument.Changed += DocumentWasChanged;
+      UpdateScrollBars();
+      Invalidate();
+    }
+
+    public void RaisePropertyChangedEvent(string name) {
+      OnPropertyChanged(new PropertyChangedEventArgs(name));
+    }
+
+    // Transactions of the view's document.
+    public bool StartTransaction() { return myDocument.StartTransaction(); }
+
+    public bool FinishTransaction(string name) { return myDocument.FinishTransaction(name); }
+
+    // Controls shown along the view's top and left edges (rulers); the document is shown beside
+    // them.
+    public Control TopBar {
+      get { return myTopBar; }
+      set { SetEdgeBar(ref myTopBar, value); }
+    }
+
+    public Control LeftBar {
+      get { return myLeftBar; }
+      set { SetEdgeBar(ref myLeftBar, value); }
+    }
+
+    private void SetEdgeBar(ref Control bar, Control value) {
+      if (bar == value) return;
+      if (bar != null) Controls.Remove(bar);
+      bar = value;
+      if (value != null) Controls.Add(value);
+      LayoutBars();
+      UpdateScrollBars();
+      Invalidate();
+    }
+
+    // Where the document's part starts in the view.
+    private Point DisplayOrigin {
+      get { return new Point(myLeftBar != null ? myLeftBar.Width : 0, myTopBar != null ? myTopBar.Height : 0); }
+    }
+
+    private void LayoutBars() {
+      Size s = ClientSize;
+      Point o = DisplayOrigin;
+      if (myTopBar != null) myTopBar.Bounds = new Rectangle(o.X, 0, Math.Max(0, s.Width - o.X - (myVBarShown ? myVBar.Width : 0)), myTopBar.Height);
+      if (myLeftBar != null) myLeftBar.Bounds = new Rectangle(0, o.Y, myLeftBar.Width, Math.Max(0, s.Height - o.Y - (myHBarShown ? myHBar.Height : 0)));
+    }
+
+    // The paper drawn behind the document when BackgroundHasSheet, with its own grid.
+    public GoSheet Sheet { get { return mySheet; } }
+
+    public bool BackgroundHasSheet {
+      get { return myBackgroundHasSheet; }
+      set { myBackgroundHasSheet = value; UpdateScrollBars(); Invalidate(); }
+    }
+
+    // How the scale follows the view's size so that the sheet fits it.
+    public GoViewSheetStyle SheetStyle {
+      get { return mySheetStyle; }
+      set { mySheetStyle = value; FitSheet(); }
+    }
+
+    private void FitSheet() {
+      if (!myBackgroundHasSheet || mySheetStyle == GoViewSheetStyle.None) return;
+      RectangleF paper = mySheet.Bounds;
+      Size s = ClientSize;
+      Point o = DisplayOrigin;
+      float w = (s.Width - o.X) / paper.Width, h = (s.Height - o.Y) / paper.Height;
+      float scale = (mySheetStyle == GoViewSheetStyle.SheetWidth ? w : mySheetStyle == GoViewSheetStyle.SheetHeight ? h : Math.Min(w, h));
+      if (scale > 0) DocScale = scale;
+    }
+
+    // Keys that the view leaves alone.
+    public GoViewDisableKeys DisableKeys { get; set; } = GoViewDisableKeys.None;
+
+    // Whether an object dragged in from another view is added as soon as it enters, and follows
+    // the mouse until it is dropped (or taken away again when the drag leaves).
+    public bool ExternalDragDropsOnEnter { get; set; }
+
+    // Selection handles: their colours (without the focus, NoFocusSelectionColor) and sizes, in
+    // document units.
+    public Color PrimarySelectionColor { get; set; } = Color.DodgerBlue;
+    public Color NoFocusSelectionColor { get; set; } = Color.LightSteelBlue;
+    public float ResizeHandleWidth { get; set; } = 6;
+    public float ResizeHandleHeight { get; set; } = 6;
+    public float ResizeHandlePenWidth { get; set; } = 1;
+    public float BoundingHandlePenWidth { get; set; } = 2;
 
     private void DocumentWasChanged(object sender, GoChangedEventArgs e) {
       OnDocumentChanged(sender, e);
@@ -76,27 +171,20 @@ namespace Northwoods.Go {
       Focus();
     }
 
-    // The grid: cells of GridCellSizeWidth by GridCellSizeHeight from the grid origin, drawn as
-    // lines when GridStyle is Line.
-    public float GridCellSizeWidth { get { return myCellWidth; } set { myCellWidth = value; OnGridChanged(); } }
-    public float GridCellSizeHeight { get { return myCellHeight; } set { myCellHeight = value; OnGridChanged(); } }
-    public float GridOriginX { get { return myGridOriginX; } set { myGridOriginX = value; OnGridChanged(); } }
-    public float GridOriginY { get { return myGridOriginY; } set { myGridOriginY = value; OnGridChanged(); } }
-    public GoViewGridStyle GridStyle { get { return myGridStyle; } set { myGridStyle = value; OnGridChanged(); } }
+    // The view's grid (a GoGrid over the visible part): cells of GridCellSizeWidth by
+    // GridCellSizeHeight from the grid origin, drawn as lines when GridStyle is Line.
+    public GoGrid Grid { get { return myGrid; } }
+
+    public float GridCellSizeWidth { get { return myGrid.CellSize.Width; } set { myGrid.CellSize = new SizeF(value, myGrid.CellSize.Height); OnGridChanged(); } }
+    public float GridCellSizeHeight { get { return myGrid.CellSize.Height; } set { myGrid.CellSize = new SizeF(myGrid.CellSize.Width, value); OnGridChanged(); } }
+    public float GridOriginX { get { return myGrid.Origin.X; } set { myGrid.Origin = new PointF(value, myGrid.Origin.Y); OnGridChanged(); } }
+    public float GridOriginY { get { return myGrid.Origin.Y; } set { myGrid.Origin = new PointF(myGrid.Origin.X, value); OnGridChanged(); } }
+    public GoViewGridStyle GridStyle { get { return myGrid.Style; } set { myGrid.Style = value; OnGridChanged(); } }
+    public Color GridLineColor { get { return myGrid.LineColor; } set { myGrid.LineColor = value; OnGridChanged(); } }
+    public Size GridMajorLineFrequency { get { return myGrid.MajorLineFrequency; } set { myGrid.MajorLineFrequency = value; OnGridChanged(); } }
 
     protected virtual void OnGridChanged() {
       Invalidate();
-    }
-
-    private void PaintGrid(Graphics g) {
-      if (myGridStyle != GoViewGridStyle.Line || myCellWidth <= 0 || myCellHeight <= 0) return;
-      RectangleF r = DocExtent;
-      float x0 = myGridOriginX + (float)Math.Floor((r.Left - myGridOriginX) / myCellWidth) * myCellWidth;
-      float y0 = myGridOriginY + (float)Math.Floor((r.Top - myGridOriginY) / myCellHeight) * myCellHeight;
-      using (Pen pen = new Pen(Color.LightGray, 0)) {
-        for (float x = x0; x <= r.Right; x += myCellWidth) g.DrawLine(pen, x, r.Top, x, r.Bottom);
-        for (float y = y0; y <= r.Bottom; y += myCellHeight) g.DrawLine(pen, r.Left, y, r.Right, y);
-      }
     }
 
     // Editing through a clipboard shared by the views of this program.
@@ -199,15 +287,16 @@ namespace Northwoods.Go {
     public RectangleF DocExtent {
       get {
         Size s = ClientSize;
-        float w = s.Width - (myVBarShown ? myVBar.Width : 0);
-        float h = s.Height - (myHBarShown ? myHBar.Height : 0);
+        Point o = DisplayOrigin;
+        float w = s.Width - o.X - (myVBarShown ? myVBar.Width : 0);
+        float h = s.Height - o.Y - (myHBarShown ? myHBar.Height : 0);
         return new RectangleF(myDocPosition, new SizeF(Math.Max(0, w) / myDocScale, Math.Max(0, h) / myDocScale));
       }
     }
 
     private PointF LimitDocPosition(PointF p) {
       if (myDocument == null) return p;
-      RectangleF doc = myDocument.Bounds;
+      RectangleF doc = ScrollBounds;
       if (!ShowsNegativeCoordinates) doc = RectangleF.FromLTRB(Math.Max(0, doc.Left), Math.Max(0, doc.Top), Math.Max(0, doc.Right), Math.Max(0, doc.Bottom));
       SizeF ext = DocExtent.Size;
       float x = Math.Min(Math.Max(p.X, doc.Left), Math.Max(doc.Left, doc.Right - ext.Width));
@@ -227,7 +316,7 @@ namespace Northwoods.Go {
 
     private void UpdateScrollBars() {
       if (myDocument == null) return;
-      RectangleF doc = myDocument.Bounds;
+      RectangleF doc = ScrollBounds;
       myHBarShown = myVBarShown = false;
       // A bar shown for one direction narrows the other, so the needs are looked at twice.
       for (int pass = 0; pass < 2; pass++) {
@@ -241,6 +330,7 @@ namespace Northwoods.Go {
         Math.Min(doc.Left, extent.Left), Math.Max(doc.Right, extent.Right), extent.Width, extent.Left);
       SetBar(myVBar, myVBarShown, new Rectangle(s.Width - myVBar.Width, 0, myVBar.Width, s.Height - (myHBarShown ? myHBar.Height : 0)),
         Math.Min(doc.Top, extent.Top), Math.Max(doc.Bottom, extent.Bottom), extent.Height, extent.Top);
+      LayoutBars();
     }
 
     private static bool Shows(GoViewScrollBarVisibility vis, bool needed) {
@@ -260,17 +350,22 @@ namespace Northwoods.Go {
 
     protected override void OnSizeChanged(EventArgs e) {
       base.OnSizeChanged(e);
+      if (mySheet != null) FitSheet();
       UpdateScrollBars();
       DocPosition = myDocPosition;
     }
 
-    protected override void OnMouseWheel(MouseEventArgs e) {
-      base.OnMouseWheel(e);
-      DocPosition = new PointF(myDocPosition.X, myDocPosition.Y - e.Delta / 120f * 48 / myDocScale);
+    public PointF ConvertViewToDoc(Point p) {
+      Point o = DisplayOrigin;
+      return new PointF((p.X - o.X) / myDocScale + myDocPosition.X, (p.Y - o.Y) / myDocScale + myDocPosition.Y);
     }
 
-    public PointF ConvertViewToDoc(Point p) {
-      return new PointF(p.X / myDocScale + myDocPosition.X, p.Y / myDocScale + myDocPosition.Y);
+    // What the scroll bars cover: the document, and the sheet when there is one.
+    private RectangleF ScrollBounds {
+      get {
+        RectangleF r = myDocument.Bounds;
+        return (myBackgroundHasSheet ? RectangleF.Union(r, mySheet.Bounds) : r);
+      }
     }
 
     // Permissions and options
@@ -305,12 +400,21 @@ namespace Northwoods.Go {
       Graphics g = e.Graphics;
       GraphicsState state = g.Save();
       g.SmoothingMode = SmoothingMode.AntiAlias;
+      Point o = DisplayOrigin;
+      g.TranslateTransform(o.X, o.Y);
       g.ScaleTransform(myDocScale, myDocScale);
       g.TranslateTransform(-myDocPosition.X, -myDocPosition.Y);
-      PaintGrid(g);
+      if (myBackgroundHasSheet) mySheet.Paint(g, this);
+      myGrid.Paint(g, this);
       PaintObjects(g);
       PaintHandles(g);
-      if (myMode == Mode.Linking) g.DrawLine(Pens.Black, myLinkStart.Center, myLinkEnd);
+      GoToolLinkingNew linking = Tool as GoToolLinkingNew;
+      if (linking != null && linking.OriginalStartPort != null) g.DrawLine(Pens.Black, linking.OriginalStartPort.Center, LastInput.DocPoint);
+      GoToolRubberBanding banding = Tool as GoToolRubberBanding;
+      if (banding != null) {
+        RectangleF box = banding.Box;
+        using (Pen pen = new Pen(Color.Black, 1 / myDocScale)) g.DrawRectangle(pen, box.X, box.Y, box.Width, box.Height);
+      }
       g.Restore(state);
     }
 
@@ -327,33 +431,36 @@ namespace Northwoods.Go {
       GoObject.BottomRight, GoObject.MiddleBottom, GoObject.BottomLeft, GoObject.MiddleLeft
     };
 
-    private float HandleSize { get { return 6 / myDocScale; } }
+    private Color SelectionColor { get { return (Focused ? PrimarySelectionColor : NoFocusSelectionColor); } }
 
     // A selected object that can be resized shows eight handles; any other, a box around it.
     private void PaintHandles(Graphics g) {
-      float h = HandleSize;
-      foreach (GoObject obj in mySelection) {
-        RectangleF r = obj.Bounds;
-        if (!AllowResize || !obj.CanResize()) {
-          using (Pen pen = new Pen(Color.DodgerBlue, 2 / myDocScale)) g.DrawRectangle(pen, r.X - 2, r.Y - 2, r.Width + 4, r.Height + 4);
-          continue;
-        }
-        foreach (int spot in HandleSpots) {
-          PointF p = obj.GetSpotLocation(spot);
-          g.FillRectangle(Brushes.DodgerBlue, p.X - h / 2, p.Y - h / 2, h, h);
-          g.DrawRectangle(Pens.Black, p.X - h / 2, p.Y - h / 2, h, h);
+      float w = ResizeHandleWidth, h = ResizeHandleHeight;
+      using (Brush fill = new SolidBrush(SelectionColor))
+      using (Pen box = new Pen(SelectionColor, BoundingHandlePenWidth))
+      using (Pen edge = new Pen(Color.Black, ResizeHandlePenWidth)) {
+        foreach (GoObject obj in mySelection) {
+          RectangleF r = obj.Bounds;
+          if (!AllowResize || !obj.CanResize()) {
+            g.DrawRectangle(box, r.X - 2, r.Y - 2, r.Width + 4, r.Height + 4);
+            continue;
+          }
+          foreach (int spot in HandleSpots) {
+            PointF p = obj.GetSpotLocation(spot);
+            g.FillRectangle(fill, p.X - w / 2, p.Y - h / 2, w, h);
+            g.DrawRectangle(edge, p.X - w / 2, p.Y - h / 2, w, h);
+          }
         }
       }
     }
 
     // The resize handle of the primary selection at the document point p, else NoSpot.
-    private int PickHandle(PointF p) {
+    internal int PickHandle(PointF p) {
       GoObject obj = mySelection.Primary;
       if (obj == null || !AllowResize || !obj.CanResize()) return GoObject.NoSpot;
-      float h = HandleSize;
       foreach (int spot in HandleSpots) {
         PointF s = obj.GetSpotLocation(spot);
-        if (Math.Abs(p.X - s.X) <= h && Math.Abs(p.Y - s.Y) <= h) return spot;
+        if (Math.Abs(p.X - s.X) <= ResizeHandleWidth && Math.Abs(p.Y - s.Y) <= ResizeHandleHeight) return spot;
       }
       return GoObject.NoSpot;
     }
@@ -401,7 +508,7 @@ namespace Northwoods.Go {
         case Keys.Down: dy = d; break;
         default: return;
       }
-      if (!AllowMove) return;
+      if (!AllowMove || (DisableKeys & GoViewDisableKeys.ArrowMove) != 0) return;
       foreach (GoObject obj in new List<GoObject>(mySelection)) {
         if (obj.Movable) obj.Position = new PointF(obj.Position.X + dx, obj.Position.Y + dy);
       }
@@ -422,79 +529,109 @@ namespace Northwoods.Go {
       return found;
     }
 
-    // A press on a handle of the primary selection starts a resize; anywhere else it selects the
-    // selectable object there, or clears the selection. Dragging from a port draws a new link
-    // (AllowLink), dragging a selected object moves it (AllowMove), or, where moving is off,
-    // drags a copy of it out to another view (AllowDragOut).
+    // The mouse: each event goes to the current Tool (see GoTool.cs).
+
+    public GoInputEventArgs FirstInput { get; private set; } = new GoInputEventArgs(PointF.Empty, Point.Empty, MouseButtons.None, Keys.None);
+    public GoInputEventArgs LastInput { get; private set; } = new GoInputEventArgs(PointF.Empty, Point.Empty, MouseButtons.None, Keys.None);
+
+    // Whether a button is down, and whether the mouse has moved farther than a click since.
+    internal bool IsMousePressed { get; set; }
+    internal bool IsDragged { get; private set; }
+
+    public List<GoTool> MouseDownTools { get; } = new List<GoTool>();
+    public List<GoTool> MouseMoveTools { get; } = new List<GoTool>();
+    public List<GoTool> MouseUpTools { get; } = new List<GoTool>();
+
+    private void CreateTools() {
+      MouseDownTools.Add(new GoToolContext(this));
+      MouseDownTools.Add(new GoToolResizing(this));
+      MouseMoveTools.Add(new GoToolLinkingNew(this));
+      MouseMoveTools.Add(new GoToolDragging(this));
+      MouseMoveTools.Add(new GoToolRubberBanding(this));
+      MouseUpTools.Add(new GoToolSelecting(this));
+      myDefaultTool = new GoToolManager(this);
+    }
+
+    // Puts tool in the place of the tool of type t in the three lists; returns the old one.
+    public GoTool ReplaceMouseTool(Type t, GoTool tool) {
+      GoTool old = null;
+      foreach (List<GoTool> list in new[] { MouseDownTools, MouseMoveTools, MouseUpTools }) {
+        int i = list.FindIndex(x => x.GetType() == t);
+        if (i < 0) continue;
+        old = list[i];
+        if (tool != null) list[i] = tool;
+        else list.RemoveAt(i);
+      }
+      return old;
+    }
+
+    // The tool of type t (or, with subclass, of a type derived from t) in the three lists.
+    public GoTool FindMouseTool(Type t, bool subclass) {
+      foreach (List<GoTool> list in new[] { MouseDownTools, MouseMoveTools, MouseUpTools }) {
+        GoTool found = list.Find(x => x.GetType() == t || (subclass && t.IsInstanceOfType(x)));
+        if (found != null) return found;
+      }
+      return null;
+    }
+
+    public GoTool FindMouseTool(Type t) { return FindMouseTool(t, false); }
+
+    public GoTool DefaultTool {
+      get { return myDefaultTool; }
+      set { if (value != null) myDefaultTool = value; }
+    }
+
+    // The tool that gets the mouse; setting it stops the old one and starts the new one (null
+    // goes back to DefaultTool).
+    public GoTool Tool {
+      get { return myTool ?? myDefaultTool; }
+      set {
+        GoTool old = Tool;
+        GoTool now = value ?? myDefaultTool;
+        if (old == now) return;
+        myTool = (now == myDefaultTool ? null : now);
+        old.Stop();
+        now.Start();
+      }
+    }
+
+    private GoInputEventArgs MakeInput(MouseEventArgs e) {
+      GoInputEventArgs input = new GoInputEventArgs(ConvertViewToDoc(e.Location), e.Location, e.Button, Control.ModifierKeys);
+      input.Delta = e.Delta;
+      return input;
+    }
+
     protected override void OnMouseDown(MouseEventArgs e) {
       base.OnMouseDown(e);
       Focus();
-      myMouseDownPoint = e.Location;
-      myMouseDown = true;
-      myMode = Mode.None;
-      if (e.Button != MouseButtons.Left) return;
-      PointF p = ConvertViewToDoc(e.Location);
-      myDragPoint = p;
-      myResizeHandle = PickHandle(p);
-      if (myResizeHandle != GoObject.NoSpot) {
-        myMode = Mode.Resizing;
-        myResizing = mySelection.Primary;
-        myResizeOriginal = myResizing.Bounds;
-        myResizing.DoResize(this, myResizeOriginal, p, myResizeHandle, GoInputState.Start, MinimumResizeSize, MaximumResizeSize);
-        return;
-      }
-      myLinkStart = (AllowLink ? PickObject(p, false) as GoPort : null);
-      if (myLinkStart != null && !myLinkStart.CanLinkFrom()) myLinkStart = null;
-      GoObject obj = PickObject(p, true);
-      if (obj != null) mySelection.Select(obj);
-      else mySelection.Clear();
+      FirstInput = LastInput = MakeInput(e);
+      IsMousePressed = true;
+      IsDragged = false;
+      Tool.DoMouseDown();
     }
-
-    private static readonly SizeF MinimumResizeSize = new SizeF(1, 1);
-    private static readonly SizeF MaximumResizeSize = new SizeF(1e6f, 1e6f);
 
     protected override void OnMouseMove(MouseEventArgs e) {
       base.OnMouseMove(e);
-      PointF p = ConvertViewToDoc(e.Location);
-      if (myMode == Mode.None && myMouseDown && (e.Button & MouseButtons.Left) != 0 && Dragged(e.Location)) {
-        GoObject primary = mySelection.Primary;
-        if (myLinkStart != null) {
-          myMode = Mode.Linking;
-        } else if (primary != null && AllowMove && primary.Movable) {
-          myMode = Mode.Moving;
-        } else if (primary != null && AllowDragOut) {
-          myMouseDown = false;
-          DoDragDrop(new DataObject(typeof(GoObject).FullName, primary), DragDropEffects.Copy);
-          return;
-        }
+      LastInput = MakeInput(e);
+      if (IsMousePressed && !IsDragged) {
+        Size drag = SystemInformation.DragSize;
+        IsDragged = Math.Abs(e.X - FirstInput.ViewPoint.X) > drag.Width || Math.Abs(e.Y - FirstInput.ViewPoint.Y) > drag.Height;
       }
-      switch (myMode) {
-        case Mode.Resizing:
-          myResizing.DoResize(this, myResizeOriginal, p, myResizeHandle, GoInputState.Continue, MinimumResizeSize, MaximumResizeSize);
-          return;
-        case Mode.Linking:
-          myLinkEnd = p;
-          Invalidate();
-          return;
-        case Mode.Moving:
-          if (DragsRealtime) {
-            MoveSelection(p.X - myDragPoint.X, p.Y - myDragPoint.Y);
-            myDragPoint = p;
-          }
-          return;
-      }
-      SetHoverObject(PickObject(p, false));
+      Tool.DoMouseMove();
     }
 
-    private bool Dragged(Point p) {
-      Size drag = SystemInformation.DragSize;
-      return Math.Abs(p.X - myMouseDownPoint.X) > drag.Width || Math.Abs(p.Y - myMouseDownPoint.Y) > drag.Height;
+    protected override void OnMouseUp(MouseEventArgs e) {
+      base.OnMouseUp(e);
+      if (!IsMousePressed) return;
+      LastInput = MakeInput(e);
+      Tool.DoMouseUp();
+      IsMousePressed = false;
     }
 
-    private void MoveSelection(float dx, float dy) {
-      foreach (GoObject obj in new List<GoObject>(mySelection)) {
-        if (obj.Movable) obj.Position = new PointF(obj.Position.X + dx, obj.Position.Y + dy);
-      }
+    protected override void OnMouseWheel(MouseEventArgs e) {
+      base.OnMouseWheel(e);
+      LastInput = MakeInput(e);
+      Tool.DoMouseWheel();
     }
 
     protected override void OnMouseLeave(EventArgs e) {
@@ -502,38 +639,19 @@ namespace Northwoods.Go {
       SetHoverObject(null);
     }
 
-    protected override void OnMouseUp(MouseEventArgs e) {
-      base.OnMouseUp(e);
-      if (!myMouseDown) return;
-      myMouseDown = false;
-      PointF p = ConvertViewToDoc(e.Location);
-      Mode mode = myMode;
-      myMode = Mode.None;
-      switch (mode) {
-        case Mode.Resizing:
-          GoObject resized = myResizing;
-          myResizing = null;
-          resized.DoResize(this, myResizeOriginal, p, myResizeHandle, GoInputState.Finish, MinimumResizeSize, MaximumResizeSize);
-          return;
-        case Mode.Linking:
-          GoPort to = PickObject(p, false) as GoPort;
-          if (to != null && to != myLinkStart && to.CanLinkTo()) CreateLink(myLinkStart, to);
-          Invalidate();
-          return;
-        case Mode.Moving:
-          if (!DragsRealtime) MoveSelection(p.X - myDragPoint.X, p.Y - myDragPoint.Y);
-          return;
-      }
-      if (Dragged(e.Location)) return;
-      GoObject obj = PickObject(p, false);
-      if (obj != null) OnObjectSingleClicked(new GoObjectEventArgs(obj));
+    internal void DoHover(PointF p) {
+      SetHoverObject(PickObject(p, false));
+    }
+
+    internal void RaiseObjectSingleClicked(GoObject obj) {
+      OnObjectSingleClicked(new GoObjectEventArgs(obj));
     }
 
     // Linking: a copy of NewLinkPrototype (a plain GoLink without one) joins the two ports.
 
     public GoObject NewLinkPrototype { get; set; }
 
-    private void CreateLink(GoPort from, GoPort to) {
+    internal void CreateLink(GoPort from, GoPort to) {
       GoObject link = (NewLinkPrototype != null ? NewLinkPrototype.Copy() : new GoLink());
       if (link is GoLabeledLink) { ((GoLabeledLink)link).FromPort = from; ((GoLabeledLink)link).ToPort = to; }
       else if (link is GoLink) { ((GoLink)link).FromPort = from; ((GoLink)link).ToPort = to; }
@@ -577,9 +695,24 @@ namespace Northwoods.Go {
     public event GoObjectEventHandler ObjectSingleClicked;
     public event GoObjectEnterLeaveEventHandler ObjectEnterLeave;
     public event GoSelectionEventHandler ObjectGotSelection;
+    public event GoSelectionEventHandler ObjectLostSelection;
+    public event EventHandler SelectionStarting;
+    public event EventHandler SelectionFinished;
 
     protected internal virtual void OnObjectGotSelection(GoSelectionEventArgs e) {
       if (ObjectGotSelection != null) ObjectGotSelection(this, e);
+    }
+
+    protected internal virtual void OnObjectLostSelection(GoSelectionEventArgs e) {
+      if (ObjectLostSelection != null) ObjectLostSelection(this, e);
+    }
+
+    internal void RaiseSelectionStarting() {
+      if (SelectionStarting != null) SelectionStarting(this, EventArgs.Empty);
+    }
+
+    internal void RaiseSelectionFinished() {
+      if (SelectionFinished != null) SelectionFinished(this, EventArgs.Empty);
     }
 
     protected virtual void OnPropertyChanged(PropertyChangedEventArgs e) {
@@ -603,28 +736,24 @@ namespace Northwoods.Go {
     private bool myVBarShown;
     private GoViewScrollBarVisibility myShowHBar = GoViewScrollBarVisibility.Needed;
     private GoViewScrollBarVisibility myShowVBar = GoViewScrollBarVisibility.Needed;
-    private Point myMouseDownPoint;
-    private bool myMouseDown;
     private GoObject myHoverObject;
     private GoSelection mySelection;
-    private GoObject myResizing;
-    private RectangleF myResizeOriginal;
-    private int myResizeHandle;
-    private float myCellWidth = 50;
-    private float myCellHeight = 50;
-    private float myGridOriginX;
-    private float myGridOriginY;
-    private GoViewGridStyle myGridStyle = GoViewGridStyle.None;
-    private enum Mode { None, Resizing, Linking, Moving }
-    private Mode myMode;
-    private PointF myDragPoint;
-    private GoPort myLinkStart;
-    private PointF myLinkEnd;
+    private GoGrid myGrid = new GoGrid();
+    private GoTool myDefaultTool;
+    private GoTool myTool;
+    private Control myTopBar;
+    private Control myLeftBar;
+    private GoSheet mySheet = new GoSheet();
+    private bool myBackgroundHasSheet;
+    private GoViewSheetStyle mySheetStyle = GoViewSheetStyle.None;
   }
 
-  // The selected objects of a view; the first is the primary one.
+  // The selected objects of a view; the first is the primary one. The view's own selection
+  // raises the view's selection events and repaints its handles.
   public class GoSelection : IEnumerable<GoObject> {
-    internal GoSelection(GoView view) { myView = view; }
+    internal GoSelection(GoView view, bool ofView) { myView = view; myOfView = ofView; }
+
+    public GoView View { get { return myView; } }
 
     public int Count { get { return myObjects.Count; } }
 
@@ -639,38 +768,45 @@ namespace Northwoods.Go {
     // Makes obj the only selected object.
     public void Select(GoObject obj) {
       if (myObjects.Count == 1 && myObjects[0] == obj) return;
-      myObjects.Clear();
-      if (obj != null) myObjects.Add(obj);
-      myView.Invalidate();
-      if (obj != null) myView.OnObjectGotSelection(new GoSelectionEventArgs(obj));
+      Clear();
+      Add(obj);
     }
 
     // Adds obj to the selected objects.
     public void Add(GoObject obj) {
       if (obj == null || myObjects.Contains(obj)) return;
       myObjects.Add(obj);
+      if (!myOfView) return;
       myView.Invalidate();
       myView.OnObjectGotSelection(new GoSelectionEventArgs(obj));
     }
 
     public void Remove(GoObject obj) {
-      if (myObjects.Remove(obj)) myView.Invalidate();
+      if (!myObjects.Remove(obj) || !myOfView) return;
+      myView.Invalidate();
+      myView.OnObjectLostSelection(new GoSelectionEventArgs(obj));
     }
 
     public void Clear() {
-      if (myObjects.Count == 0) return;
-      myObjects.Clear();
-      myView.Invalidate();
+      foreach (GoObject obj in myObjects.ToArray()) Remove(obj);
+    }
+
+    // The handles are drawn from the selection as it is, at the view's handle sizes.
+    public void AddAllSelectionHandles() {
+      if (myOfView) myView.Invalidate();
     }
 
     private GoView myView;
+    private bool myOfView;
     private List<GoObject> myObjects = new List<GoObject>();
   }
 
   public enum GoViewScrollBarVisibility {
     Needed,
     Never,
-    Visible
+    Visible,
+    Vertical,
+    HorizontalOnly
   }
 
   public class GoObjectEventArgs : EventArgs {
@@ -693,6 +829,19 @@ namespace Northwoods.Go {
     Line
   }
 
+  public enum GoViewSheetStyle {
+    None,
+    SheetWidth,
+    SheetHeight,
+    WholeSheet
+  }
+
+  [Flags]
+  public enum GoViewDisableKeys {
+    None = 0,
+    ArrowMove = 1
+  }
+
   public class GoInputEventArgs : EventArgs {
     public GoInputEventArgs(PointF docPoint, Point viewPoint, MouseButtons buttons, Keys modifiers) {
       DocPoint = docPoint;
@@ -704,6 +853,8 @@ namespace Northwoods.Go {
     public Point ViewPoint { get; }
     public MouseButtons Buttons { get; }
     public Keys Modifiers { get; }
+    // The wheel's turn, for a wheel event.
+    public int Delta { get; set; }
   }
 
   public delegate void GoInputEventHandler(object sender, GoInputEventArgs e);
