@@ -20,6 +20,18 @@ namespace Northwoods.Go.Draw {
     private const int StrokeHighlightPen = 2;
     private const int ListLinePen = 3;
 
+    // the aspect codes as ints, by value from the GoAspect enum of Office.cs
+    private static class GoAspect {
+      public const int BrushColor = (int)Draw.GoAspect.BrushPrimaryColor, BrushColor2 = (int)Draw.GoAspect.BrushSecondaryColor;
+      public const int PenColor = (int)Draw.GoAspect.PenColor, PenWidth = (int)Draw.GoAspect.PenWidth, PenCompoundArray = (int)Draw.GoAspect.PenWidthFractions;
+      public const int PenDashOffset = (int)Draw.GoAspect.PenDashOffset, PenDashStyle = (int)Draw.GoAspect.PenDashStyle;
+      public const int Alignment = (int)Draw.GoAspect.TextAlignment, AutoRescales = (int)Draw.GoAspect.TextAutoResizes, BackgroundColor = (int)Draw.GoAspect.TextBackgroundColor;
+      public const int Bold = (int)Draw.GoAspect.TextBold, Bordered = (int)Draw.GoAspect.TextBordered, TextColor = (int)Draw.GoAspect.TextColor;
+      public const int FamilyName = (int)Draw.GoAspect.TextFamilyName, Font = (int)Draw.GoAspect.TextFont, Italic = (int)Draw.GoAspect.TextItalic;
+      public const int Multiline = (int)Draw.GoAspect.TextMultiline, FontSize = (int)Draw.GoAspect.TextSize, StrikeThrough = (int)Draw.GoAspect.TextStrikeThrough;
+      public const int Underline = (int)Draw.GoAspect.TextUnderline, Wrapping = (int)Draw.GoAspect.TextWrapping, WrappingWidth = (int)Draw.GoAspect.TextWrappingWidth;
+    }
+
     private EventHandler myCollectionChangedHandler;
     private EventHandler myReadOnlyChangedHandler;
     private bool transactionEvent;

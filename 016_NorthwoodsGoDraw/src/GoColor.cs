@@ -599,7 +599,7 @@ public struct GoColor {
     // A red-dominant color with blue above green gives a negative hue. It is wrapped into 0..360.
     while (myHslHue < 0)
       myHslHue += 360;
-    if (myHslLum > 0.5f)
+    if (myHslLum <= 0.5f)
       myHslSat = (max-min) / (max+min);
     else
       myHslSat = (max-min) / (2-(max+min));

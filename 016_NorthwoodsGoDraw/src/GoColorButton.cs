@@ -89,7 +89,7 @@ namespace Northwoods.Go.Draw
         {
             // The position is recomputed on every open. StartPosition is Manual, so Show keeps
             // this Location.
-            myColorForm.Location = GoPropertyUserControl.GetDropdownLocation(myColorForm, this);
+            myColorForm.Location = GetDropdownLocation(myColorForm, this);
             myColorForm.Show();
         }
 

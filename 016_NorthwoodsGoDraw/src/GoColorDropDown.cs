@@ -27,7 +27,7 @@ internal class GoColorDropDown : GoPropertyDropDown {
     set {
       // A plain Color is wrapped so that items compare as GoColor against the list entries.
       if (value is Color) {
-        base.SelectedItem = GoColor.FromColor((Color)value);
+        base.SelectedItem = GoColor.From((Color)value);
       } else {
         base.SelectedItem = value;
       }
@@ -57,7 +57,7 @@ internal class GoColorDropDown : GoPropertyDropDown {
         SelectedItem = null;
 
         // add the named colors in sorted order
-        System.Collections.ArrayList sortedList = value.GetSortedNames(null);
+        System.Collections.Generic.List<string> sortedList = value.GetSortedNames(null);
         // The items are GoColor values looked up by name, so a color with several names can be
         // added more than once.
         foreach (string s in sortedList) {
@@ -139,7 +139,7 @@ internal class GoColorDropDown : GoPropertyDropDown {
           }
 
           // brush must consider luminance, either black or white
-          if (item.HSLLuminance > .5) {
+          if (item.HslLuminance > .5) {
             e.Graphics.DrawString(s, e.Font, Brushes.Black, r);
           } else {
             e.Graphics.DrawString(s, e.Font, Brushes.White, r);
@@ -151,9 +151,9 @@ internal class GoColorDropDown : GoPropertyDropDown {
   }
 
   public override object Parse(String s) {
-    GoColor c = GoColor.FromName(s);
+    GoColor c = GoColor.From(s);
     if (c.IsEmpty) {
-      // FromName returns an empty color both for unknown names and for "empty" itself, so the
+      // From(string) returns an empty color both for unknown names and for "empty" itself, so the
       // literal word is accepted before trying the other formats.
       if (s.ToLower().Equals("empty")) {
         return c;
@@ -169,7 +169,7 @@ internal class GoColorDropDown : GoPropertyDropDown {
           int a = int.Parse(g[1].Value);
           int b = int.Parse(g[2].Value);
           int d = int.Parse(g[3].Value);
-          return GoColor.FromColor(Color.FromArgb(a, b, d));
+          return GoColor.From(Color.FromArgb(a, b, d));
         } else {
           // try to find hex codes here as well
           Regex s2 = new Regex(@".*?([a-f0-9]{2})([a-f0-9]{2})([a-f0-9]{2}).*?", RegexOptions.IgnoreCase);
@@ -180,12 +180,12 @@ internal class GoColorDropDown : GoPropertyDropDown {
             int a = Int32.Parse(g[1].Value, style);
             int b = Int32.Parse(g[2].Value, style);
             int d = Int32.Parse(g[3].Value, style);
-            return GoColor.FromColor(Color.FromArgb(a, b, d));
+            return GoColor.From(Color.FromArgb(a, b, d));
           }
         }
       } catch {}
     }
-    // If nothing parsed, this is the empty color from FromName.
+    // If nothing parsed, this is the empty color from From(string).
     return c;
   }
 
@@ -214,7 +214,7 @@ internal class GoColorDropDown : GoPropertyDropDown {
     // Any result that is not a Color, such as differing or absent values, clears the selection.
     Object o = PropertyModifier.FindProperty(Property, PropertyPart, PropertyChoice);
     if (o is Color) {
-      SelectedItem = GoColor.FromColor((Color)o);
+      SelectedItem = GoColor.From((Color)o);
     } else {
       SelectedItem = null;
     }

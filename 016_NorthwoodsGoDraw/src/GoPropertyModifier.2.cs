@@ -76,7 +76,11 @@ namespace Northwoods.Go.Draw
     /// This member determines that all of the styles of an object can
     /// be modified.
     /// </summary>
-    All                         = 0
+    All                         = 0,
+    /// <summary>
+    /// This member stands for the whole property, no single part of it (the same value as All).
+    /// </summary>
+    None                        = All
   }
 
   /// <summary>
@@ -131,6 +135,11 @@ namespace Northwoods.Go.Draw
     /// This member determines that all objects that are in
     /// the selection will be modified.
     /// </summary>
-    All = 503
+    All = 503,
+    /// <summary>
+    /// This member determines that the selected objects and what they hold may be modified,
+    /// except ports.
+    /// </summary>
+    CustomChoice1 = All & ~Ports
   }
 }

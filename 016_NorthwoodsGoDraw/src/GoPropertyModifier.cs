@@ -297,7 +297,7 @@ public class GoPropertyModifier : INotifyPropertyChanged {
             // nodes and links are handled separately below
           } else {
             // find the properties in nested graph objects (e.g. ports of nodes, items of tables)
-            object found = RecurseFindChildren(obj, e);
+            found = RecurseFindChildren(obj, e);
             if (found != null) return found;
           }
         }

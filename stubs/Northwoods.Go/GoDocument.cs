@@ -1,6 +1,8 @@
 // Stand-in for the core diagram library's document model (the library itself is not part of
 // this kit): a document holds layers of objects, keeps bounds that grow to take in its objects,
-// and raises Changed for every change of its objects.
+// and raises Changed for every change of its objects. With an UndoManager, the changes made
+// between StartTransaction and FinishTransaction become one edit that Undo and Redo reverse and
+// repeat.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -55,7 +57,16 @@ namespace Northwoods.Go {
       if (group != null) foreach (GoObject child in group) AssignPartIDs(child);
     }
 
-    public GoUndoManager UndoManager { get; set; }
+    // Records the changes of the document's objects from the time it is set.
+    public GoUndoManager UndoManager {
+      get { return myUndoManager; }
+      set {
+        if (myUndoManager == value) return;
+        if (myUndoManager != null) myUndoManager.Document = null;
+        myUndoManager = value;
+        if (value != null) value.Document = this;
+      }
+    }
 
     // Changes made while this is set are not edits: they are not recorded and leave IsModified.
     public bool SkipsUndoManager { get; set; }
@@ -65,15 +76,46 @@ namespace Northwoods.Go {
 
     public const int StartedTransaction = 104;
     public const int FinishedTransaction = 105;
+    public const int FinishedUndo = 108;
+    public const int FinishedRedo = 110;
 
+    // Transactions nest; the changes up to the outermost FinishTransaction are one edit, which
+    // the FinishedTransaction change carries as its Object (null without an undo manager).
     public bool StartTransaction() {
+      if (myTransactionLevel == 0) myNodesMoved = false;
+      myTransactionLevel++;
+      if (myUndoManager != null) myUndoManager.StartTransaction();
       RaiseChanged(StartedTransaction, 0, null, 0, null, GoObject.NullRect, 0, null, GoObject.NullRect);
       return true;
     }
 
     public bool FinishTransaction(string name) {
-      RaiseChanged(FinishedTransaction, 0, null, 0, name, GoObject.NullRect, 0, name, GoObject.NullRect);
+      if (myTransactionLevel == 0) return false;
+      if (myTransactionLevel == 1 && myNodesMoved) {
+        myNodesMoved = false;
+        if (RoutingTime == GoRoutingTime.MouseUpAndMoves) RerouteAvoidingLinks();
+      }
+      myTransactionLevel--;
+      GoUndoManagerCompoundEdit edit = (myUndoManager != null ? myUndoManager.FinishTransaction(name) : null);
+      RaiseChanged(FinishedTransaction, 0, edit, 0, name, GoObject.NullRect, 0, name, GoObject.NullRect);
       return true;
+    }
+
+    public bool CanUndo() { return myUndoManager != null && myUndoManager.CanUndo(); }
+    public bool CanRedo() { return myUndoManager != null && myUndoManager.CanRedo(); }
+    public void Undo() { if (myUndoManager != null) myUndoManager.Undo(); }
+    public void Redo() { if (myUndoManager != null) myUndoManager.Redo(); }
+
+    // When links that avoid nodes find their routes again: with MouseUpAndMoves, also when a
+    // transaction in which nodes moved finishes (as after dragging), so that they go around the
+    // nodes' new places; with Immediate only when their own ports move.
+    public GoRoutingTime RoutingTime { get; set; }
+
+    private void RerouteAvoidingLinks() {
+      foreach (GoObject obj in this) {
+        GoLink link = (obj as GoLink) ?? (obj is GoLabeledLink ? ((GoLabeledLink)obj).RealLink : null);
+        if (link != null && link.AvoidsNodes) link.CalculateStroke();
+      }
     }
 
     public virtual void Remove(GoObject obj) {
@@ -118,14 +160,28 @@ namespace Northwoods.Go {
     }
 
     protected virtual void OnChanged(GoChangedEventArgs e) {
-      if (!SkipsUndoManager && (e.Hint == GoLayer.ChangedObject || e.Hint == GoLayer.InsertedObject || e.Hint == GoLayer.RemovedObject))
+      if (!SkipsUndoManager && (e.Hint == GoLayer.ChangedObject || e.Hint == GoLayer.InsertedObject || e.Hint == GoLayer.RemovedObject)) {
         IsModified = true;
+        if (myUndoManager != null) myUndoManager.DocumentChanged(e);
+      }
+      if (e.Hint == GoLayer.ChangedObject && e.SubHint == GoObject.ChangedBounds && e.Object is IGoNode && e.GoObject.Parent == null)
+        myNodesMoved = true;
       if (Changed != null) Changed(this, e);
     }
 
     private GoLayerCollection myLayers;
     private RectangleF myBounds;
     private bool myMaintainsPartID;
+    private GoUndoManager myUndoManager;
+    [NonSerialized]
+    private int myTransactionLevel;
+    [NonSerialized]
+    private bool myNodesMoved;
+  }
+
+  public enum GoRoutingTime {
+    Immediate,
+    MouseUpAndMoves
   }
 
   // A part with a number that identifies it within its document.
@@ -133,10 +189,146 @@ namespace Northwoods.Go {
     int PartID { get; set; }
   }
 
-  // Holds a document's edit history.
+  // Holds a document's edit history: a list of edits, each the changes of one transaction (or,
+  // outside transactions, the changes since the last one), and the place in it that Undo goes
+  // back from and Redo forward to. A new edit drops the ones that were undone.
   [Serializable]
   public class GoUndoManager {
     public GoUndoManager() {}
+
+    public GoDocument Document { get; internal set; }
+
+    // While an edit is undone or redone its changes are not recorded.
+    public bool IsUndoing { get { return myUndoing; } }
+    public bool IsRedoing { get { return myRedoing; } }
+
+    public bool CanUndo() {
+      return !myUndoing && !myRedoing && myLevel == 0 && (myIndex >= 0 || HasPending);
+    }
+
+    public bool CanRedo() {
+      return !myUndoing && !myRedoing && myLevel == 0 && !HasPending && myIndex < myEdits.Count - 1;
+    }
+
+    public void Undo() {
+      Commit();
+      if (!CanUndo()) return;
+      GoUndoManagerCompoundEdit edit = myEdits[myIndex--];
+      myUndoing = true;
+      try { edit.Undo(); } finally { myUndoing = false; }
+      if (Document != null) Document.RaiseChanged(GoDocument.FinishedUndo, 0, edit, 0, null, GoObject.NullRect, 0, null, GoObject.NullRect);
+    }
+
+    public void Redo() {
+      if (!CanRedo()) return;
+      GoUndoManagerCompoundEdit edit = myEdits[++myIndex];
+      myRedoing = true;
+      try { edit.Redo(); } finally { myRedoing = false; }
+      if (Document != null) Document.RaiseChanged(GoDocument.FinishedRedo, 0, edit, 0, null, GoObject.NullRect, 0, null, GoObject.NullRect);
+    }
+
+    public void Clear() {
+      myEdits.Clear();
+      myIndex = -1;
+      myCurrent = null;
+    }
+
+    // The edit that Undo would undo, and the one Redo would redo.
+    public GoUndoManagerCompoundEdit EditToUndo { get { Commit(); return (myIndex >= 0 ? myEdits[myIndex] : null); } }
+    public GoUndoManagerCompoundEdit EditToRedo { get { return (myLevel == 0 && myIndex < myEdits.Count - 1 ? myEdits[myIndex + 1] : null); } }
+
+    private bool HasPending { get { return myCurrent != null && myCurrent.AllEdits.Count > 0; } }
+
+    internal void StartTransaction() {
+      if (myLevel == 0) Commit();
+      myLevel++;
+    }
+
+    // The edit that the outermost transaction made (null when it changed nothing).
+    internal GoUndoManagerCompoundEdit FinishTransaction(string name) {
+      if (myLevel == 0) return null;
+      myLevel--;
+      if (myLevel > 0 || !HasPending) return null;
+      myCurrent.PresentationName = name;
+      GoUndoManagerCompoundEdit edit = myCurrent;
+      Commit();
+      return edit;
+    }
+
+    internal void DocumentChanged(GoChangedEventArgs e) {
+      if (myUndoing || myRedoing) return;
+      if (e.Hint == GoLayer.ChangedObject && (e.SubHint == 0 || !(e.Object is GoObject))) return;
+      if (myCurrent == null) myCurrent = new GoUndoManagerCompoundEdit();
+      myCurrent.AllEdits.Add(e);
+    }
+
+    private void Commit() {
+      if (!HasPending) return;
+      myEdits.RemoveRange(myIndex + 1, myEdits.Count - myIndex - 1);
+      myEdits.Add(myCurrent);
+      myIndex = myEdits.Count - 1;
+      myCurrent = null;
+    }
+
+    private List<GoUndoManagerCompoundEdit> myEdits = new List<GoUndoManagerCompoundEdit>();
+    private int myIndex = -1;
+    [NonSerialized]
+    private GoUndoManagerCompoundEdit myCurrent;
+    [NonSerialized]
+    private int myLevel;
+    [NonSerialized]
+    private bool myUndoing;
+    [NonSerialized]
+    private bool myRedoing;
+  }
+
+  // The changes of one edit, in the order they were made: an object's change is reversed by its
+  // ChangeValue, an insertion into or removal from a layer by removing or putting back the object.
+  [Serializable]
+  public class GoUndoManagerCompoundEdit {
+    public GoUndoManagerCompoundEdit() {}
+
+    public string PresentationName { get; set; }
+
+    public IList<GoChangedEventArgs> AllEdits { get { return myEdits; } }
+
+    public void Undo() { Apply(true); }
+
+    public void Redo() { Apply(false); }
+
+    // A move of a group moves its children: their own moves in the same edit are left to it.
+    private void Apply(bool undo) {
+      var moved = new HashSet<GoObject>();
+      foreach (GoChangedEventArgs e in myEdits) {
+        if (IsBoundsChange(e) && e.OldRect.Size == e.NewRect.Size) moved.Add(e.GoObject);
+      }
+      for (int n = 0; n < myEdits.Count; n++) {
+        GoChangedEventArgs e = myEdits[undo ? myEdits.Count - 1 - n : n];
+        GoObject obj = e.GoObject;
+        if (e.Hint == GoLayer.ChangedObject) {
+          if (IsBoundsChange(e) && HasMovedAncestor(obj, moved)) continue;
+          obj.ChangeValue(e, undo);
+        } else if (e.Hint == GoLayer.InsertedObject || e.Hint == GoLayer.RemovedObject) {
+          bool inserted = (e.Hint == GoLayer.InsertedObject);
+          GoLayer layer = (GoLayer)(inserted ? e.NewValue : e.OldValue);
+          if (undo == inserted) layer.Remove(obj);
+          else layer.Insert(inserted ? e.NewInt : e.OldInt, obj);
+        }
+      }
+    }
+
+    private static bool IsBoundsChange(GoChangedEventArgs e) {
+      return e.Hint == GoLayer.ChangedObject && e.SubHint == GoObject.ChangedBounds && e.GoObject != null;
+    }
+
+    private static bool HasMovedAncestor(GoObject obj, HashSet<GoObject> moved) {
+      for (GoObject p = obj.Parent; p != null; p = p.Parent) {
+        if (moved.Contains(p)) return true;
+      }
+      return false;
+    }
+
+    private List<GoChangedEventArgs> myEdits = new List<GoChangedEventArgs>();
   }
 
   // A list of top-level objects, painted in order; the layers of a document are painted in order.
@@ -159,23 +351,34 @@ namespace Northwoods.Go {
     IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 
     public virtual void Add(GoObject obj) {
+      Insert(-1, obj);
+    }
+
+    // Adds obj at index in painting order (at the end when index is out of range). The change
+    // carries this layer as its new value and index as its new int.
+    internal void Insert(int index, GoObject obj) {
       if (obj == null || obj.Layer == this && obj.Parent == null) return;
       if (obj.Parent != null) obj.Parent.Remove(obj);
       else if (obj.Layer != null) obj.Layer.Remove(obj);
       GoLayer old = obj.Layer;
-      myObjects.Add(obj);
+      if (index < 0 || index > myObjects.Count) index = myObjects.Count;
+      myObjects.Insert(index, obj);
       obj.SetLayer(this);
       myDocument.AssignPartIDs(obj);
       obj.LayerChanged(old, this, obj);
-      myDocument.RaiseChanged(InsertedObject, 0, obj, 0, null, GoObject.NullRect, 0, null, obj.Bounds);
+      myDocument.RaiseChanged(InsertedObject, 0, obj, 0, null, GoObject.NullRect, index, this, obj.Bounds);
       myDocument.UpdateBounds(obj);
     }
 
+    // The change carries this layer as its old value and the object's index as its old int.
     public virtual void Remove(GoObject obj) {
-      if (obj == null || obj.Parent != null || !myObjects.Remove(obj)) return;
+      if (obj == null || obj.Parent != null) return;
+      int index = myObjects.IndexOf(obj);
+      if (index < 0) return;
+      myObjects.RemoveAt(index);
       obj.SetLayer(null);
       obj.LayerChanged(this, null, obj);
-      myDocument.RaiseChanged(RemovedObject, 0, obj, 0, null, obj.Bounds, 0, null, GoObject.NullRect);
+      myDocument.RaiseChanged(RemovedObject, 0, obj, index, this, obj.Bounds, 0, null, GoObject.NullRect);
     }
 
     public virtual void Clear() {
@@ -226,8 +429,12 @@ namespace Northwoods.Go {
     private List<GoLayer> myLayers = new List<GoLayer>();
   }
 
+  // A change: Hint says what kind (a change of an object, 901, names its kind in SubHint), and
+  // the old and new values go in the int, object and rectangle slots that the change uses.
   [Serializable]
   public class GoChangedEventArgs : EventArgs {
+    public GoChangedEventArgs() {}
+
     public GoChangedEventArgs(int hint, int subhint, object obj, int oldI, object oldVal, RectangleF oldRect, int newI, object newVal, RectangleF newRect) {
       Hint = hint;
       SubHint = subhint;
@@ -250,6 +457,11 @@ namespace Northwoods.Go {
     public int NewInt { get; set; }
     public object NewValue { get; set; }
     public RectangleF NewRect { get; set; }
+
+    // The value before the change (undo) or after it.
+    public object GetValue(bool undo) { return (undo ? OldValue : NewValue); }
+    public int GetInt(bool undo) { return (undo ? OldInt : NewInt); }
+    public RectangleF GetRect(bool undo) { return (undo ? OldRect : NewRect); }
   }
 
   public delegate void GoChangedEventHandler(object sender, GoChangedEventArgs e);

@@ -18,9 +18,12 @@ namespace Northwoods.Go {
 
     public GoObject this[int index] { get { return myObjects[index]; } }
 
-    public IEnumerator<GoObject> GetEnumerator() {
-      return myObjects.GetEnumerator();
+    // The children in painting order, as they are when the enumeration starts.
+    public GoGroupEnumerator GetEnumerator() {
+      return new GoGroupEnumerator(myObjects.ToArray());
     }
+
+    IEnumerator<GoObject> IEnumerable<GoObject>.GetEnumerator() { return GetEnumerator(); }
 
     IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 
@@ -38,15 +41,16 @@ namespace Northwoods.Go {
       if (i < 0) myObjects.Add(obj);
       else myObjects.Insert(i, obj);
       if (Document != null) Document.AssignPartIDs(obj);
-      Changed(InsertedObject, 0, null, NullRect, 0, obj, obj.Bounds);
+      Changed(InsertedObject, 0, null, NullRect, myObjects.IndexOf(obj), obj, obj.Bounds);
       Relayout(obj);
     }
 
     public virtual void Remove(GoObject obj) {
       if (obj == null || obj.Parent != this) return;
+      int index = myObjects.IndexOf(obj);
       myObjects.Remove(obj);
       obj.Parent = null;
-      Changed(RemovedObject, 0, obj, obj.Bounds, 0, null, NullRect);
+      Changed(RemovedObject, index, obj, obj.Bounds, 0, null, NullRect);
       Relayout(null);
     }
 
@@ -104,6 +108,21 @@ namespace Northwoods.Go {
       }
     }
 
+    // An insertion is undone by removing the child, a removal by putting it back at its index.
+    public override void ChangeValue(GoChangedEventArgs e, bool undo) {
+      switch (e.SubHint) {
+        case InsertedObject:
+        case RemovedObject: {
+          GoObject obj = (GoObject)(e.NewValue ?? e.OldValue);
+          int index = (e.SubHint == InsertedObject ? e.NewInt : e.OldInt);
+          if (undo == (e.SubHint == InsertedObject)) Remove(obj);
+          else InsertBefore(index >= 0 && index < myObjects.Count ? myObjects[index] : null, obj);
+          break;
+        }
+        default: base.ChangeValue(e, undo); break;
+      }
+    }
+
     public override GoObject CopyObject(GoCopyDictionary env) {
       GoGroup copy = (GoGroup)base.CopyObject(env);
       copy.myObjects = new List<GoObject>();
@@ -152,5 +171,30 @@ namespace Northwoods.Go {
     private List<GoObject> myObjects = new List<GoObject>();
     [NonSerialized]
     private bool mySuspended;
+  }
+
+  // Goes through a snapshot of a group's children, so the group may change meanwhile.
+  public struct GoGroupEnumerator : IEnumerator<GoObject> {
+    internal GoGroupEnumerator(GoObject[] objects) {
+      myObjects = objects;
+      myIndex = -1;
+    }
+
+    public GoObject Current { get { return myObjects[myIndex]; } }
+
+    object IEnumerator.Current { get { return Current; } }
+
+    public bool MoveNext() {
+      if (myIndex + 1 >= myObjects.Length) return false;
+      myIndex++;
+      return true;
+    }
+
+    public void Reset() { myIndex = -1; }
+
+    public void Dispose() {}
+
+    private GoObject[] myObjects;
+    private int myIndex;
   }
 }

@@ -66,7 +66,7 @@ namespace Northwoods.Go {
       set { myStyle = value; Changed(ChangedStyle, 0, null, NullRect, 0, value, NullRect); }
     }
 
-    private const int ChangedStyle = 1236;
+    private const int ChangedStyle = 1238;
 
     public bool ToArrow {
       get { return myToArrow; }
@@ -81,13 +81,29 @@ namespace Northwoods.Go {
       set { myHighlight = value; Changed(ChangedHighlight, 0, !value, NullRect, 0, value, NullRect); }
     }
 
-    private const int ChangedHighlight = 1236 + 1;
+    private const int ChangedHighlight = 1237;
+
+    // The pen of the band under a highlighted stroke: by default a pale gold one 6 units wider
+    // than the stroke's pen (a new pen each time it is read until one is set).
+    public Pen HighlightPen {
+      get { return myHighlightPen ?? new Pen(Color.FromArgb(128, Color.Gold), PenWidth + 6); }
+      set { Pen old = myHighlightPen; myHighlightPen = value; Changed(ChangedHighlightPen, 0, old, NullRect, 0, value, NullRect); }
+    }
+
+    // The hint that 016 reads.
+    private const int ChangedHighlightPen = 1236;
+
+    public override void ChangeValue(GoChangedEventArgs e, bool undo) {
+      if (e.SubHint == ChangedHighlightPen) HighlightPen = (Pen)e.GetValue(undo);
+      else base.ChangeValue(e, undo);
+    }
 
     public override void Paint(Graphics g, GoView view) {
       if (myPoints.Count < 2 || Pen == null) return;
       PointF[] pts = myPoints.ToArray();
       if (myHighlight) {
-        using (Pen band = new Pen(Color.FromArgb(128, Color.Gold), PenWidth + 6)) g.DrawLines(band, pts);
+        if (myHighlightPen != null) g.DrawLines(myHighlightPen, pts);
+        else using (Pen band = HighlightPen) g.DrawLines(band, pts);
       }
       if (myToArrow) {
         PointF end = pts[pts.Length - 1], prev = pts[pts.Length - 2];
@@ -211,6 +227,8 @@ namespace Northwoods.Go {
     private GoStrokeStyle myStyle = GoStrokeStyle.Line;
     private bool myHighlight;
     [NonSerialized]
+    private Pen myHighlightPen;
+    [NonSerialized]
     private bool myFollowingPoints;
   }
 
@@ -224,7 +242,7 @@ namespace Northwoods.Go {
   // A stroke from one port to another. An orthogonal route leaves and enters the ports in the
   // direction of their spots, with an end segment at each, and meets in the middle.
   [Serializable]
-  public class GoLink : GoStroke, IGoIdentifiablePart {
+  public class GoLink : GoStroke, IGoIdentifiablePart, IGoLink {
     public GoLink() {
       Selectable = true;
       Resizable = false;
@@ -397,7 +415,7 @@ namespace Northwoods.Go {
 
   // A group holding a GoLink (RealLink) and a label laid out at the link's middle.
   [Serializable]
-  public class GoLabeledLink : GoGroup, IGoIdentifiablePart {
+  public class GoLabeledLink : GoGroup, IGoIdentifiablePart, IGoLink {
     public GoLabeledLink() {
       myRealLink = new GoLink();
       myRealLink.Selectable = false;

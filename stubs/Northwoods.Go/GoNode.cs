@@ -62,7 +62,7 @@ namespace Northwoods.Go {
   }
 
   [Serializable]
-  public class GoIconicNode : GoNode {
+  public class GoIconicNode : GoNode, IGoLabeledNode {
     public GoIconicNode() {}
 
     // The icon is the named image of res (an empty GoImage without one); the label shows name.
@@ -116,7 +116,7 @@ namespace Northwoods.Go {
   // inside the shape and the shape fits around it; otherwise the label sits outside, at that spot
   // of the shape.
   [Serializable]
-  public class GoBasicNode : GoNode {
+  public class GoBasicNode : GoNode, IGoLabeledNode {
     public GoBasicNode() {
       GoEllipse shape = new GoEllipse();
       shape.Size = new SizeF(20, 20);
@@ -502,6 +502,27 @@ namespace Northwoods.Go {
     public GoText TopLabel { get { return myTopLabel; } }
     public GoText BottomLabel { get { return myBottomLabel; } }
 
+    // The icon as a shape (null when it is an image).
+    public GoShape Shape { get { return myIcon as GoShape; } }
+
+    // The outline of an icon that is a drawing (None otherwise). Setting a figure makes the icon
+    // a drawing of it, white with a black outline, over the icon's bounds.
+    public GoFigure Figure {
+      get { GoDrawing d = myIcon as GoDrawing; return (d != null ? d.Figure : GoFigure.None); }
+      set {
+        GoDrawing d = myIcon as GoDrawing;
+        if (d == null) {
+          d = new GoDrawing();
+          d.Selectable = false;
+          d.BrushColor = Color.White;
+          if (myIcon != null) d.Bounds = myIcon.Bounds;
+        }
+        d.Figure = value;
+        Icon = d;
+        Relayout(null);
+      }
+    }
+
     public string TopText {
       get { return (myTopLabel != null ? myTopLabel.Text : ""); }
       set { if (myTopLabel == null) myTopLabel = CreateLabel(value); else myTopLabel.Text = value; }
@@ -650,11 +671,25 @@ namespace Northwoods.Go {
     }
 
     public string Name {
-      get { return myLabel.Text; }
-      set { myLabel.Text = value; }
+      get { return (myLabel != null ? myLabel.Text : myName); }
+      set { myName = value ?? ""; if (myLabel != null) myLabel.Text = myName; }
     }
 
-    public GoText Label { get { return myLabel; } }
+    // The text beside the port that shows its Name; null leaves the port without one.
+    public GoText Label {
+      get { return myLabel; }
+      set {
+        if (myLabel == value) return;
+        GoGeneralNode node = Parent as GoGeneralNode;
+        if (myLabel != null && myLabel.Parent != null) myLabel.Parent.Remove(myLabel);
+        myLabel = value;
+        if (value != null) {
+          if (node != null) node.Add(value);
+          myName = value.Text;
+        }
+        if (node != null) node.Sort(this);
+      }
+    }
 
     // A small square.
     public override void Paint(Graphics g, GoView view) {
@@ -671,5 +706,6 @@ namespace Northwoods.Go {
 
     private bool myLeftSide;
     private GoText myLabel;
+    private string myName = "";
   }
 }

@@ -245,6 +245,16 @@ namespace Northwoods.Go {
         doc.RaiseChanged(GoLayer.ChangedObject, subhint, this, oldI, oldVal, oldRect, newI, newVal, newRect);
     }
 
+    // Undo and redo: sets back the value that the change e (one that this object reported with
+    // Changed) replaced, or, when not undo, sets its new value again. Each class that reports a
+    // change with a subhint restores that subhint here and leaves the others to its base class.
+    public virtual void ChangeValue(GoChangedEventArgs e, bool undo) {
+      switch (e.SubHint) {
+        case ChangedBounds: Bounds = e.GetRect(undo); break;
+        case ChangedVisible: Visible = (bool)e.GetValue(undo); break;
+      }
+    }
+
     // Painting and picking
 
     public virtual void Paint(Graphics g, GoView view) {}

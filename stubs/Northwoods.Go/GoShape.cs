@@ -10,7 +10,8 @@ namespace Northwoods.Go {
   // How a shape's brush is made from its BrushColor, BrushForeColor, BrushMidColor and
   // BrushMidFraction over its bounds. A gradient goes from BrushColor at the style's start (top,
   // left, the corner named, or the centre) to BrushForeColor at the other end; the hatches draw
-  // BrushForeColor on BrushColor. Hatch styles are HatchBase plus the value of their HatchStyle.
+  // BrushForeColor on BrushColor. Hatch styles are HatchBase plus the value of their HatchStyle
+  // (one name for each name of HatchStyle but Min and Max).
   public enum GoBrushStyle {
     None = 0,
     Solid = 1,
@@ -22,7 +23,59 @@ namespace Northwoods.Go {
     GradientBottomRightCorner = 7,
     GradientCenter = 8,
     HatchHorizontal = GoShape.HatchBase + (int)HatchStyle.Horizontal,
-    HatchBackwardDiagonal = GoShape.HatchBase + (int)HatchStyle.BackwardDiagonal
+    HatchVertical = GoShape.HatchBase + (int)HatchStyle.Vertical,
+    HatchForwardDiagonal = GoShape.HatchBase + (int)HatchStyle.ForwardDiagonal,
+    HatchBackwardDiagonal = GoShape.HatchBase + (int)HatchStyle.BackwardDiagonal,
+    HatchLargeGrid = GoShape.HatchBase + (int)HatchStyle.LargeGrid,
+    HatchCross = GoShape.HatchBase + (int)HatchStyle.Cross,
+    HatchDiagonalCross = GoShape.HatchBase + (int)HatchStyle.DiagonalCross,
+    HatchPercent05 = GoShape.HatchBase + (int)HatchStyle.Percent05,
+    HatchPercent10 = GoShape.HatchBase + (int)HatchStyle.Percent10,
+    HatchPercent20 = GoShape.HatchBase + (int)HatchStyle.Percent20,
+    HatchPercent25 = GoShape.HatchBase + (int)HatchStyle.Percent25,
+    HatchPercent30 = GoShape.HatchBase + (int)HatchStyle.Percent30,
+    HatchPercent40 = GoShape.HatchBase + (int)HatchStyle.Percent40,
+    HatchPercent50 = GoShape.HatchBase + (int)HatchStyle.Percent50,
+    HatchPercent60 = GoShape.HatchBase + (int)HatchStyle.Percent60,
+    HatchPercent70 = GoShape.HatchBase + (int)HatchStyle.Percent70,
+    HatchPercent75 = GoShape.HatchBase + (int)HatchStyle.Percent75,
+    HatchPercent80 = GoShape.HatchBase + (int)HatchStyle.Percent80,
+    HatchPercent90 = GoShape.HatchBase + (int)HatchStyle.Percent90,
+    HatchLightDownwardDiagonal = GoShape.HatchBase + (int)HatchStyle.LightDownwardDiagonal,
+    HatchLightUpwardDiagonal = GoShape.HatchBase + (int)HatchStyle.LightUpwardDiagonal,
+    HatchDarkDownwardDiagonal = GoShape.HatchBase + (int)HatchStyle.DarkDownwardDiagonal,
+    HatchDarkUpwardDiagonal = GoShape.HatchBase + (int)HatchStyle.DarkUpwardDiagonal,
+    HatchWideDownwardDiagonal = GoShape.HatchBase + (int)HatchStyle.WideDownwardDiagonal,
+    HatchWideUpwardDiagonal = GoShape.HatchBase + (int)HatchStyle.WideUpwardDiagonal,
+    HatchLightVertical = GoShape.HatchBase + (int)HatchStyle.LightVertical,
+    HatchLightHorizontal = GoShape.HatchBase + (int)HatchStyle.LightHorizontal,
+    HatchNarrowVertical = GoShape.HatchBase + (int)HatchStyle.NarrowVertical,
+    HatchNarrowHorizontal = GoShape.HatchBase + (int)HatchStyle.NarrowHorizontal,
+    HatchDarkVertical = GoShape.HatchBase + (int)HatchStyle.DarkVertical,
+    HatchDarkHorizontal = GoShape.HatchBase + (int)HatchStyle.DarkHorizontal,
+    HatchDashedDownwardDiagonal = GoShape.HatchBase + (int)HatchStyle.DashedDownwardDiagonal,
+    HatchDashedUpwardDiagonal = GoShape.HatchBase + (int)HatchStyle.DashedUpwardDiagonal,
+    HatchDashedHorizontal = GoShape.HatchBase + (int)HatchStyle.DashedHorizontal,
+    HatchDashedVertical = GoShape.HatchBase + (int)HatchStyle.DashedVertical,
+    HatchSmallConfetti = GoShape.HatchBase + (int)HatchStyle.SmallConfetti,
+    HatchLargeConfetti = GoShape.HatchBase + (int)HatchStyle.LargeConfetti,
+    HatchZigZag = GoShape.HatchBase + (int)HatchStyle.ZigZag,
+    HatchWave = GoShape.HatchBase + (int)HatchStyle.Wave,
+    HatchDiagonalBrick = GoShape.HatchBase + (int)HatchStyle.DiagonalBrick,
+    HatchHorizontalBrick = GoShape.HatchBase + (int)HatchStyle.HorizontalBrick,
+    HatchWeave = GoShape.HatchBase + (int)HatchStyle.Weave,
+    HatchPlaid = GoShape.HatchBase + (int)HatchStyle.Plaid,
+    HatchDivot = GoShape.HatchBase + (int)HatchStyle.Divot,
+    HatchDottedGrid = GoShape.HatchBase + (int)HatchStyle.DottedGrid,
+    HatchDottedDiamond = GoShape.HatchBase + (int)HatchStyle.DottedDiamond,
+    HatchShingle = GoShape.HatchBase + (int)HatchStyle.Shingle,
+    HatchTrellis = GoShape.HatchBase + (int)HatchStyle.Trellis,
+    HatchSphere = GoShape.HatchBase + (int)HatchStyle.Sphere,
+    HatchSmallGrid = GoShape.HatchBase + (int)HatchStyle.SmallGrid,
+    HatchSmallCheckerBoard = GoShape.HatchBase + (int)HatchStyle.SmallCheckerBoard,
+    HatchLargeCheckerBoard = GoShape.HatchBase + (int)HatchStyle.LargeCheckerBoard,
+    HatchOutlinedDiamond = GoShape.HatchBase + (int)HatchStyle.OutlinedDiamond,
+    HatchSolidDiamond = GoShape.HatchBase + (int)HatchStyle.SolidDiamond
   }
 
   [Serializable]
@@ -41,66 +94,80 @@ namespace Northwoods.Go {
 
     // Setting a brush directly: a SolidBrush makes the style Solid, null makes it None, and a
     // hatch of a known style that hatch style; any other brush is kept as it is (it does not
-    // follow the bounds) until a brush property changes.
+    // follow the bounds) until a brush property changes. Setting the brush it has changes nothing.
+    // A change of the brush or of any brush property is a ChangedBrush change whose old and new
+    // values are the brush settings, as Undo puts them back.
     public virtual Brush Brush {
-      get { return myBrush; }
-      set {
-        if (value == null) {
-          myBrushStyle = GoBrushStyle.None;
-        } else if (value is SolidBrush) {
-          myBrushStyle = GoBrushStyle.Solid;
-          myBrushColor = ((SolidBrush)value).Color;
-        } else if (value is HatchBrush && Enum.IsDefined(typeof(GoBrushStyle), HatchBase + (int)((HatchBrush)value).HatchStyle)) {
-          HatchBrush h = (HatchBrush)value;
-          myBrushStyle = (GoBrushStyle)(HatchBase + (int)h.HatchStyle);
-          myBrushColor = h.BackgroundColor;
-          myBrushForeColor = h.ForegroundColor;
-        } else {
-          myCustomBrush = true;
-          SetBrush(value);
-          return;
-        }
-        myCustomBrush = false;
-        SetBrush(value);
-      }
-    }
-
-    private void SetBrush(Brush value) {
-      Brush old = myBrush;
-      myBrush = value;
-      Changed(ChangedBrush, 0, old, NullRect, 0, value, NullRect);
+      get { return myBrush.GetBrush(Bounds); }
+      set { if (value != myBrush.Brush) SetBrush(s => s.Assign(value)); }
     }
 
     public GoBrushStyle BrushStyle {
-      get { return myBrushStyle; }
-      set { myBrushStyle = value; RebuildBrush(); }
+      get { return myBrush.Style; }
+      set { SetBrush(s => s.SetStyle(value)); }
     }
 
     // Changing the colour keeps a gradient or hatch style; a shape without a brush gets a solid one.
     public Color BrushColor {
-      get { return myBrushColor; }
-      set {
-        myBrushColor = value;
-        if (myBrushStyle == GoBrushStyle.None) myBrushStyle = GoBrushStyle.Solid;
-        RebuildBrush();
-      }
+      get { return myBrush.Color; }
+      set { SetBrush(s => s.SetColor(value)); }
     }
 
+    // The other end of a gradient, or the lines of a hatch (black until set).
     public Color BrushForeColor {
-      get { return myBrushForeColor; }
-      set { myBrushForeColor = value; RebuildBrush(); }
+      get { return myBrush.ForeColor; }
+      set { SetBrush(s => s.ForeColor = value); }
     }
 
+    // A gradient's middle colour (none when Empty).
     public Color BrushMidColor {
-      get { return myBrushMidColor; }
-      set { myBrushMidColor = value; RebuildBrush(); }
+      get { return myBrush.MidColor; }
+      set { SetBrush(s => s.MidColor = value); }
     }
 
-    // Where BrushMidColor lies between the start (0) and the end (1) of a gradient; 0 means
-    // the gradient has no middle colour.
+    // Where BrushMidColor lies between the start (0) and the end (1) of a gradient; 0 puts it
+    // halfway.
     public float BrushMidFraction {
-      get { return myBrushMidFraction; }
-      set { myBrushMidFraction = value; RebuildBrush(); }
+      get { return myBrush.MidFraction; }
+      set { SetBrush(s => s.MidFraction = value); }
+    }
+
+    // Where a linear gradient starts, as a fraction of the bounds (0,0 is the top-left corner, 1,1
+    // the bottom-right one); setting BrushStyle puts it at the style's start.
+    public PointF BrushStartPoint {
+      get { return myBrush.StartPoint; }
+      set { SetBrush(s => s.StartPoint = value); }
+    }
+
+    // Where a linear gradient ends, or the centre of a gradient from a centre or a corner, as a
+    // fraction of the bounds; setting BrushStyle puts it at the style's end or centre.
+    public PointF BrushPoint {
+      get { return myBrush.Point; }
+      set { SetBrush(s => s.Point = value); }
+    }
+
+    // How far (as fractions of the way to the rim) BrushColor fills around the centre of a
+    // gradient from a centre or a corner before it starts to blend.
+    public SizeF BrushFocusScales {
+      get { return myBrush.FocusScales; }
+      set { SetBrush(s => s.FocusScales = value); }
+    }
+
+    // The hatch of a hatch style (Horizontal for the other styles), and the style of a hatch.
+    public static HatchStyle ToHatchStyle(GoBrushStyle style) {
+      int h = (int)style - HatchBase;
+      return (h >= 0 ? (HatchStyle)h : HatchStyle.Horizontal);
+    }
+
+    public static GoBrushStyle ToBrushStyle(HatchStyle hatch) {
+      return (GoBrushStyle)(HatchBase + (int)hatch);
+    }
+
+    // Changes a copy of the brush settings, makes its brush over the bounds and reports the change.
+    private void SetBrush(Action<GoBrushSettings> change) {
+      GoBrushSettings old = myBrush;
+      myBrush = old.Change(change, Bounds);
+      Changed(ChangedBrush, 0, old, NullRect, 0, myBrush, NullRect);
     }
 
     // Setting one keeps the other (and the rest of the pen).
@@ -176,106 +243,199 @@ namespace Northwoods.Go {
         case BottomLeft: style = GoBrushStyle.GradientBackwardDiagonal; swap = true; break;
         default: style = GoBrushStyle.Solid; first = last; break;
       }
-      myBrushStyle = style;
-      myBrushColor = (swap ? last : first);
-      myBrushForeColor = (swap ? first : last);
-      myBrushMidColor = mid;
-      myBrushMidFraction = (swap && fraction > 0 ? 1 - fraction : fraction);
-      RebuildBrush();
-    }
-
-    private void RebuildBrush() {
-      myCustomBrush = false;
-      SetBrush(MakeBrush());
-    }
-
-    // The brush that the style and colours give over the current bounds.
-    private Brush MakeBrush() {
-      GoBrushStyle style = myBrushStyle;
-      if (style == GoBrushStyle.None) return null;
-      if ((int)style >= HatchBase) return new HatchBrush((HatchStyle)((int)style - HatchBase), myBrushForeColor, myBrushColor);
-      if (style == GoBrushStyle.Solid || (int)style > (int)GoBrushStyle.GradientCenter) return new SolidBrush(myBrushColor);
-      RectangleF r = Bounds;
-      r.Width = Math.Max(1, r.Width);
-      r.Height = Math.Max(1, r.Height);
-      Color[] colors;
-      float[] positions;
-      if (myBrushMidFraction > 0) {
-        float f = Math.Max(0.001f, Math.Min(0.999f, myBrushMidFraction));
-        colors = new Color[] { myBrushColor, myBrushMidColor, myBrushForeColor };
-        positions = new float[] { 0, f, 1 };
-      } else {
-        colors = new Color[] { myBrushColor, myBrushForeColor };
-        positions = new float[] { 0, 1 };
-      }
-      LinearGradientMode mode;
-      switch (style) {
-        case GoBrushStyle.GradientVertical: mode = LinearGradientMode.Vertical; break;
-        case GoBrushStyle.GradientHorizontal: mode = LinearGradientMode.Horizontal; break;
-        case GoBrushStyle.GradientForwardDiagonal: mode = LinearGradientMode.ForwardDiagonal; break;
-        case GoBrushStyle.GradientBackwardDiagonal: mode = LinearGradientMode.BackwardDiagonal; break;
-        default: {
-          // A path gradient from a centre (the middle, or a corner) out to an ellipse through
-          // the farthest corners.
-          PointF c;
-          float rx, ry;
-          if (style == GoBrushStyle.GradientCenter) {
-            c = new PointF(r.X + r.Width / 2, r.Y + r.Height / 2);
-            rx = r.Width / (float)Math.Sqrt(2); ry = r.Height / (float)Math.Sqrt(2);
-          } else {
-            c = (style == GoBrushStyle.GradientTopLeftCorner ? new PointF(r.Left, r.Top) : new PointF(r.Right, r.Bottom));
-            rx = r.Width * (float)Math.Sqrt(2); ry = r.Height * (float)Math.Sqrt(2);
-          }
-          using (GraphicsPath path = new GraphicsPath()) {
-            path.AddEllipse(c.X - rx, c.Y - ry, 2 * rx, 2 * ry);
-            PathGradientBrush pb = new PathGradientBrush(path);
-            pb.CenterPoint = c;
-            // A path gradient's blend runs from the rim (0) to the centre (1).
-            Array.Reverse(colors);
-            for (int i = 0; i < positions.Length; i++) positions[i] = 1 - positions[i];
-            Array.Reverse(positions);
-            pb.InterpolationColors = new ColorBlend { Colors = colors, Positions = positions };
-            return pb;
-          }
-        }
-      }
-      LinearGradientBrush lb = new LinearGradientBrush(r, myBrushColor, myBrushForeColor, mode);
-      lb.InterpolationColors = new ColorBlend { Colors = colors, Positions = positions };
-      lb.WrapMode = WrapMode.TileFlipXY;
-      return lb;
+      SetBrush(s => {
+        s.SetStyle(style);
+        s.Color = (swap ? last : first);
+        s.ForeColor = (swap ? first : last);
+        s.MidColor = mid;
+        s.MidFraction = (swap && fraction > 0 ? 1 - fraction : fraction);
+      });
     }
 
     // A gradient follows the shape when it moves or resizes (its style and colours stay, so no
     // change is reported).
     protected override void OnBoundsChanged(RectangleF old) {
       base.OnBoundsChanged(old);
-      if (!myCustomBrush && myBrushStyle > GoBrushStyle.Solid && (int)myBrushStyle < HatchBase) myBrush = MakeBrush();
+      myBrush.Follow(Bounds);
+    }
+
+    // Undo and redo of the pen and of the brush settings.
+    public override void ChangeValue(GoChangedEventArgs e, bool undo) {
+      switch (e.SubHint) {
+        case ChangedPen: Pen = (Pen)e.GetValue(undo); break;
+        case ChangedBrush: {
+          GoBrushSettings to = (GoBrushSettings)e.GetValue(undo);
+          if (to != null) SetBrush(s => s.CopyFrom(to));
+          break;
+        }
+        default: base.ChangeValue(e, undo); break;
+      }
     }
 
     // The copy has a pen of its own.
     public override GoObject CopyObject(GoCopyDictionary env) {
       GoShape copy = (GoShape)base.CopyObject(env);
       if (myPen != null) copy.myPen = (Pen)myPen.Clone();
+      copy.myBrush = myBrush.Clone();
       return copy;
     }
 
-    private GoBrushStyle myBrushStyle = GoBrushStyle.None;
-    private Color myBrushColor = Color.Empty;
-    private Color myBrushForeColor = Color.Empty;
-    private Color myBrushMidColor = Color.Empty;
-    private float myBrushMidFraction;
-    private bool myCustomBrush;
+    // Never changed once set (a change makes a new one), so a change record can keep it.
+    private GoBrushSettings myBrush = new GoBrushSettings();
     private bool myAutoRescales = true;
 
     [NonSerialized]
     private Pen myPen = new Pen(Color.Black);
+  }
+
+  // The brush properties of a shape (or a list group) and the brush they make over its bounds.
+  [Serializable]
+  internal sealed class GoBrushSettings {
+    public GoBrushStyle Style = GoBrushStyle.None;
+    public Color Color = Color.Empty;
+    public Color ForeColor = Color.Black;
+    public Color MidColor = Color.Empty;
+    public float MidFraction;
+    public PointF StartPoint = new PointF(0.5f, 0.5f);
+    public PointF Point = new PointF(0.5f, 0.5f);
+    public SizeF FocusScales;
+    // A brush set directly that the settings do not describe, kept as it is.
+    public bool Custom;
     [NonSerialized]
-    private Brush myBrush;
+    public Brush Brush;
+    // While changing: the brush was set directly and the settings describe it.
+    [NonSerialized]
+    private bool myGiven;
+
+    public GoBrushSettings Clone() {
+      return (GoBrushSettings)MemberwiseClone();
+    }
+
+    // A copy with change made, and the brush it makes over r.
+    public GoBrushSettings Change(Action<GoBrushSettings> change, RectangleF r) {
+      GoBrushSettings s = Clone();
+      s.Custom = false;
+      s.myGiven = false;
+      change(s);
+      if (!s.Custom && !s.myGiven) s.Brush = s.Make(r);
+      s.myGiven = false;
+      return s;
+    }
+
+    public void CopyFrom(GoBrushSettings other) {
+      Style = other.Style; Color = other.Color; ForeColor = other.ForeColor; MidColor = other.MidColor;
+      MidFraction = other.MidFraction; StartPoint = other.StartPoint; Point = other.Point;
+      FocusScales = other.FocusScales; Custom = other.Custom; Brush = other.Brush;
+    }
+
+    public void Assign(Brush value) {
+      Brush = value;
+      myGiven = true;
+      if (value == null) {
+        Style = GoBrushStyle.None;
+      } else if (value is SolidBrush) {
+        Style = GoBrushStyle.Solid;
+        Color = ((SolidBrush)value).Color;
+      } else if (value is HatchBrush && Enum.IsDefined(typeof(GoBrushStyle), GoShape.HatchBase + (int)((HatchBrush)value).HatchStyle)) {
+        HatchBrush h = (HatchBrush)value;
+        Style = GoShape.ToBrushStyle(h.HatchStyle);
+        Color = h.BackgroundColor;
+        ForeColor = h.ForegroundColor;
+      } else {
+        Custom = true;
+      }
+    }
+
+    // A new style starts and ends (or centres) its gradient where the style says.
+    public void SetStyle(GoBrushStyle style) {
+      Style = style;
+      switch (style) {
+        case GoBrushStyle.GradientVertical: StartPoint = new PointF(0.5f, 0); Point = new PointF(0.5f, 1); break;
+        case GoBrushStyle.GradientHorizontal: StartPoint = new PointF(0, 0.5f); Point = new PointF(1, 0.5f); break;
+        case GoBrushStyle.GradientForwardDiagonal: StartPoint = new PointF(0, 0); Point = new PointF(1, 1); break;
+        case GoBrushStyle.GradientBackwardDiagonal: StartPoint = new PointF(1, 0); Point = new PointF(0, 1); break;
+        case GoBrushStyle.GradientTopLeftCorner: StartPoint = Point = new PointF(0, 0); break;
+        case GoBrushStyle.GradientBottomRightCorner: StartPoint = Point = new PointF(1, 1); break;
+        default: StartPoint = Point = new PointF(0.5f, 0.5f); break;
+      }
+    }
+
+    public void SetColor(Color c) {
+      Color = c;
+      if (Style == GoBrushStyle.None) Style = GoBrushStyle.Solid;
+    }
+
+    private bool IsGradient {
+      get { return Style > GoBrushStyle.Solid && Style <= GoBrushStyle.GradientCenter; }
+    }
+
+    // The brush, made anew when it was lost (a deserialized object has none).
+    public Brush GetBrush(RectangleF r) {
+      if (Brush == null && !Custom) Brush = Make(r);
+      return Brush;
+    }
+
+    // A gradient is made anew over the new bounds.
+    public void Follow(RectangleF r) {
+      if (!Custom && IsGradient) Brush = Make(r);
+    }
+
+    // The brush that the style and colours give over r.
+    public Brush Make(RectangleF r) {
+      if (Style == GoBrushStyle.None) return null;
+      if ((int)Style >= GoShape.HatchBase) return new HatchBrush(GoShape.ToHatchStyle(Style), ForeColor, Color);
+      if (!IsGradient) return new SolidBrush(Color);
+      r.Width = Math.Max(1, r.Width);
+      r.Height = Math.Max(1, r.Height);
+      Color[] colors;
+      float[] positions;
+      if (MidColor != Color.Empty) {
+        float f = (MidFraction > 0 ? Math.Max(0.001f, Math.Min(0.999f, MidFraction)) : 0.5f);
+        colors = new Color[] { Color, MidColor, ForeColor };
+        positions = new float[] { 0, f, 1 };
+      } else {
+        colors = new Color[] { Color, ForeColor };
+        positions = new float[] { 0, 1 };
+      }
+      Func<PointF, PointF> at = p => new PointF(r.X + p.X * r.Width, r.Y + p.Y * r.Height);
+      if (Style <= GoBrushStyle.GradientBackwardDiagonal) {
+        PointF a = at(StartPoint), b = at(Point);
+        if (a == b) b = new PointF(a.X + 1, a.Y + 1);
+        LinearGradientBrush lb = new LinearGradientBrush(a, b, Color, ForeColor);
+        lb.InterpolationColors = new ColorBlend { Colors = colors, Positions = positions };
+        lb.WrapMode = WrapMode.TileFlipXY;
+        return lb;
+      }
+      // A path gradient from the centre out to an ellipse through the farthest corner.
+      PointF c = at(Point);
+      float sqrt2 = (float)Math.Sqrt(2);
+      float rx = r.Width * Math.Max(Math.Abs(Point.X), Math.Abs(1 - Point.X)) * sqrt2;
+      float ry = r.Height * Math.Max(Math.Abs(Point.Y), Math.Abs(1 - Point.Y)) * sqrt2;
+      using (GraphicsPath path = new GraphicsPath()) {
+        path.AddEllipse(c.X - rx, c.Y - ry, 2 * rx, 2 * ry);
+        PathGradientBrush pb = new PathGradientBrush(path);
+        pb.CenterPoint = c;
+        if (FocusScales != SizeF.Empty) pb.FocusScales = new PointF(FocusScales.Width, FocusScales.Height);
+        // A path gradient's blend runs from the rim (0) to the centre (1).
+        Array.Reverse(colors);
+        for (int i = 0; i < positions.Length; i++) positions[i] = 1 - positions[i];
+        Array.Reverse(positions);
+        pb.InterpolationColors = new ColorBlend { Colors = colors, Positions = positions };
+        return pb;
+      }
+    }
   }
 
   [Serializable]
   public class GoRectangle : GoShape {
     public GoRectangle() {}
+
+    // The outline, a new path that the caller disposes of.
+    public GraphicsPath MakePath() {
+      GraphicsPath path = new GraphicsPath();
+      path.AddRectangle(Bounds);
+      return path;
+    }
 
     public override void Paint(Graphics g, GoView view) {
       RectangleF r = Bounds;
@@ -345,7 +505,7 @@ namespace Northwoods.Go {
   // routes when it moves; a link ends at the port's FromSpot/ToSpot, or, with NoSpot, where the
   // line toward the other end crosses the port's edge.
   [Serializable]
-  public partial class GoPort : GoShape {
+  public partial class GoPort : GoShape, IGoPort {
     public GoPort() {
       Selectable = false;
     }

@@ -1,7 +1,8 @@
 // Stand-in for the core diagram library's GoText (the library itself is not part of this kit):
 // a string drawn in a font; unless AutoResizes is off, its size is measured from its text (within
 // WrappingWidth when Wrapping), keeping its Alignment spot in place. Without Multiline only the
-// first line is shown.
+// first line is shown. Each property reports its change with its own subhint and old value, which
+// ChangeValue sets back.
 using System;
 using System.Drawing;
 
@@ -78,22 +79,34 @@ namespace Northwoods.Go {
 
     public bool AutoResizes {
       get { return myAutoResizes; }
-      set { myAutoResizes = value; UpdateSize(); }
+      set { bool old = myAutoResizes; myAutoResizes = value; Changed(ChangedAutoResizes, 0, old, NullRect, 0, value, NullRect); UpdateSize(); }
     }
 
     public bool Wrapping {
       get { return myWrapping; }
-      set { myWrapping = value; UpdateSize(); }
+      set { bool old = myWrapping; myWrapping = value; Changed(ChangedWrapping, 0, old, NullRect, 0, value, NullRect); UpdateSize(); }
     }
 
     public float WrappingWidth {
       get { return myWrappingWidth; }
-      set { myWrappingWidth = value; UpdateSize(); }
+      set { float old = myWrappingWidth; myWrappingWidth = value; Changed(ChangedWrappingWidth, 0, old, NullRect, 0, value, NullRect); UpdateSize(); }
+    }
+
+    // A rectangle in the text colour drawn around the text.
+    public bool Bordered {
+      get { return myBordered; }
+      set { bool old = myBordered; myBordered = value; Changed(ChangedBordered, 0, old, NullRect, 0, value, NullRect); }
+    }
+
+    // Whether resizing the text's node rescales the text.
+    public bool AutoRescales {
+      get { return myAutoRescales; }
+      set { myAutoRescales = value; }
     }
 
     public StringTrimming StringTrimming {
       get { return myStringTrimming; }
-      set { myStringTrimming = value; Changed(ChangedStringTrimming, 0, null, NullRect, 0, value, NullRect); }
+      set { StringTrimming old = myStringTrimming; myStringTrimming = value; Changed(ChangedStringTrimming, 0, old, NullRect, 0, value, NullRect); }
     }
 
     public bool Clipping { get; set; }
@@ -102,22 +115,29 @@ namespace Northwoods.Go {
 
     public Color BackgroundColor {
       get { return myBackgroundColor; }
-      set { myBackgroundColor = value; Changed(ChangedBackgroundColor, 0, null, NullRect, 0, value, NullRect); }
+      set { Color old = myBackgroundColor; myBackgroundColor = value; Changed(ChangedBackgroundColor, 0, old, NullRect, 0, value, NullRect); }
     }
 
     public bool TransparentBackground {
       get { return myTransparentBackground; }
-      set { myTransparentBackground = value; Changed(ChangedBackgroundColor, 0, null, NullRect, 0, value, NullRect); }
+      set { bool old = myTransparentBackground; myTransparentBackground = value; Changed(ChangedTransparentBackground, 0, old, NullRect, 0, value, NullRect); }
     }
 
     // The hints that 016 reads.
     private const int ChangedBackgroundColor = 1506;
+    private const int ChangedTransparentBackground = 1507;
     private const int ChangedBold = 1508;
     private const int ChangedItalic = 1509;
     private const int ChangedUnderline = 1510;
     private const int ChangedStrikeThrough = 1511;
+    private const int ChangedAutoResizes = 1518;
+    private const int ChangedWrapping = 1520;
+    private const int ChangedWrappingWidth = 1521;
     private const int ChangedStringTrimming = 1522;
+    private const int ChangedBordered = 1530;
 
+    // A new font made from FamilyName, FontSize (in points) and the style flags; setting one sets
+    // them (each as its own change).
     public Font Font {
       get {
         FontStyle style = FontStyle.Regular;
@@ -126,6 +146,39 @@ namespace Northwoods.Go {
         if (myUnderline) style |= FontStyle.Underline;
         if (myStrikeThrough) style |= FontStyle.Strikeout;
         return new Font(myFamilyName, myFontSize, style);
+      }
+      set {
+        if (value == null) return;
+        if (myFamilyName != value.FontFamily.Name) FamilyName = value.FontFamily.Name;
+        if (myFontSize != value.SizeInPoints) FontSize = value.SizeInPoints;
+        if (myBold != value.Bold) Bold = value.Bold;
+        if (myItalic != value.Italic) Italic = value.Italic;
+        if (myUnderline != value.Underline) Underline = value.Underline;
+        if (myStrikeThrough != value.Strikeout) StrikeThrough = value.Strikeout;
+      }
+    }
+
+    public override void ChangeValue(GoChangedEventArgs e, bool undo) {
+      object v = e.GetValue(undo);
+      switch (e.SubHint) {
+        case ChangedText: Text = (string)v; break;
+        case ChangedFamilyName: FamilyName = (string)v; break;
+        case ChangedFontSize: FontSize = (float)v; break;
+        case ChangedAlignment: Alignment = e.GetInt(undo); break;
+        case ChangedTextColor: TextColor = (Color)v; break;
+        case ChangedBackgroundColor: BackgroundColor = (Color)v; break;
+        case ChangedTransparentBackground: TransparentBackground = (bool)v; break;
+        case ChangedBold: Bold = (bool)v; break;
+        case ChangedItalic: Italic = (bool)v; break;
+        case ChangedUnderline: Underline = (bool)v; break;
+        case ChangedStrikeThrough: StrikeThrough = (bool)v; break;
+        case ChangedMultiline: Multiline = (bool)v; break;
+        case ChangedAutoResizes: AutoResizes = (bool)v; break;
+        case ChangedWrapping: Wrapping = (bool)v; break;
+        case ChangedWrappingWidth: WrappingWidth = (float)v; break;
+        case ChangedStringTrimming: StringTrimming = (StringTrimming)v; break;
+        case ChangedBordered: Bordered = (bool)v; break;
+        default: base.ChangeValue(e, undo); break;
       }
     }
 
@@ -167,6 +220,10 @@ namespace Northwoods.Go {
         else if (myAlignment != NoSpot) format.Alignment = StringAlignment.Center;
         g.DrawString(ShownText, font, brush, Bounds, format);
       }
+      if (myBordered) {
+        RectangleF r = Bounds;
+        using (Pen pen = new Pen(myTextColor)) g.DrawRectangle(pen, r.X, r.Y, r.Width, r.Height);
+      }
     }
 
     private string myText = "";
@@ -185,5 +242,7 @@ namespace Northwoods.Go {
     private StringTrimming myStringTrimming = StringTrimming.None;
     private Color myBackgroundColor = Color.White;
     private bool myTransparentBackground = true;
+    private bool myBordered;
+    private bool myAutoRescales = true;
   }
 }

@@ -222,6 +222,7 @@ namespace Northwoods.Go {
     public virtual void EditCut() {
       if (!AllowCopy || !AllowDelete || mySelection.Count == 0) return;
       EditCopy();
+      StartTransaction();
       foreach (GoObject obj in new List<GoObject>(mySelection)) {
         if (obj is GoNode) {
           foreach (GoPort port in ((GoNode)obj).Ports) {
@@ -235,18 +236,21 @@ namespace Northwoods.Go {
         }
         myDocument.Remove(obj);
       }
+      FinishTransaction("Cut");
     }
 
     // Adds a copy of what was copied, 10 units down and to the right, and selects it.
     public virtual void EditPaste() {
       if (!AllowInsert || ourClipboard.Count == 0) return;
       List<GoObject> pasted = CopyObjects(ourClipboard);
+      StartTransaction();
       mySelection.Clear();
       foreach (GoObject obj in pasted) {
         if (!(obj is GoLink || obj is GoLabeledLink)) obj.Position = new PointF(obj.Position.X + 10, obj.Position.Y + 10);
         myDocument.Add(obj);
       }
       foreach (GoObject obj in pasted) mySelection.Add(obj);
+      FinishTransaction("Paste");
       ourClipboard = pasted;
     }
 
@@ -500,6 +504,8 @@ namespace Northwoods.Go {
 
     protected override void OnKeyDown(KeyEventArgs e) {
       base.OnKeyDown(e);
+      if (e.Control && e.KeyCode == Keys.Z) { Undo(); e.Handled = true; return; }
+      if (e.Control && e.KeyCode == Keys.Y) { Redo(); e.Handled = true; return; }
       float d = (e.Control ? ArrowMoveLarge : ArrowMoveSmall), dx = 0, dy = 0;
       switch (e.KeyCode) {
         case Keys.Left: dx = -d; break;
@@ -651,13 +657,28 @@ namespace Northwoods.Go {
 
     public GoObject NewLinkPrototype { get; set; }
 
+    // The link of the prototype, made a plain GoLink when there is none yet.
+    public GoLink NewGoLink {
+      get {
+        if (NewLinkPrototype == null) NewLinkPrototype = new GoLink();
+        return (NewLinkPrototype as GoLink) ?? (NewLinkPrototype as GoLabeledLink)?.RealLink;
+      }
+    }
+
     internal void CreateLink(GoPort from, GoPort to) {
       GoObject link = (NewLinkPrototype != null ? NewLinkPrototype.Copy() : new GoLink());
+      if (!(link is GoLink || link is GoLabeledLink)) return;
+      StartTransaction();
       if (link is GoLabeledLink) { ((GoLabeledLink)link).FromPort = from; ((GoLabeledLink)link).ToPort = to; }
-      else if (link is GoLink) { ((GoLink)link).FromPort = from; ((GoLink)link).ToPort = to; }
-      else return;
+      else { ((GoLink)link).FromPort = from; ((GoLink)link).ToPort = to; }
       myDocument.Add(link);
+      FinishTransaction("New Link");
     }
+
+    // Undo and redo the document's last step (also Ctrl+Z and Ctrl+Y).
+    public void Undo() { myDocument.Undo(); }
+
+    public void Redo() { myDocument.Redo(); }
 
     // Dropping: an object dragged out of another view is copied to where it is dropped.
 
@@ -750,7 +771,7 @@ namespace Northwoods.Go {
 
   // The selected objects of a view; the first is the primary one. The view's own selection
   // raises the view's selection events and repaints its handles.
-  public class GoSelection : IEnumerable<GoObject> {
+  public class GoSelection : IGoCollection {
     internal GoSelection(GoView view, bool ofView) { myView = view; myOfView = ofView; }
 
     public GoView View { get { return myView; } }

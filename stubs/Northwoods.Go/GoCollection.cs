@@ -1,0 +1,58 @@
+// Stand-in for the core diagram library's collections and part interfaces (the library itself is
+// not part of this kit): only the members that the kit's code calls. IGoCollection is a list of
+// objects (the view's selection is one); GoCollection is a plain one, in the order the objects
+// were added, each object at most once. IGoLink, IGoPort and IGoLabeledNode mark the kinds of
+// parts that 016's modifiers walk through.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Northwoods.Go {
+  public interface IGoCollection : IEnumerable<GoObject> {
+    int Count { get; }
+  }
+
+  [Serializable]
+  public class GoCollection : IGoCollection {
+    public GoCollection() {}
+
+    public int Count { get { return myObjects.Count; } }
+
+    // Adds obj unless it is null or already here.
+    public void Add(GoObject obj) {
+      if (obj != null && !myObjects.Contains(obj)) myObjects.Add(obj);
+    }
+
+    public bool Remove(GoObject obj) {
+      return myObjects.Remove(obj);
+    }
+
+    public bool Contains(GoObject obj) {
+      return myObjects.Contains(obj);
+    }
+
+    public void Clear() {
+      myObjects.Clear();
+    }
+
+    // A snapshot: objects may be added or removed while it runs.
+    public IEnumerator<GoObject> GetEnumerator() {
+      return ((IEnumerable<GoObject>)myObjects.ToArray()).GetEnumerator();
+    }
+
+    IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+
+    private List<GoObject> myObjects = new List<GoObject>();
+  }
+
+  // A link between two ports (GoLink, GoLabeledLink).
+  public interface IGoLink {}
+
+  // A place on a node where links connect (GoPort).
+  public interface IGoPort {}
+
+  // A node with a text label (GoBasicNode, GoIconicNode, GoSubGraph).
+  public interface IGoLabeledNode {
+    GoText Label { get; }
+  }
+}
