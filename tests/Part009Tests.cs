@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -10,8 +11,9 @@ public class Part009Tests {
     Form shown = null;
     var thread = new Thread(() => {
       Application.Idle += (s, e) => {
-        if (shown == null && Application.OpenForms.Count > 0) {
-          shown = Application.OpenForms[0];
+        Form app = Application.OpenForms.OfType<MinimalApp.MinimalApp>().FirstOrDefault();
+        if (shown == null && app != null) {
+          shown = app;
           shown.Close();
         }
       };

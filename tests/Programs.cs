@@ -46,13 +46,21 @@ static class Forms {
     return obj.GetType().GetField(name, Any).GetValue(obj);
   }
 
+  public static object Get(object obj, string name) {
+    return obj.GetType().GetProperty(name, Any).GetValue(obj, null);
+  }
+
+  public static void Set(object obj, string name, object value) {
+    obj.GetType().GetProperty(name, Any).SetValue(obj, value, null);
+  }
+
   public static object Call(object obj, string name, params object[] args) {
     return obj.GetType().GetMethod(name, Any).Invoke(obj, args);
   }
 
   // A mouse event at a document point of the view.
   public static void Mouse(Northwoods.Go.GoView view, string name, System.Drawing.PointF doc, int delta = 0) {
-    var p = System.Drawing.Point.Round(new System.Drawing.PointF((doc.X - view.DocPosition.X) * view.DocScale, (doc.Y - view.DocPosition.Y) * view.DocScale));
+    var p = view.ConvertDocToView(doc);
     typeof(System.Windows.Forms.Control).GetMethod(name, Any).Invoke(view, new object[] { new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, p.X, p.Y, delta) });
   }
 

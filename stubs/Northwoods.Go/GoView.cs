@@ -364,6 +364,11 @@ namespace Northwoods.Go {
       return new PointF((p.X - o.X) / myDocScale + myDocPosition.X, (p.Y - o.Y) / myDocScale + myDocPosition.Y);
     }
 
+    public Point ConvertDocToView(PointF p) {
+      Point o = DisplayOrigin;
+      return Point.Round(new PointF((p.X - myDocPosition.X) * myDocScale + o.X, (p.Y - myDocPosition.Y) * myDocScale + o.Y));
+    }
+
     // What the scroll bars cover: the document, and the sheet when there is one.
     private RectangleF ScrollBounds {
       get {
