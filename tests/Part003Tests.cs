@@ -91,6 +91,12 @@ public class Part003Tests : IDisposable {
     Assert.Equal(GoBrushStyle.Solid, rect.BrushStyle);
     ((RadioButton)Forms.Field(brush, "myButtonBrushGradient")).Checked = true;
     Assert.Equal(GoBrushStyle.GradientCenter, rect.BrushStyle);
+    // Picking a colour in a colour button's drop-down form colours the brush.
+    object colorForm = Forms.Get(Forms.Field(brush, "myColorButtonFore"), "ColorForm");
+    ((Form)colorForm).Show();
+    Forms.Set(Forms.Field(colorForm, "myPropertyControl"), "Color", Color.Red);
+    Assert.Equal(Color.Red.ToArgb(), rect.BrushForeColor.ToArgb());
+    ((Form)colorForm).Hide();
   }
 
   [Fact]
