@@ -184,6 +184,23 @@ namespace Northwoods.Go {
     MouseUpAndMoves
   }
 
+  // Goes over a snapshot of a layer's objects.
+  public class GoLayerEnumerator : IEnumerator<GoObject>, IEnumerable<GoObject> {
+    internal GoLayerEnumerator(List<GoObject> objects) { myObjects = objects; }
+
+    public GoObject Current { get { return myObjects[myIndex]; } }
+    object IEnumerator.Current { get { return Current; } }
+    public bool MoveNext() { return ++myIndex < myObjects.Count; }
+    public void Reset() { myIndex = -1; }
+    public void Dispose() {}
+    public GoLayerEnumerator GetEnumerator() { return this; }
+    IEnumerator<GoObject> IEnumerable<GoObject>.GetEnumerator() { return this; }
+    IEnumerator IEnumerable.GetEnumerator() { return this; }
+
+    private List<GoObject> myObjects;
+    private int myIndex = -1;
+  }
+
   // A part with a number that identifies it within its document.
   public interface IGoIdentifiablePart {
     int PartID { get; set; }
@@ -349,6 +366,15 @@ namespace Northwoods.Go {
     }
 
     IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+
+    // The objects from the front (last painted) to the back.
+    public GoLayerEnumerator Backwards {
+      get {
+        var list = new List<GoObject>(myObjects);
+        list.Reverse();
+        return new GoLayerEnumerator(list);
+      }
+    }
 
     public virtual void Add(GoObject obj) {
       Insert(-1, obj);

@@ -18,6 +18,7 @@ namespace Northwoods.Go {
     public const int MiddleRight = 64;
     public const int MiddleBottom = 128;
     public const int MiddleLeft = 256;
+    public const int MiddleCenter = Middle;
 
     public const int ChangedBounds = 1001;
 
@@ -70,8 +71,15 @@ namespace Northwoods.Go {
       set { Size = new SizeF(Width, value); }
     }
 
-    public float Left { get { return Bounds.Left; } }
-    public float Top { get { return Bounds.Top; } }
+    public float Left {
+      get { return Bounds.Left; }
+      set { Position = new PointF(value, Top); }
+    }
+
+    public float Top {
+      get { return Bounds.Top; }
+      set { Position = new PointF(Left, value); }
+    }
     public float Right { get { return Bounds.Right; } }
     public float Bottom { get { return Bounds.Bottom; } }
 

@@ -12,6 +12,14 @@ namespace Northwoods.Go {
   public class GoPalette : GoView {
     public GoPalette() {}
 
+    // The order of the items: as added (None), or by their text.
+    public SortOrder Sorting {
+      get { return mySorting; }
+      set { mySorting = value; ArrangeItems(); }
+    }
+
+    private SortOrder mySorting = SortOrder.None;
+
     protected override void OnGridChanged() {
       base.OnGridChanged();
       ArrangeItems();
@@ -28,12 +36,20 @@ namespace Northwoods.Go {
     }
 
     // Each object is centred in its cell.
+    private static string TextOf(GoObject obj) {
+      IGoLabeledNode node = obj as IGoLabeledNode;
+      return (node != null && node.Label != null ? node.Label.Text : "");
+    }
+
     private void ArrangeItems() {
       float w = GridCellSizeWidth, h = GridCellSizeHeight;
       if (Document == null || w <= 0 || h <= 0) return;
       int cols = Math.Max(1, (int)((DocExtent.Width - GridOriginX) / w));
       int i = 0;
-      foreach (GoObject obj in Document) {
+      var items = new System.Collections.Generic.List<GoObject>(Document);
+      if (mySorting == SortOrder.Ascending) items = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderBy(items, TextOf, StringComparer.CurrentCulture));
+      else if (mySorting == SortOrder.Descending) items = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderByDescending(items, TextOf, StringComparer.CurrentCulture));
+      foreach (GoObject obj in items) {
         int col = i % cols, row = i / cols;
         obj.Center = new PointF(GridOriginX + col * w + w / 2, GridOriginY + row * h + h / 2);
         i++;

@@ -24,14 +24,48 @@ namespace Northwoods.Go {
     // Every this many units a line is drawn darker (none when empty).
     public Size MajorLineFrequency { get; set; }
 
+    // The pen of the darker lines (a darker LineColor when none).
+    public Pen Pen { get; set; }
+
+    // Whether a dragged object snaps to the grid as it moves (Jump) or when it is dropped (After).
+    public GoViewSnapStyle SnapDrag { get; set; } = GoViewSnapStyle.None;
+
+    // The spot of a snapped object that lands on the grid point (its Location for NoSpot).
+    public int SnapCellSpot { get; set; } = NoSpot;
+
+    // Whether Origin is taken from the grid's own top-left corner.
+    public bool OriginRelative { get; set; }
+
+    // Spots where the grid goes on beyond its bounds (kept as given).
+    public int UnboundedSpots { get; set; }
+
+    private PointF GridOrigin { get { return (OriginRelative ? new PointF(Left + Origin.X, Top + Origin.Y) : Origin); } }
+
+    // The grid point nearest p; for obj, the place where obj's snap spot then lies is what moves
+    // it there (so the result is a new Location for obj).
+    public virtual PointF FindNearestGridPoint(PointF p, GoObject obj) {
+      PointF o = GridOrigin;
+      float w = CellSize.Width, h = CellSize.Height;
+      if (w <= 0 || h <= 0) return p;
+      PointF spot = p, loc = p;
+      if (obj != null && SnapCellSpot != NoSpot) {
+        spot = obj.GetSpotLocation(SnapCellSpot);
+        loc = obj.Location;
+      }
+      PointF snapped = new PointF(o.X + (float)Math.Round((spot.X - o.X) / w) * w, o.Y + (float)Math.Round((spot.Y - o.Y) / h) * h);
+      return new PointF(loc.X + snapped.X - spot.X, loc.Y + snapped.Y - spot.Y);
+    }
+
     public override void Paint(Graphics g, GoView view) {
       if (Style != GoViewGridStyle.Line || CellSize.Width <= 0 || CellSize.Height <= 0) return;
-      RectangleF r = (Width > 0 && Height > 0 ? Bounds : view.DocExtent);
+      RectangleF r = (Width > 0 && Height > 0 ? RectangleF.Intersect(Bounds, view.DocExtent) : view.DocExtent);
+      if (r.Width <= 0 || r.Height <= 0) return;
+      PointF Origin = GridOrigin;
       float w = CellSize.Width, h = CellSize.Height;
       float x0 = Origin.X + (float)Math.Ceiling((r.Left - Origin.X) / w) * w;
       float y0 = Origin.Y + (float)Math.Ceiling((r.Top - Origin.Y) / h) * h;
       using (Pen pen = new Pen(LineColor, 0))
-      using (Pen major = new Pen(ControlPaint.Dark(LineColor), 0)) {
+      using (Pen major = (Pen != null ? (Pen)Pen.Clone() : new Pen(ControlPaint.Dark(LineColor), 0))) {
         for (float x = x0; x <= r.Right; x += w) g.DrawLine(IsMajor(x - Origin.X, MajorLineFrequency.Width) ? major : pen, x, r.Top, x, r.Bottom);
         for (float y = y0; y <= r.Bottom; y += h) g.DrawLine(IsMajor(y - Origin.Y, MajorLineFrequency.Height) ? major : pen, r.Left, y, r.Right, y);
       }
@@ -40,6 +74,12 @@ namespace Northwoods.Go {
     private static bool IsMajor(float offset, int frequency) {
       return frequency > 0 && Math.Abs(Math.IEEERemainder(offset, frequency)) < 0.5f;
     }
+  }
+
+  public enum GoViewSnapStyle {
+    None,
+    Jump,
+    After
   }
 
   [Serializable]

@@ -210,6 +210,7 @@ namespace Northwoods.Go {
       DragSelection = new GoSelection(View, false);
       foreach (GoObject obj in Selection) if (obj.Movable) DragSelection.Add(obj);
       myLast = FirstInput.DocPoint;
+      myMoved.Clear();
       View.StartTransaction();
       DoDragging(GoInputState.Start);
     }
@@ -227,14 +228,28 @@ namespace Northwoods.Go {
       StopTool();
     }
 
+    // Moves the drag selection with the mouse; a grid that snaps puts each object on the grid
+    // as it moves (Jump) or when it is dropped (After).
     public virtual void DoDragging(GoInputState evttype) {
       if (DragSelection == null || (!View.DragsRealtime && evttype != GoInputState.Finish)) return;
       PointF p = LastInput.DocPoint;
       float dx = p.X - myLast.X, dy = p.Y - myLast.Y;
       myLast = p;
-      if (dx == 0 && dy == 0) return;
-      foreach (GoObject obj in DragSelection) obj.Position = new PointF(obj.Position.X + dx, obj.Position.Y + dy);
+      foreach (GoObject obj in DragSelection) myMoved[obj] = new PointF((myMoved.ContainsKey(obj) ? myMoved[obj].X : obj.Location.X) + dx, (myMoved.ContainsKey(obj) ? myMoved[obj].Y : obj.Location.Y) + dy);
+      GoGrid grid = View.Grid;
+      foreach (GoObject obj in DragSelection) {
+        PointF loc = myMoved[obj];
+        bool snap = grid.SnapDrag == GoViewSnapStyle.Jump || (grid.SnapDrag == GoViewSnapStyle.After && evttype == GoInputState.Finish);
+        if (snap) {
+          obj.Location = loc;
+          loc = grid.FindNearestGridPoint(loc, obj);
+        }
+        obj.Location = loc;
+      }
+      if (evttype == GoInputState.Finish) myMoved.Clear();
     }
+
+    private Dictionary<GoObject, PointF> myMoved = new Dictionary<GoObject, PointF>();
 
     private PointF myLast;
   }

@@ -25,6 +25,7 @@ namespace Northwoods.Go {
       Controls.Add(myVBar);
       mySelection = new GoSelection(this, true);
       CreateTools();
+      myViewObjects.Changed += (s, e) => Invalidate();
       SetDocument(new GoDocument());
     }
 
@@ -175,6 +176,64 @@ namespace Northwoods.Go {
     // GridCellSizeHeight from the grid origin, drawn as lines when GridStyle is Line.
     public GoGrid Grid { get { return myGrid; } }
 
+    // The grid drawn behind the document (the same as Grid).
+    public GoGrid BackgroundGrid {
+      get { return myGrid; }
+      set { if (value != null) { myGrid = value; OnGridChanged(); } }
+    }
+
+    public bool GridOriginRelative { get { return myGrid.OriginRelative; } set { myGrid.OriginRelative = value; OnGridChanged(); } }
+    public int GridSnapCellSpot { get { return myGrid.SnapCellSpot; } set { myGrid.SnapCellSpot = value; } }
+    public GoViewSnapStyle GridSnapDrag { get { return myGrid.SnapDrag; } set { myGrid.SnapDrag = value; } }
+    public int GridUnboundedSpots { get { return myGrid.UnboundedSpots; } set { myGrid.UnboundedSpots = value; } }
+
+    // The view's own layers, drawn over the document (notes that belong to the view, not to the
+    // document).
+    public GoLayerCollection Layers { get { return myViewObjects.Layers; } }
+
+    // Moves the movable objects of sel by offset, in one transaction; with snap, each lands on
+    // the grid when the grid snaps.
+    public virtual void MoveSelection(GoSelection sel, SizeF offset, bool snap) {
+      StartTransaction();
+      foreach (GoObject obj in new List<GoObject>(sel)) {
+        if (!obj.Movable) continue;
+        obj.Position = new PointF(obj.Position.X + offset.Width, obj.Position.Y + offset.Height);
+        if (snap && myGrid.SnapDrag != GoViewSnapStyle.None) obj.Location = myGrid.FindNearestGridPoint(obj.Location, obj);
+      }
+      FinishTransaction("Move Selection");
+    }
+
+    // Deleting: SelectionDeleting may cancel; the selected objects go, with the links of
+    // deleted nodes, in one transaction; then SelectionDeleted.
+    public event CancelEventHandler SelectionDeleting;
+    public event EventHandler SelectionDeleted;
+    public event EventHandler ClipboardCopied;
+    public event EventHandler ClipboardPasted;
+    // Objects dragged in from another view were dropped (they are then the selection).
+    public event GoInputEventHandler ExternalObjectsDropped;
+
+    public virtual void DeleteSelection() {
+      if (!AllowDelete || mySelection.Count == 0) return;
+      CancelEventArgs e = new CancelEventArgs();
+      if (SelectionDeleting != null) SelectionDeleting(this, e);
+      if (e.Cancel) return;
+      StartTransaction();
+      foreach (GoObject obj in new List<GoObject>(mySelection)) {
+        if (obj is GoNode) {
+          foreach (GoPort port in ((GoNode)obj).Ports) {
+            foreach (GoLink link in new List<GoLink>(port.Links)) {
+              myDocument.Remove(link.TopLevelObject);
+              link.FromPort = null;
+              link.ToPort = null;
+            }
+          }
+        }
+        myDocument.Remove(obj);
+      }
+      FinishTransaction("Delete");
+      if (SelectionDeleted != null) SelectionDeleted(this, EventArgs.Empty);
+    }
+
     public float GridCellSizeWidth { get { return myGrid.CellSize.Width; } set { myGrid.CellSize = new SizeF(value, myGrid.CellSize.Height); OnGridChanged(); } }
     public float GridCellSizeHeight { get { return myGrid.CellSize.Height; } set { myGrid.CellSize = new SizeF(myGrid.CellSize.Width, value); OnGridChanged(); } }
     public float GridOriginX { get { return myGrid.Origin.X; } set { myGrid.Origin = new PointF(value, myGrid.Origin.Y); OnGridChanged(); } }
@@ -216,27 +275,14 @@ namespace Northwoods.Go {
     public virtual void EditCopy() {
       if (!AllowCopy || mySelection.Count == 0) return;
       ourClipboard = CopyObjects(mySelection);
+      if (ClipboardCopied != null) ClipboardCopied(this, EventArgs.Empty);
     }
 
     // Copies the selection and deletes it, with the links of deleted nodes.
     public virtual void EditCut() {
       if (!AllowCopy || !AllowDelete || mySelection.Count == 0) return;
       EditCopy();
-      StartTransaction();
-      foreach (GoObject obj in new List<GoObject>(mySelection)) {
-        if (obj is GoNode) {
-          foreach (GoPort port in ((GoNode)obj).Ports) {
-            foreach (GoLink link in new List<GoLink>(port.Links)) {
-              GoObject top = link.TopLevelObject;
-              myDocument.Remove(top);
-              link.FromPort = null;
-              link.ToPort = null;
-            }
-          }
-        }
-        myDocument.Remove(obj);
-      }
-      FinishTransaction("Cut");
+      DeleteSelection();
     }
 
     // Adds a copy of what was copied, 10 units down and to the right, and selects it.
@@ -252,6 +298,7 @@ namespace Northwoods.Go {
       foreach (GoObject obj in pasted) mySelection.Add(obj);
       FinishTransaction("Paste");
       ourClipboard = pasted;
+      if (ClipboardPasted != null) ClipboardPasted(this, EventArgs.Empty);
     }
 
     public SizeF DocumentSize { get { return myDocument.Bounds.Size; } }
@@ -416,6 +463,8 @@ namespace Northwoods.Go {
       if (myBackgroundHasSheet) mySheet.Paint(g, this);
       myGrid.Paint(g, this);
       PaintObjects(g);
+      foreach (GoLayer layer in myViewObjects.Layers)
+        foreach (GoObject obj in layer) if (obj.CanView()) obj.Paint(g, this);
       PaintHandles(g);
       GoToolLinkingNew linking = Tool as GoToolLinkingNew;
       if (linking != null && linking.OriginalStartPort != null) g.DrawLine(Pens.Black, linking.OriginalStartPort.Center, LastInput.DocPoint);
@@ -511,6 +560,10 @@ namespace Northwoods.Go {
       base.OnKeyDown(e);
       if (e.Control && e.KeyCode == Keys.Z) { Undo(); e.Handled = true; return; }
       if (e.Control && e.KeyCode == Keys.Y) { Redo(); e.Handled = true; return; }
+      if (e.Control && e.KeyCode == Keys.C) { EditCopy(); e.Handled = true; return; }
+      if (e.Control && e.KeyCode == Keys.X) { EditCut(); e.Handled = true; return; }
+      if (e.Control && e.KeyCode == Keys.V) { EditPaste(); e.Handled = true; return; }
+      if (e.KeyCode == Keys.Delete) { DeleteSelection(); e.Handled = true; return; }
       float d = (e.Control ? ArrowMoveLarge : ArrowMoveSmall), dx = 0, dy = 0;
       switch (e.KeyCode) {
         case Keys.Left: dx = -d; break;
@@ -702,9 +755,13 @@ namespace Northwoods.Go {
       GoObject obj = e.Data.GetData(typeof(GoObject).FullName) as GoObject;
       if (obj == null || !AllowInsert || obj.Document == myDocument) return;
       GoObject copy = obj.Copy();
-      copy.Center = ConvertViewToDoc(PointToClient(new Point(e.X, e.Y)));
+      Point p = PointToClient(new Point(e.X, e.Y));
+      copy.Center = ConvertViewToDoc(p);
+      StartTransaction();
       myDocument.Add(copy);
+      FinishTransaction("Drop");
       mySelection.Select(copy);
+      if (ExternalObjectsDropped != null) ExternalObjectsDropped(this, new GoInputEventArgs(ConvertViewToDoc(p), p, MouseButtons.Left, Control.ModifierKeys));
     }
 
     // The objects the mouse leaves and enters hear of it (OnEnterLeave), with their parents.
@@ -765,6 +822,7 @@ namespace Northwoods.Go {
     private GoObject myHoverObject;
     private GoSelection mySelection;
     private GoGrid myGrid = new GoGrid();
+    private GoDocument myViewObjects = new GoDocument();
     private GoTool myDefaultTool;
     private GoTool myTool;
     private Control myTopBar;
