@@ -106,6 +106,13 @@ namespace Northwoods.Go {
         myLabel.SetSpotLocation(MiddleTop, myIcon, MiddleBottom, 0, 0);
     }
 
+    protected override void CopyChildren(GoGroup newgroup, GoCopyDictionary env) {
+      base.CopyChildren(newgroup, env);
+      GoIconicNode copy = (GoIconicNode)newgroup;
+      copy.myIcon = (myIcon != null ? (GoObject)env[myIcon] : null);
+      copy.myLabel = (myLabel != null ? (GoText)env[myLabel] : null);
+    }
+
     private GoObject myIcon;
     private GoText myLabel;
   }

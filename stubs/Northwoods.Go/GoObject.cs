@@ -184,6 +184,9 @@ namespace Northwoods.Go {
       set { myResizesRealtime = value; }
     }
 
+    // The part that shows the selection and takes the resize handles.
+    public virtual GoObject SelectionObject { get { return this; } }
+
     public virtual bool CanSelect() { return Selectable; }
 
     public virtual bool CanResize() { return Resizable; }

@@ -45,14 +45,23 @@ namespace Northwoods.Go {
       float w = GridCellSizeWidth, h = GridCellSizeHeight;
       if (Document == null || w <= 0 || h <= 0) return;
       int cols = Math.Max(1, (int)((DocExtent.Width - GridOriginX) / w));
-      int i = 0;
       var items = new System.Collections.Generic.List<GoObject>(Document);
       if (mySorting == SortOrder.Ascending) items = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderBy(items, TextOf, StringComparer.CurrentCulture));
       else if (mySorting == SortOrder.Descending) items = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderByDescending(items, TextOf, StringComparer.CurrentCulture));
+      // An object larger than a cell takes as many cells as it needs; a row is as high as its
+      // highest object.
+      int col = 0, rowCells = 1;
+      float y = GridOriginY;
       foreach (GoObject obj in items) {
-        int col = i % cols, row = i / cols;
-        obj.Center = new PointF(GridOriginX + col * w + w / 2, GridOriginY + row * h + h / 2);
-        i++;
+        int across = Math.Max(1, (int)Math.Ceiling(obj.Width / w)), down = Math.Max(1, (int)Math.Ceiling(obj.Height / h));
+        if (col > 0 && col + across > cols) {
+          y += rowCells * h;
+          col = 0;
+          rowCells = 1;
+        }
+        obj.Center = new PointF(GridOriginX + col * w + across * w / 2, y + down * h / 2);
+        col += across;
+        rowCells = Math.Max(rowCells, down);
       }
     }
   }

@@ -123,7 +123,7 @@ namespace Northwoods.Go {
 
     public override void Start() {
       Handle = View.PickHandle(FirstInput.DocPoint);
-      CurrentObject = Selection.Primary;
+      CurrentObject = Selection.Primary.SelectionObject;
       OriginalBounds = CurrentObject.Bounds;
       View.StartTransaction();
       DoResizing(GoInputState.Start);

@@ -215,9 +215,9 @@ namespace Northwoods.Go {
     public virtual void DeleteSelection() {
       if (!AllowDelete || mySelection.Count == 0) return;
       CancelEventArgs e = new CancelEventArgs();
-      if (SelectionDeleting != null) SelectionDeleting(this, e);
-      if (e.Cancel) return;
       StartTransaction();
+      if (SelectionDeleting != null) SelectionDeleting(this, e);
+      if (e.Cancel) { FinishTransaction("Delete"); return; }
       foreach (GoObject obj in new List<GoObject>(mySelection)) {
         if (obj is GoNode) {
           foreach (GoPort port in ((GoNode)obj).Ports) {
@@ -230,8 +230,8 @@ namespace Northwoods.Go {
         }
         myDocument.Remove(obj);
       }
-      FinishTransaction("Delete");
       if (SelectionDeleted != null) SelectionDeleted(this, EventArgs.Empty);
+      FinishTransaction("Delete");
     }
 
     public float GridCellSizeWidth { get { return myGrid.CellSize.Width; } set { myGrid.CellSize = new SizeF(value, myGrid.CellSize.Height); OnGridChanged(); } }
@@ -296,9 +296,9 @@ namespace Northwoods.Go {
         myDocument.Add(obj);
       }
       foreach (GoObject obj in pasted) mySelection.Add(obj);
-      FinishTransaction("Paste");
       ourClipboard = pasted;
       if (ClipboardPasted != null) ClipboardPasted(this, EventArgs.Empty);
+      FinishTransaction("Paste");
     }
 
     public SizeF DocumentSize { get { return myDocument.Bounds.Size; } }
@@ -497,7 +497,8 @@ namespace Northwoods.Go {
       using (Brush fill = new SolidBrush(SelectionColor))
       using (Pen box = new Pen(SelectionColor, BoundingHandlePenWidth))
       using (Pen edge = new Pen(Color.Black, ResizeHandlePenWidth)) {
-        foreach (GoObject obj in mySelection) {
+        foreach (GoObject selected in mySelection) {
+          GoObject obj = selected.SelectionObject;
           RectangleF r = obj.Bounds;
           if (!AllowResize || !obj.CanResize()) {
             g.DrawRectangle(box, r.X - 2, r.Y - 2, r.Width + 4, r.Height + 4);
@@ -514,7 +515,7 @@ namespace Northwoods.Go {
 
     // The resize handle of the primary selection at the document point p, else NoSpot.
     internal int PickHandle(PointF p) {
-      GoObject obj = mySelection.Primary;
+      GoObject obj = (mySelection.Primary != null ? mySelection.Primary.SelectionObject : null);
       if (obj == null || !AllowResize || !obj.CanResize()) return GoObject.NoSpot;
       foreach (int spot in HandleSpots) {
         PointF s = obj.GetSpotLocation(spot);
@@ -759,9 +760,9 @@ namespace Northwoods.Go {
       copy.Center = ConvertViewToDoc(p);
       StartTransaction();
       myDocument.Add(copy);
-      FinishTransaction("Drop");
       mySelection.Select(copy);
       if (ExternalObjectsDropped != null) ExternalObjectsDropped(this, new GoInputEventArgs(ConvertViewToDoc(p), p, MouseButtons.Left, Control.ModifierKeys));
+      FinishTransaction("Drop");
     }
 
     // The objects the mouse leaves and enters hear of it (OnEnterLeave), with their parents.
