@@ -7,7 +7,7 @@ namespace Northwoods.Go.Instruments {
   /// This interface is for accessing the graduations of a <see cref="GraduatedScale"/>.
   /// It is primarily used internally by the instrument classes that use graduated scales.
   /// </summary>
-  public interface IGraduatedScale {
+  public partial interface IGraduatedScale {
     /// <summary>
     /// This is the lower bound of the scale as a number, regardless of orientation.
     /// </summary>

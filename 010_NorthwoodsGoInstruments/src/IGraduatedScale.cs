@@ -1,18 +1,11 @@
 namespace Northwoods.Go.Instruments {
   using System.Drawing;
+  using System.Drawing.Drawing2D;
   using Northwoods.Go;
 
   // Interfaces
 
-  public interface IGraduatedScale {
-    /// <summary>
-    /// The minimum knot to display
-    /// </summary>
-    double Minimum { get; set; }
-    /// <summary>
-    /// The maximum knot to display
-    /// </summary>
-    double Maximum { get; set; }
+  public partial interface IGraduatedScale {
     /// <summary>
     /// The difference in represented knots (values) between two consecutivetick marks.
     /// </summary>
@@ -74,22 +67,6 @@ namespace Northwoods.Go.Instruments {
     /// Whether labels are drawn at major ticks at all.
     /// </summary>
     bool TickLabels { get; set; }
-
-    /// <summary>
-    /// returns whether the line segment intersects the scale.
-    /// a point where the scale intersects the line.
-    /// </summary>
-    bool IntersectionWithLine(PointF p1, PointF p2, out double val);
-
-    /// <summary>
-    /// Gets the value at the closest point on the scale.
-    /// </summary>
-    double GetValueAtPoint(PointF p);
-
-    /// <summary>
-    /// Gets the point value at a scale value.
-    /// </summary>
-    PointF GetPointForValue(double val);
 
     /// <summary>
     /// Gets the endpoints for a tick at a scale value.

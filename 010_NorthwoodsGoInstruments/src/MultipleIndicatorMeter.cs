@@ -105,10 +105,8 @@ namespace Northwoods.Go.Instruments {
       if (index < 0 || index >= this.myIndicators.Count) return;
       Indicator old = (Indicator)this.myIndicators[index];
       if (old == ind) return;
-      // Remove for an Indicator also calls RemoveIndicator, which takes the entry out of the list.
-      // Setting null therefore takes the slot away, and the list can already be shorter when the
-      // steps below run.
-      this.Remove(old);
+      // base.Remove, so the overridden Remove does not take the old entry out of the list first.
+      base.Remove(old);
       if (ind == null) {
         this.myIndicators.RemoveAt(index);
       } else {

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using Northwoods.Go;
 
@@ -411,7 +412,6 @@ namespace Northwoods.Go.Instruments {
       GraphicsPath gp;
 
       gp = base.GetPath();
-      gp.PenWidth = PenWidth;
 
       DrawPath(g, view, Pen, Brush, gp);
 
@@ -427,14 +427,12 @@ namespace Northwoods.Go.Instruments {
 
       if (drawMinor) {
         if (doDrawSmallTicks) {
-          pen = new System.Drawing.Pen(TickColor);
-          myMinorTicks.PenWidth = TickWidth;
+          pen = new System.Drawing.Pen(TickColor, TickWidth);
           DrawPath(g, view, pen, null, myMinorTicks);
           pen.Dispose();
         }
 
-        pen = new System.Drawing.Pen(TickColor);
-        myMajorTicks.PenWidth = TickMajorWidth;
+        pen = new System.Drawing.Pen(TickColor, TickMajorWidth);
         DrawPath(g, view, pen, null, myMajorTicks);
         pen.Dispose();
 
@@ -489,7 +487,7 @@ namespace Northwoods.Go.Instruments {
         tick = tickBase;
         GetTickEnds(tick, true, out p1, out p2);
         if (p1 != p2) {
-          pen = new System.Drawing.Pen(TickColor);
+          pen = new System.Drawing.Pen(TickColor, TickMajorWidth);
           DrawLine(g, view, pen, p1.X, p1.Y, p2.X, p2.Y);
           pen.Dispose();
         }

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using Northwoods.Go;
 using Northwoods.Go.Layout;
 using Northwoods.Go.Instruments;
-using PointF = Northwoods.Go.PointF;
+using PointF = System.Drawing.PointF;
 
 namespace Shaper {
 public class MainForm : Form {

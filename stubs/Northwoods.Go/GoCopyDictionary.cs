@@ -8,6 +8,12 @@ namespace Northwoods.Go {
   public class GoCopyDictionary : Hashtable {
     public GoCopyDictionary() {}
 
+    // The copy of key, or null when key (null included) was not copied.
+    public override object this[object key] {
+      get { return (key != null ? base[key] : null); }
+      set { if (key != null) base[key] = value; }
+    }
+
     // The copy of obj, made now if it was not copied yet.
     public GoObject CopyComplete(GoObject obj) {
       if (obj == null) return null;

@@ -137,6 +137,17 @@ namespace Northwoods.Go {
       }
     }
 
+    // The union of the bounds of the objects of coll.
+    public static RectangleF ComputeBounds(IGoCollection coll, GoView view) {
+      RectangleF r = RectangleF.Empty;
+      bool any = false;
+      foreach (GoObject obj in coll) {
+        r = any ? RectangleF.Union(r, obj.Bounds) : obj.Bounds;
+        any = true;
+      }
+      return r;
+    }
+
     // The union of the bounds of all the objects in all the layers.
     public virtual RectangleF ComputeBounds() {
       RectangleF r = RectangleF.Empty;
@@ -158,6 +169,8 @@ namespace Northwoods.Go {
     public void RaiseChanged(int hint, int subhint, object obj, int oldI, object oldVal, RectangleF oldRect, int newI, object newVal, RectangleF newRect) {
       OnChanged(new GoChangedEventArgs(hint, subhint, obj, oldI, oldVal, oldRect, newI, newVal, newRect));
     }
+
+    internal void RaiseChanged(GoChangedEventArgs e) { OnChanged(e); }
 
     protected virtual void OnChanged(GoChangedEventArgs e) {
       if (!SkipsUndoManager && (e.Hint == GoLayer.ChangedObject || e.Hint == GoLayer.InsertedObject || e.Hint == GoLayer.RemovedObject)) {
@@ -279,10 +292,14 @@ namespace Northwoods.Go {
       myCurrent.AllEdits.Add(e);
     }
 
+    // At most this many steps are kept; the oldest go first (none are dropped when negative).
+    public int MaximumEditCount { get; set; } = -1;
+
     private void Commit() {
       if (!HasPending) return;
       myEdits.RemoveRange(myIndex + 1, myEdits.Count - myIndex - 1);
       myEdits.Add(myCurrent);
+      if (MaximumEditCount >= 0 && myEdits.Count > MaximumEditCount) myEdits.RemoveRange(0, myEdits.Count - MaximumEditCount);
       myIndex = myEdits.Count - 1;
       myCurrent = null;
     }
@@ -313,7 +330,8 @@ namespace Northwoods.Go {
 
     public void Redo() { Apply(false); }
 
-    // A move of a group moves its children: their own moves in the same edit are left to it.
+    // A move of a group moves its children: their own moves in the same edit are left to it. So
+    // are the changes that an object reported while following a change of its own bounds.
     private void Apply(bool undo) {
       var moved = new HashSet<GoObject>();
       foreach (GoChangedEventArgs e in myEdits) {
@@ -323,7 +341,7 @@ namespace Northwoods.Go {
         GoChangedEventArgs e = myEdits[undo ? myEdits.Count - 1 - n : n];
         GoObject obj = e.GoObject;
         if (e.Hint == GoLayer.ChangedObject) {
-          if (IsBoundsChange(e) && HasMovedAncestor(obj, moved)) continue;
+          if (e.IsFollowing || IsBoundsChange(e) && HasMovedAncestor(obj, moved)) continue;
           obj.ChangeValue(e, undo);
         } else if (e.Hint == GoLayer.InsertedObject || e.Hint == GoLayer.RemovedObject) {
           bool inserted = (e.Hint == GoLayer.InsertedObject);
@@ -366,6 +384,14 @@ namespace Northwoods.Go {
     }
 
     IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+
+    // Whether the views paint and pick this layer's objects.
+    public bool AllowView {
+      get { return myAllowView; }
+      set { myAllowView = value; myDocument.RaiseChanged(ChangedObject, 0, null, 0, null, GoObject.NullRect, 0, null, GoObject.NullRect); }
+    }
+
+    private bool myAllowView = true;
 
     // The objects from the front (last painted) to the back.
     public GoLayerEnumerator Backwards {
@@ -443,6 +469,14 @@ namespace Northwoods.Go {
     IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 
     // A new layer painted just behind dest.
+    // A new layer painted just in front of dest.
+    public GoLayer CreateNewLayerAfter(GoLayer dest) {
+      GoLayer layer = new GoLayer(myDocument);
+      int i = myLayers.IndexOf(dest);
+      myLayers.Insert(i < 0 ? myLayers.Count : i + 1, layer);
+      return layer;
+    }
+
     public GoLayer CreateNewLayerBefore(GoLayer dest) {
       GoLayer layer = new GoLayer(myDocument);
       int i = myLayers.IndexOf(dest);
@@ -484,10 +518,18 @@ namespace Northwoods.Go {
     public object NewValue { get; set; }
     public RectangleF NewRect { get; set; }
 
+    // Reported by an object while it followed a change of its own bounds (see GoObject.SetBounds).
+    internal bool IsFollowing { get; set; }
+
     // The value before the change (undo) or after it.
     public object GetValue(bool undo) { return (undo ? OldValue : NewValue); }
     public int GetInt(bool undo) { return (undo ? OldInt : NewInt); }
     public RectangleF GetRect(bool undo) { return (undo ? OldRect : NewRect); }
+
+    // A float, point or size carried in the rectangle slots (see GoObject.MakeRect).
+    public float GetFloat(bool undo) { return GetRect(undo).X; }
+    public PointF GetPoint(bool undo) { return GetRect(undo).Location; }
+    public SizeF GetSize(bool undo) { return GetRect(undo).Size; }
   }
 
   public delegate void GoChangedEventHandler(object sender, GoChangedEventArgs e);

@@ -16,7 +16,12 @@ namespace Northwoods.Go {
 
     public int Count { get { return myObjects.Count; } }
 
+    public GoObject[] CopyArray() { return myObjects.ToArray(); }
+
     public GoObject this[int index] { get { return myObjects[index]; } }
+
+    // The child painted first (the backmost one), or null.
+    public GoObject First { get { return (myObjects.Count > 0 ? myObjects[0] : null); } }
 
     // The children in painting order, as they are when the enumeration starts.
     public GoGroupEnumerator GetEnumerator() {
@@ -28,18 +33,28 @@ namespace Northwoods.Go {
     IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 
     public virtual void Add(GoObject obj) {
-      InsertBefore(null, obj);
+      Insert(null, 0, obj);
     }
 
-    // Adds obj just before dest in painting order (at the end when dest is null).
-    internal void InsertBefore(GoObject dest, GoObject obj) {
+    // Adds obj just before dest in painting order (on top, at the end, when dest is null or not
+    // a child); a null obj is ignored.
+    public virtual void InsertBefore(GoObject dest, GoObject obj) {
+      Insert(dest, 0, obj);
+    }
+
+    // Adds obj just after dest in painting order (on top when dest is null or not a child).
+    public virtual void InsertAfter(GoObject dest, GoObject obj) {
+      Insert(dest, 1, obj);
+    }
+
+    private void Insert(GoObject dest, int after, GoObject obj) {
       if (obj == null || obj.Parent == this) return;
       if (obj.Parent != null) obj.Parent.Remove(obj);
       else if (obj.Layer != null) obj.Layer.Remove(obj);
       obj.Parent = this;
-      int i = (dest != null ? myObjects.IndexOf(dest) : -1);
+      int i = (dest != null && dest != obj ? myObjects.IndexOf(dest) : -1);
       if (i < 0) myObjects.Add(obj);
-      else myObjects.Insert(i, obj);
+      else myObjects.Insert(i + after, obj);
       if (Document != null) Document.AssignPartIDs(obj);
       Changed(InsertedObject, 0, null, NullRect, myObjects.IndexOf(obj), obj, obj.Bounds);
       Relayout(obj);
@@ -116,7 +131,7 @@ namespace Northwoods.Go {
           GoObject obj = (GoObject)(e.NewValue ?? e.OldValue);
           int index = (e.SubHint == InsertedObject ? e.NewInt : e.OldInt);
           if (undo == (e.SubHint == InsertedObject)) Remove(obj);
-          else InsertBefore(index >= 0 && index < myObjects.Count ? myObjects[index] : null, obj);
+          else Insert(index >= 0 && index < myObjects.Count ? myObjects[index] : null, 0, obj);
           break;
         }
         default: base.ChangeValue(e, undo); break;

@@ -14,22 +14,67 @@ namespace Northwoods.Go {
 
     public int PointsCount { get { return myPoints.Count; } }
 
+    // Geometry
+
+    // The point of the segment a..b nearest p; true when it lies between a and b, false when it
+    // is an end (the foot of the perpendicular from p falls outside the segment).
+    public static bool NearestPointOnLine(PointF a, PointF b, PointF p, out PointF result) {
+      double dx = b.X - a.X, dy = b.Y - a.Y, len2 = dx * dx + dy * dy;
+      if (len2 == 0) { result = a; return p == a; }
+      double t = ((p.X - a.X) * dx + (p.Y - a.Y) * dy) / len2;
+      bool within = (t >= 0 && t <= 1);
+      t = Math.Max(0, Math.Min(1, t));
+      result = new PointF((float)(a.X + t * dx), (float)(a.Y + t * dy));
+      return within;
+    }
+
+    // Where the line through p1 and p2 (of any length) crosses the segment a..b: true and that
+    // point when it does; else false and the end of the segment nearer the line (for a parallel
+    // line, the point of the segment nearest p1).
+    public static bool NearestIntersectionOnLine(PointF a, PointF b, PointF p1, PointF p2, out PointF result) {
+      double sx = b.X - a.X, sy = b.Y - a.Y, lx = p2.X - p1.X, ly = p2.Y - p1.Y;
+      double den = lx * sy - ly * sx;
+      if (Math.Abs(den) < 1e-9 || (lx == 0 && ly == 0)) {
+        NearestPointOnLine(a, b, p1, out result);
+        return false;
+      }
+      // a + t*(b-a) lies on the line: cross(p1 - (a + t*s), l) = 0.
+      double t = ((p1.X - a.X) * ly - (p1.Y - a.Y) * lx) / -den;
+      bool within = (t >= 0 && t <= 1);
+      t = Math.Max(0, Math.Min(1, t));
+      result = new PointF((float)(a.X + t * sx), (float)(a.Y + t * sy));
+      return within;
+    }
+
+    // The direction of (x, y) in degrees, clockwise from the positive x axis (y grows downward),
+    // from 0 up to 360; 0 for (0, 0).
+    public static float GetAngle(float x, float y) {
+      if (x == 0 && y == 0) return 0;
+      double deg = Math.Atan2(y, x) * 180 / Math.PI;
+      if (deg < 0) deg += 360;
+      float a = (float)deg;
+      return (a >= 360 ? 0 : a);
+    }
+
     public PointF GetPoint(int i) { return myPoints[i]; }
 
     public void AddPoint(PointF p) {
+      PointF[] old = myPoints.ToArray();
       myPoints.Add(p);
-      PointsChanged();
+      PointsChanged(old);
     }
 
     public void SetPoints(PointF[] points) {
+      PointF[] old = myPoints.ToArray();
       myPoints = new List<PointF>(points);
-      PointsChanged();
+      PointsChanged(old);
     }
 
     public PointF[] CopyPointsArray() { return myPoints.ToArray(); }
 
-    private void PointsChanged() {
-      Changed(ChangedPoints, 0, null, NullRect, 0, null, NullRect);
+    // The change carries the old and new points, so that undo and redo restore them.
+    private void PointsChanged(PointF[] old) {
+      Changed(ChangedPoints, 0, old, NullRect, 0, myPoints.ToArray(), NullRect);
       RectangleF r = NullRect;
       if (myPoints.Count > 0) {
         float minx = float.MaxValue, miny = float.MaxValue, maxx = float.MinValue, maxy = float.MinValue;
@@ -95,6 +140,8 @@ namespace Northwoods.Go {
 
     public override void ChangeValue(GoChangedEventArgs e, bool undo) {
       if (e.SubHint == ChangedHighlightPen) HighlightPen = (Pen)e.GetValue(undo);
+      else if (e.SubHint == ChangedPoints && e.GetValue(undo) is PointF[]) SetPoints((PointF[])e.GetValue(undo));
+      else if (e.SubHint == ChangedFromArrow) FromArrow = (bool)e.GetValue(undo);
       else base.ChangeValue(e, undo);
     }
 
@@ -105,23 +152,47 @@ namespace Northwoods.Go {
         if (myHighlightPen != null) g.DrawLines(myHighlightPen, pts);
         else using (Pen band = HighlightPen) g.DrawLines(band, pts);
       }
-      if (myToArrow) {
-        PointF end = pts[pts.Length - 1], prev = pts[pts.Length - 2];
-        float dx = end.X - prev.X, dy = end.Y - prev.Y, len = (float)Math.Sqrt(dx * dx + dy * dy);
-        if (len > 0) {
-          dx /= len; dy /= len;
-          const float length = 10, width = 4;
-          PointF back = new PointF(end.X - dx * length, end.Y - dy * length);
-          pts[pts.Length - 1] = back;
-          PointF[] head = { end, new PointF(back.X - dy * width, back.Y + dx * width), new PointF(back.X + dy * width, back.Y - dx * width) };
-          DrawLines(g, pts);
-          if (Brush != null) g.FillPolygon(Brush, head);
-          g.DrawPolygon(Pen, head);
-          return;
-        }
-      }
+      PointF[] toHead = (myToArrow ? Arrowhead(pts, pts.Length - 1, pts.Length - 2, ToArrowLength, ToArrowWidth) : null);
+      PointF[] fromHead = (FromArrow ? Arrowhead(pts, 0, 1, FromArrowLength, FromArrowWidth) : null);
       DrawLines(g, pts);
+      foreach (PointF[] head in new[] { toHead, fromHead }) {
+        if (head == null) continue;
+        if (Brush != null) g.FillPolygon(Brush, head);
+        g.DrawPolygon(Pen, head);
+      }
     }
+
+    // The arrowhead at pts[tip], pointing away from pts[prev]; the line then stops at its back.
+    private static PointF[] Arrowhead(PointF[] pts, int tip, int prev, float length, float width) {
+      PointF end = pts[tip], before = pts[prev];
+      float dx = end.X - before.X, dy = end.Y - before.Y, len = (float)Math.Sqrt(dx * dx + dy * dy);
+      if (len <= 0) return null;
+      dx /= len; dy /= len;
+      PointF back = new PointF(end.X - dx * length, end.Y - dy * length);
+      pts[tip] = back;
+      return new PointF[] { end, new PointF(back.X - dy * width / 2, back.Y + dx * width / 2), new PointF(back.X + dy * width / 2, back.Y - dx * width / 2) };
+    }
+
+    public bool FromArrow {
+      get { return myFromArrow; }
+      set { myFromArrow = value; Changed(ChangedFromArrow, 0, !value, NullRect, 0, value, NullRect); }
+    }
+
+    private const int ChangedFromArrow = 1221;
+
+    // Arrowhead sizes: length along the line and width across it.
+    public float ToArrowLength { get; set; } = 10;
+    public float ToArrowWidth { get; set; } = 8;
+    public float FromArrowLength { get; set; } = 10;
+    public float FromArrowWidth { get; set; } = 8;
+
+    // The width of the highlight band.
+    public float HighlightPenWidth {
+      get { return HighlightPen.Width; }
+      set { Color c = HighlightPen.Color; HighlightPen = new Pen(c, value); }
+    }
+
+    public void AddPoint(float x, float y) { AddPoint(new PointF(x, y)); }
 
     // RoundedLine turns each corner with a curve of up to 10 units; the jump styles also hop over
     // (or leave a gap in) each crossing with another stroke of the document.
@@ -225,6 +296,7 @@ namespace Northwoods.Go {
     private List<PointF> myPoints = new List<PointF>();
     private bool myToArrow;
     private GoStrokeStyle myStyle = GoStrokeStyle.Line;
+    private bool myFromArrow;
     private bool myHighlight;
     [NonSerialized]
     private Pen myHighlightPen;

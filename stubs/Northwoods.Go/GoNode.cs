@@ -26,6 +26,13 @@ namespace Northwoods.Go {
 
     public GoObject GoObject { get { return this; } }
 
+    // Shown as a tooltip while the mouse is over the node.
+    public string ToolTipText { get; set; }
+
+    public override string GetToolTip(GoView view) {
+      return (string.IsNullOrEmpty(ToolTipText) ? null : ToolTipText);
+    }
+
     // The ports among this node's parts.
     public IEnumerable<GoPort> Ports {
       get {
@@ -350,7 +357,7 @@ namespace Northwoods.Go {
     }
 
     // Whether the note casts a shadow.
-    public bool Shadowed { get; set; } = true;
+    public override bool Shadowed { get; set; } = true;
 
     public GoText Label { get { return myLabel; } }
 
@@ -714,5 +721,62 @@ namespace Northwoods.Go {
     private bool myLeftSide;
     private GoText myLabel;
     private string myName = "";
+  }
+}
+
+namespace Northwoods.Go {
+  // A text on a background rectangle that fits around it, with a port the size of the
+  // background.
+  [Serializable]
+  public class GoTextNode : GoNode, IGoLabeledNode {
+    public GoTextNode() {
+      myBackground = new GoRectangle();
+      myBackground.Selectable = false;
+      myBackground.Brush = Brushes.LightGray;
+      Add(myBackground);
+      myPort = new GoPort();
+      myPort.Style = GoPortStyle.None;
+      myPort.FromSpot = NoSpot;
+      myPort.ToSpot = NoSpot;
+      Add(myPort);
+      myLabel = new GoText();
+      myLabel.Selectable = false;
+      Add(myLabel);
+    }
+
+    public GoText Label { get { return myLabel; } }
+
+    public GoShape Background { get { return myBackground; } }
+
+    public GoPort Port { get { return myPort; } }
+
+    public string Text {
+      get { return myLabel.Text; }
+      set { myLabel.Text = value; }
+    }
+
+    public override void LayoutChildren(GoObject childchanged) {
+      if (myBackground == null || myLabel == null || myPort == null) return;
+      if (childchanged == myBackground) {
+        myLabel.Center = myBackground.Center;
+      } else {
+        RectangleF r = myLabel.Bounds;
+        r.Inflate(4, 2);
+        myBackground.Bounds = r;
+      }
+      myPort.Bounds = myBackground.Bounds;
+    }
+
+    protected override void CopyChildren(GoGroup newgroup, GoCopyDictionary env) {
+      base.CopyChildren(newgroup, env);
+      GoTextNode copy = (GoTextNode)newgroup;
+      copy.myBackground = (GoShape)env[myBackground];
+      copy.myLabel = (GoText)env[myLabel];
+      copy.myPort = (GoPort)env[myPort];
+    }
+
+    private GoShape myBackground;
+    private GoText myLabel;
+    private GoPort myPort;
   }
 }

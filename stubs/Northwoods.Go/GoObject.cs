@@ -30,18 +30,29 @@ namespace Northwoods.Go {
 
     public virtual RectangleF Bounds {
       get { return myBounds; }
-      set {
-        RectangleF old = myBounds;
-        if (old == value) return;
-        myBounds = value;
-        Changed(ChangedBounds, 0, null, old, 0, null, value);
-        OnBoundsChanged(old);
-        if (myObservers != null) {
-          foreach (GoObject obj in myObservers.ToArray()) obj.OnObservedChanged(this, ChangedBounds, 0, null, old, 0, null, value);
-        }
-        if (Parent != null) Parent.OnChildBoundsChanged(this, old);
-        else if (Document != null) Document.UpdateBounds(this);
+      set { SetBounds(value, false); }
+    }
+
+    // The NewInt of a ChangedBounds change whose bounds were computed from the object's own
+    // geometry (GoShape.InvalidBounds): undo and redo put them back without OnBoundsChanged.
+    internal const int ComputedBounds = 1;
+
+    // A move or resize lets OnBoundsChanged follow it; the changes that this object reports
+    // meanwhile follow from the new bounds, so undo and redo leave them to the bounds' change.
+    internal void SetBounds(RectangleF value, bool computed) {
+      RectangleF old = myBounds;
+      if (old == value) return;
+      myBounds = value;
+      Changed(ChangedBounds, 0, null, old, (computed ? ComputedBounds : 0), null, value);
+      if (!computed) {
+        myFollowingBounds++;
+        try { OnBoundsChanged(old); } finally { myFollowingBounds--; }
       }
+      if (myObservers != null) {
+        foreach (GoObject obj in myObservers.ToArray()) obj.OnObservedChanged(this, ChangedBounds, 0, null, old, 0, null, value);
+      }
+      if (Parent != null) Parent.OnChildBoundsChanged(this, old);
+      else if (Document != null) Document.UpdateBounds(this);
     }
 
     protected virtual void OnBoundsChanged(RectangleF old) {}
@@ -121,6 +132,11 @@ namespace Northwoods.Go {
       internal set { myParent = value; }
     }
 
+    public bool IsTopLevel { get { return Parent == null; } }
+
+    // The text of the tooltip shown while the mouse is over this object, or null.
+    public virtual string GetToolTip(GoView view) { return null; }
+
     public GoObject TopLevelObject {
       get {
         GoObject obj = this;
@@ -172,6 +188,48 @@ namespace Northwoods.Go {
     }
 
     private const int ChangedVisible = 1003;
+    private const int ChangedShadowed = 1004;
+    private const int ChangedReshapable = 1005;
+
+    // A shadowed shape paints a grey copy of itself just below and to the right.
+    public virtual bool Shadowed {
+      get { return myShadowed; }
+      set {
+        if (myShadowed == value) return;
+        myShadowed = value;
+        Changed(ChangedShadowed, 0, !value, NullRect, 0, value, NullRect);
+      }
+    }
+
+    // Whether the handles of a selected object may change its shape, not only its bounds.
+    public virtual bool Reshapable {
+      get { return myReshapable; }
+      set {
+        if (myReshapable == value) return;
+        myReshapable = value;
+        Changed(ChangedReshapable, 0, !value, NullRect, 0, value, NullRect);
+      }
+    }
+
+    public virtual bool CanReshape() { return Reshapable; }
+
+    // While set, the object's changes are not reported (as while it is being put together).
+    public bool Initializing {
+      get { return myInitializing; }
+      set { myInitializing = value; }
+    }
+
+    // While set, the object's changes are reported but not recorded for undo, nor counted as edits.
+    public bool SkipsUndoManager {
+      get { return mySkipsUndoManager; }
+      set { mySkipsUndoManager = value; }
+    }
+
+    // A float, a point or a size carried in the rectangle slots of a change (GetFloat, GetPoint
+    // and GetSize of GoChangedEventArgs read them back).
+    public static RectangleF MakeRect(float v) { return new RectangleF(v, 0, 0, 0); }
+    public static RectangleF MakeRect(PointF p) { return new RectangleF(p.X, p.Y, 0, 0); }
+    public static RectangleF MakeRect(SizeF s) { return new RectangleF(0, 0, s.Width, s.Height); }
 
     public virtual bool Resizable {
       get { return myResizable; }
@@ -202,6 +260,28 @@ namespace Northwoods.Go {
       if ((whichHandle & (BottomLeft | BottomRight | MiddleBottom)) != 0) bottom = Math.Min(top + max.Height, Math.Max(newPoint.Y, top + min.Height));
       if ((ResizesRealtime && evttype == GoInputState.Continue) || evttype == GoInputState.Finish)
         Bounds = new RectangleF(left, top, right - left, bottom - top);
+    }
+
+    // Selection handles: by default a resizable object gets a handle at each corner and side,
+    // sized by the view; obj is the selected object, this its SelectionObject.
+    public virtual void AddSelectionHandles(GoSelection sel, GoObject selectedObj) {
+      RemoveSelectionHandles(sel);
+      if (!CanResize() || (sel.View != null && !sel.View.CanResizeObjects())) return;
+      foreach (int spot in HandleSpots) sel.CreateResizeHandle(this, selectedObj, GetSpotLocation(spot), spot, true);
+    }
+
+    public virtual void RemoveSelectionHandles(GoSelection sel) {
+      sel.RemoveHandles(this);
+    }
+
+    internal static readonly int[] HandleSpots = {
+      TopLeft, MiddleTop, TopRight, MiddleRight, BottomRight, MiddleBottom, BottomLeft, MiddleLeft
+    };
+
+    // The area that painting the object covers, from its bounds rect (a pen or labels may reach
+    // beyond them).
+    public virtual RectangleF ExpandPaintBounds(RectangleF rect, GoView view) {
+      return rect;
     }
 
     // Copying
@@ -252,8 +332,12 @@ namespace Northwoods.Go {
     // Changes are reported to the document, which raises its Changed event.
     public virtual void Changed(int subhint, int oldI, object oldVal, RectangleF oldRect, int newI, object newVal, RectangleF newRect) {
       GoDocument doc = Document;
-      if (doc != null)
-        doc.RaiseChanged(GoLayer.ChangedObject, subhint, this, oldI, oldVal, oldRect, newI, newVal, newRect);
+      if (doc == null || myInitializing) return;
+      GoChangedEventArgs e = new GoChangedEventArgs(GoLayer.ChangedObject, subhint, this, oldI, oldVal, oldRect, newI, newVal, newRect);
+      e.IsFollowing = (myFollowingBounds > 0 && subhint != ChangedBounds);
+      bool skips = doc.SkipsUndoManager;
+      if (mySkipsUndoManager) doc.SkipsUndoManager = true;
+      try { doc.RaiseChanged(e); } finally { doc.SkipsUndoManager = skips; }
     }
 
     // Undo and redo: sets back the value that the change e (one that this object reported with
@@ -261,8 +345,10 @@ namespace Northwoods.Go {
     // change with a subhint restores that subhint here and leaves the others to its base class.
     public virtual void ChangeValue(GoChangedEventArgs e, bool undo) {
       switch (e.SubHint) {
-        case ChangedBounds: Bounds = e.GetRect(undo); break;
+        case ChangedBounds: if (e.NewInt == ComputedBounds) SetBounds(e.GetRect(undo), true); else Bounds = e.GetRect(undo); break;
         case ChangedVisible: Visible = (bool)e.GetValue(undo); break;
+        case ChangedShadowed: Shadowed = (bool)e.GetValue(undo); break;
+        case ChangedReshapable: Reshapable = (bool)e.GetValue(undo); break;
       }
     }
 
@@ -290,6 +376,14 @@ namespace Northwoods.Go {
     private bool myVisible = true;
     private bool myResizable = true;
     private bool myResizesRealtime;
+    private bool myShadowed;
+    private bool myReshapable = true;
+    [NonSerialized]
+    private bool myInitializing;
+    [NonSerialized]
+    private bool mySkipsUndoManager;
+    [NonSerialized]
+    private int myFollowingBounds;
     [NonSerialized]
     private System.Collections.Generic.List<GoObject> myObservers;
   }

@@ -253,10 +253,97 @@ namespace Northwoods.Go {
     }
 
     // A gradient follows the shape when it moves or resizes (its style and colours stay, so no
-    // change is reported).
+    // change is reported), and the outline is made again.
     protected override void OnBoundsChanged(RectangleF old) {
       base.OnBoundsChanged(old);
       myBrush.Follow(Bounds);
+      ResetPath();
+    }
+
+    // The outline: a new path (by default the bounds rectangle) that the caller disposes of.
+    public virtual GraphicsPath MakePath() {
+      GraphicsPath path = new GraphicsPath();
+      RectangleF r = Bounds;
+      if (r.Width > 0 || r.Height > 0) path.AddRectangle(r);
+      return path;
+    }
+
+    // The outline that MakePath made, kept until ResetPath; the shape disposes of it.
+    public GraphicsPath GetPath() {
+      if (myPath == null) myPath = MakePath();
+      return myPath;
+    }
+
+    // The outline changed: GetPath makes it again.
+    public virtual void ResetPath() {
+      if (myPath != null) myPath.Dispose();
+      myPath = null;
+    }
+
+    // The bounds that the shape's own geometry takes (by default the bounds it has).
+    protected virtual RectangleF ComputeBounds() {
+      return base.Bounds;
+    }
+
+    // Setting this makes the shape take the bounds that ComputeBounds gives now, without moving
+    // or scaling its geometry (OnBoundsChanged is not called); it reads false after that.
+    public bool InvalidBounds {
+      get { return myInvalidBounds; }
+      set {
+        myInvalidBounds = value;
+        if (!value) return;
+        myInvalidBounds = false;
+        SetBounds(ComputeBounds(), true);
+        ResetPath();
+      }
+    }
+
+    // Fills the path with brush and outlines it with pen (either may be null).
+    public static void DrawPath(Graphics g, GoView view, Pen pen, Brush brush, GraphicsPath path) {
+      if (path == null) return;
+      if (brush != null) g.FillPath(brush, path);
+      if (pen != null) g.DrawPath(pen, path);
+    }
+
+    public static void DrawLine(Graphics g, GoView view, Pen pen, float x1, float y1, float x2, float y2) {
+      if (pen != null) g.DrawLine(pen, x1, y1, x2, y2);
+    }
+
+    public static void DrawEllipse(Graphics g, GoView view, Pen pen, Brush brush, float x, float y, float width, float height) {
+      if (brush != null) g.FillEllipse(brush, x, y, width, height);
+      if (pen != null) g.DrawEllipse(pen, x, y, width, height);
+    }
+
+    private const float ShadowOffset = 5;
+
+    // Fills and outlines GetPath(), over a grey copy of it when Shadowed.
+    public override void Paint(Graphics g, GoView view) {
+      GraphicsPath path = GetPath();
+      if (Shadowed) {
+        using (GraphicsPath shadow = (GraphicsPath)path.Clone())
+        using (Matrix m = new Matrix())
+        using (Brush sb = new SolidBrush(Color.FromArgb(80, Color.Black))) {
+          m.Translate(ShadowOffset, ShadowOffset);
+          shadow.Transform(m);
+          if (Brush != null) g.FillPath(sb, shadow);
+          else if (Pen != null) using (Pen sp = new Pen(sb, PenWidth)) g.DrawPath(sp, shadow);
+        }
+      }
+      DrawPath(g, view, Pen, Brush, path);
+    }
+
+    // Inside the outline, or on it (within half the pen's width, at least a unit).
+    public override bool ContainsPoint(PointF p) {
+      GraphicsPath path = GetPath();
+      if (path.IsVisible(p)) return true;
+      using (Pen pen = new Pen(Color.Black, Math.Max(2, PenWidth))) return path.IsOutlineVisible(p, pen);
+    }
+
+    // Painting reaches half the pen's width beyond the bounds, and the shadow.
+    public override RectangleF ExpandPaintBounds(RectangleF rect, GoView view) {
+      rect.Inflate(PenWidth / 2, PenWidth / 2);
+      if (Shadowed) rect = RectangleF.Union(rect, new RectangleF(rect.X + ShadowOffset, rect.Y + ShadowOffset, rect.Width, rect.Height));
+      return rect;
     }
 
     // Undo and redo of the pen and of the brush settings.
@@ -277,6 +364,7 @@ namespace Northwoods.Go {
       GoShape copy = (GoShape)base.CopyObject(env);
       if (myPen != null) copy.myPen = (Pen)myPen.Clone();
       copy.myBrush = myBrush.Clone();
+      copy.myPath = null;
       return copy;
     }
 
@@ -286,6 +374,10 @@ namespace Northwoods.Go {
 
     [NonSerialized]
     private Pen myPen = new Pen(Color.Black);
+    [NonSerialized]
+    private GraphicsPath myPath;
+    [NonSerialized]
+    private bool myInvalidBounds;
   }
 
   // The brush properties of a shape (or a list group) and the brush they make over its bounds.
@@ -431,7 +523,7 @@ namespace Northwoods.Go {
     public GoRectangle() {}
 
     // The outline, a new path that the caller disposes of.
-    public GraphicsPath MakePath() {
+    public override GraphicsPath MakePath() {
       GraphicsPath path = new GraphicsPath();
       path.AddRectangle(Bounds);
       return path;
@@ -454,6 +546,34 @@ namespace Northwoods.Go {
   public class GoEllipse : GoShape {
     public GoEllipse() {}
 
+    public override GraphicsPath MakePath() {
+      GraphicsPath path = new GraphicsPath();
+      RectangleF r = Bounds;
+      if (r.Width > 0 && r.Height > 0) path.AddEllipse(r);
+      return path;
+    }
+
+    // Where the line through p1 and p2 (of any length) meets the ellipse that fills rect: of the
+    // two points, the one nearer p1. False, with result p1, when the line misses the ellipse.
+    public static bool NearestIntersectionOnEllipse(RectangleF rect, PointF p1, PointF p2, out PointF result) {
+      result = p1;
+      float a = rect.Width / 2, b = rect.Height / 2;
+      if (a <= 0 || b <= 0) return false;
+      // In units of the radii about the centre the ellipse is the unit circle: solve |u + t*d| = 1.
+      double cx = rect.X + a, cy = rect.Y + b;
+      double ux = (p1.X - cx) / a, uy = (p1.Y - cy) / b;
+      double dx = (p2.X - p1.X) / (double)a, dy = (p2.Y - p1.Y) / (double)b;
+      double qa = dx * dx + dy * dy, qb = 2 * (ux * dx + uy * dy), qc = ux * ux + uy * uy - 1;
+      if (qa == 0) return false;
+      double disc = qb * qb - 4 * qa * qc;
+      if (disc < 0) return false;
+      double root = Math.Sqrt(disc);
+      double t1 = (-qb - root) / (2 * qa), t2 = (-qb + root) / (2 * qa);
+      double t = (Math.Abs(t1) <= Math.Abs(t2) ? t1 : t2);
+      result = new PointF((float)(p1.X + t * (p2.X - p1.X)), (float)(p1.Y + t * (p2.Y - p1.Y)));
+      return true;
+    }
+
     public override void Paint(Graphics g, GoView view) {
       RectangleF r = Bounds;
       if (Brush != null) g.FillEllipse(Brush, r);
@@ -475,7 +595,7 @@ namespace Northwoods.Go {
 
     public SizeF Corner { get; set; } = new SizeF(10, 10);
 
-    private System.Drawing.Drawing2D.GraphicsPath MakePath() {
+    public override System.Drawing.Drawing2D.GraphicsPath MakePath() {
       RectangleF r = Bounds;
       float w = Math.Min(Corner.Width * 2, r.Width), h = Math.Min(Corner.Height * 2, r.Height);
       var path = new System.Drawing.Drawing2D.GraphicsPath();

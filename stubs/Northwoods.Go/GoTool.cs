@@ -86,6 +86,52 @@ namespace Northwoods.Go {
     }
   }
 
+  // A press on an ActionEnabled IGoActionObject (or a part of one) works it: the object hears
+  // of the press, of each move and of the release (or of a cancel), instead of being dragged.
+  [Serializable]
+  public class GoToolAction : GoTool {
+    public GoToolAction(GoView view) : base(view) {}
+
+    public IGoActionObject ActionObject { get; set; }
+
+    private IGoActionObject Find(PointF p) {
+      for (GoObject obj = View.PickObject(p, false); obj != null; obj = obj.Parent) {
+        IGoActionObject action = obj as IGoActionObject;
+        if (action != null && action.ActionEnabled) return action;
+      }
+      return null;
+    }
+
+    public override bool CanStart() {
+      return (FirstInput.Buttons & MouseButtons.Left) != 0 && Find(FirstInput.DocPoint) != null;
+    }
+
+    public override void Start() {
+      ActionObject = Find(FirstInput.DocPoint);
+      ActionObject.ActionActivated = true;
+      ActionObject.OnActionActivated(View, LastInput);
+    }
+
+    public override void Stop() {
+      if (ActionObject != null) ActionObject.ActionActivated = false;
+      ActionObject = null;
+    }
+
+    public override void DoMouseMove() {
+      if (ActionObject != null) ActionObject.OnActionAdjusted(View, LastInput);
+    }
+
+    public override void DoMouseUp() {
+      if (ActionObject != null) ActionObject.OnAction(View, LastInput);
+      StopTool();
+    }
+
+    public override void DoCancelMouse() {
+      if (ActionObject != null) ActionObject.OnActionCancelled(View);
+      StopTool();
+    }
+  }
+
   // A right-button click selects the object under the mouse; with SingleSelection off, a click
   // on the background leaves the selection as it is.
   [Serializable]
@@ -101,6 +147,7 @@ namespace Northwoods.Go {
       if (obj != null) { if (!Selection.Contains(obj)) Selection.Select(obj); }
       else if (SingleSelection) Selection.Clear();
       StopTool();
+      View.RaiseContextClicked(View.PickObject(LastInput.DocPoint, false));
     }
   }
 

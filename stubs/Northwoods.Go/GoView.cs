@@ -451,8 +451,12 @@ namespace Northwoods.Go {
 
     // Painting
 
+    // The arguments of the paint in progress (its clip rectangle).
+    public PaintEventArgs PaintEventArgs { get; private set; }
+
     protected override void OnPaint(PaintEventArgs e) {
       base.OnPaint(e);
+      PaintEventArgs = e;
       Graphics g = e.Graphics;
       GraphicsState state = g.Save();
       g.SmoothingMode = SmoothingMode.AntiAlias;
@@ -478,6 +482,7 @@ namespace Northwoods.Go {
 
     private void PaintObjects(Graphics g) {
       foreach (GoLayer layer in myDocument.Layers) {
+        if (!layer.AllowView) continue;
         foreach (GoObject obj in layer) {
           if (obj.CanView()) obj.Paint(g, this);
         }
@@ -586,6 +591,7 @@ namespace Northwoods.Go {
     public GoObject PickObject(PointF p, bool selectableOnly) {
       GoObject found = null;
       foreach (GoLayer layer in myDocument.Layers) {
+        if (!layer.AllowView) continue;
         foreach (GoObject obj in layer) {
           GoObject picked = obj.Pick(p, selectableOnly);
           if (picked != null) found = picked;
@@ -608,6 +614,7 @@ namespace Northwoods.Go {
     public List<GoTool> MouseUpTools { get; } = new List<GoTool>();
 
     private void CreateTools() {
+      MouseDownTools.Add(new GoToolAction(this));
       MouseDownTools.Add(new GoToolContext(this));
       MouseDownTools.Add(new GoToolResizing(this));
       MouseMoveTools.Add(new GoToolLinkingNew(this));
@@ -709,7 +716,7 @@ namespace Northwoods.Go {
     }
 
     internal void RaiseObjectSingleClicked(GoObject obj) {
-      OnObjectSingleClicked(new GoObjectEventArgs(obj));
+      OnObjectSingleClicked(new GoObjectEventArgs(obj, LastInput));
     }
 
     // Linking: a copy of NewLinkPrototype (a plain GoLink without one) joins the two ports.
@@ -738,6 +745,35 @@ namespace Northwoods.Go {
     public void Undo() { myDocument.Undo(); }
 
     public void Redo() { myDocument.Redo(); }
+
+    public bool CanUndo() { return myDocument.CanUndo(); }
+
+    public bool CanRedo() { return myDocument.CanRedo(); }
+
+    public bool CanEditCopy() { return AllowCopy && mySelection.Count > 0; }
+
+    public bool CanEditCut() { return AllowCopy && AllowDelete && mySelection.Count > 0; }
+
+    public bool CanEditPaste() { return AllowInsert && ourClipboard.Count > 0; }
+
+    // Double clicks and context (right-button) clicks, on an object or on the background.
+    public event GoObjectEventHandler ObjectDoubleClicked;
+    public event GoObjectEventHandler ObjectContextClicked;
+    public event GoInputEventHandler BackgroundDoubleClicked;
+    public event GoInputEventHandler BackgroundContextClicked;
+
+    protected override void OnMouseDoubleClick(MouseEventArgs e) {
+      base.OnMouseDoubleClick(e);
+      LastInput = MakeInput(e);
+      GoObject obj = PickObject(LastInput.DocPoint, false);
+      if (obj != null) { if (ObjectDoubleClicked != null) ObjectDoubleClicked(this, new GoObjectEventArgs(obj, LastInput)); }
+      else if (BackgroundDoubleClicked != null) BackgroundDoubleClicked(this, LastInput);
+    }
+
+    internal void RaiseContextClicked(GoObject obj) {
+      if (obj != null) { if (ObjectContextClicked != null) ObjectContextClicked(this, new GoObjectEventArgs(obj, LastInput)); }
+      else if (BackgroundContextClicked != null) BackgroundContextClicked(this, LastInput);
+    }
 
     // Dropping: an object dragged out of another view is copied to where it is dropped.
 
@@ -770,6 +806,10 @@ namespace Northwoods.Go {
       if (obj == myHoverObject) return;
       GoObject from = myHoverObject;
       myHoverObject = obj;
+      // The tooltip of the nearest node (or the object itself) that has one.
+      string tip = null;
+      for (GoObject o = obj; o != null && tip == null; o = o.Parent) tip = o.GetToolTip(this);
+      if (tip != null || myToolTip.GetToolTip(this).Length > 0) myToolTip.SetToolTip(this, tip ?? "");
       for (GoObject o = from; o != null; o = o.Parent) o.OnEnterLeave(from, obj, this);
       for (GoObject o = obj; o != null; o = o.Parent) o.OnEnterLeave(from, obj, this);
       OnObjectEnterLeave(new GoObjectEnterLeaveEventArgs(from, obj));
@@ -823,6 +863,7 @@ namespace Northwoods.Go {
     private GoObject myHoverObject;
     private GoSelection mySelection;
     private GoGrid myGrid = new GoGrid();
+    private ToolTip myToolTip = new ToolTip();
     private GoDocument myViewObjects = new GoDocument();
     private GoTool myDefaultTool;
     private GoTool myTool;
@@ -856,6 +897,8 @@ namespace Northwoods.Go {
       Clear();
       Add(obj);
     }
+
+    public GoObject[] CopyArray() { return myObjects.ToArray(); }
 
     // Adds obj to the selected objects.
     public void Add(GoObject obj) {
@@ -896,7 +939,14 @@ namespace Northwoods.Go {
 
   public class GoObjectEventArgs : EventArgs {
     public GoObjectEventArgs(GoObject obj) { GoObject = obj; }
+    public GoObjectEventArgs(GoObject obj, GoInputEventArgs input) : this(obj) {
+      if (input != null) { DocPoint = input.DocPoint; ViewPoint = input.ViewPoint; Buttons = input.Buttons; }
+    }
     public GoObject GoObject { get; }
+    // Where the mouse was.
+    public PointF DocPoint { get; }
+    public Point ViewPoint { get; }
+    public MouseButtons Buttons { get; }
   }
 
   public delegate void GoObjectEventHandler(object sender, GoObjectEventArgs e);
