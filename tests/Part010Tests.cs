@@ -144,7 +144,6 @@ public class Part010Tests {
 
   // Undo and copies
 
-  static GoInputEventArgs In(float x, float y) { return new GoInputEventArgs(new PointF(x, y), Point.Empty, MouseButtons.Left, Keys.None); }
 
   static GoDocument Doc(GoObject obj) {
     var doc = new GoDocument { UndoManager = new GoUndoManager() };
@@ -189,12 +188,13 @@ public class Part010Tests {
     var n = On(new IndicatorNeedle { ActionEnabled = true }, Line(), 10);
     GoDocument doc = Doc(n);
     using (var view = new GoView(doc)) {
-      IGoActionObject act = n;
-      act.OnActionActivated(view, In(20, 100));
-      act.OnActionAdjusted(view, In(60, 100));
+      // Through the view's mouse, as a user drags the needle.
+      view.Size = new System.Drawing.Size(400, 300);
+      Forms.Mouse(view, "OnMouseDown", new System.Drawing.PointF(20, 100));
+      Forms.Mouse(view, "OnMouseMove", new System.Drawing.PointF(60, 100));
       Assert.Equal(30, n.Value, 3);
-      act.OnActionAdjusted(view, In(100, 100));
-      act.OnAction(view, In(100, 100));
+      Forms.Mouse(view, "OnMouseMove", new System.Drawing.PointF(100, 100));
+      Forms.Mouse(view, "OnMouseUp", new System.Drawing.PointF(100, 100));
       Assert.Equal(50, n.Value, 3);
       doc.Undo();
       Assert.Equal(10, n.Value, 3);
