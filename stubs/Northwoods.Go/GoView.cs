@@ -809,7 +809,8 @@ namespace Northwoods.Go {
       // The tooltip of the nearest node (or the object itself) that has one.
       string tip = null;
       for (GoObject o = obj; o != null && tip == null; o = o.Parent) tip = o.GetToolTip(this);
-      if (tip != null || myToolTip.GetToolTip(this).Length > 0) myToolTip.SetToolTip(this, tip ?? "");
+      if (tip != null) myToolTip.Show(tip, this, LastInput.ViewPoint.X, LastInput.ViewPoint.Y + 20, 5000);
+      else myToolTip.Hide(this);
       for (GoObject o = from; o != null; o = o.Parent) o.OnEnterLeave(from, obj, this);
       for (GoObject o = obj; o != null; o = o.Parent) o.OnEnterLeave(from, obj, this);
       OnObjectEnterLeave(new GoObjectEnterLeaveEventArgs(from, obj));
