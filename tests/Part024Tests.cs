@@ -162,6 +162,11 @@ public class Part024Tests : IDisposable {
   public void AnimationTurnsPiesWithoutUndo() {
     GoPie pie = (GoPie)form.InsertShape(new GoPie());
     Menu("AnimationMenuItem_Click");
+    // The program's timer ticks on a pool thread through Invoke, which needs a message loop: the
+    // test ticks by hand instead, behind a timer that never fires.
+    var field = typeof(MainForm).GetField("myTimer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+    ((System.Threading.Timer)field.GetValue(form)).Dispose();
+    field.SetValue(form, new System.Threading.Timer(_ => { }, null, System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite));
     doc.UndoManager.Clear();
     float[] angles = new float[3];
     for (int i = 0; i < 3; i++) { Forms.Call(form, "timer_Tick", null, EventArgs.Empty); angles[i] = pie.StartAngle; }
