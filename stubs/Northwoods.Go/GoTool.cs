@@ -165,12 +165,13 @@ namespace Northwoods.Go {
     public SizeF MaximumSize { get; set; } = new SizeF(1e6f, 1e6f);
 
     public override bool CanStart() {
-      return (FirstInput.Buttons & MouseButtons.Left) != 0 && View.PickHandle(FirstInput.DocPoint) != GoObject.NoSpot;
+      return (FirstInput.Buttons & MouseButtons.Left) != 0 && View.PickHandle(FirstInput.DocPoint) != null;
     }
 
     public override void Start() {
-      Handle = View.PickHandle(FirstInput.DocPoint);
-      CurrentObject = Selection.Primary.SelectionObject;
+      GoHandle handle = View.PickHandle(FirstInput.DocPoint);
+      Handle = handle.HandleID;
+      CurrentObject = handle.HandledObject;
       OriginalBounds = CurrentObject.Bounds;
       View.StartTransaction();
       DoResizing(GoInputState.Start);

@@ -149,6 +149,8 @@ namespace Northwoods.Go {
 
     protected virtual void OnDocumentChanged(object sender, GoChangedEventArgs e) {
       if (e.Hint == GoLayer.RemovedObject && e.GoObject != null) mySelection.Remove(e.GoObject);
+      // Handles follow the selected objects.
+      if (e.Hint == GoLayer.ChangedObject && e.SubHint == GoObject.ChangedBounds && mySelection.Count > 0) mySelection.AddAllSelectionHandles();
       UpdateScrollBars();
       Invalidate();
       if (DocumentChanged != null) DocumentChanged(this, e);
@@ -489,44 +491,27 @@ namespace Northwoods.Go {
       }
     }
 
-    private static readonly int[] HandleSpots = {
-      GoObject.TopLeft, GoObject.MiddleTop, GoObject.TopRight, GoObject.MiddleRight,
-      GoObject.BottomRight, GoObject.MiddleBottom, GoObject.BottomLeft, GoObject.MiddleLeft
-    };
-
     private Color SelectionColor { get { return (Focused ? PrimarySelectionColor : NoFocusSelectionColor); } }
 
-    // A selected object that can be resized shows eight handles; any other, a box around it.
+    // Each selected object shows the handles its SelectionObject made (AddSelectionHandles), or,
+    // without any, a box around it.
     private void PaintHandles(Graphics g) {
-      float w = ResizeHandleWidth, h = ResizeHandleHeight;
-      using (Brush fill = new SolidBrush(SelectionColor))
-      using (Pen box = new Pen(SelectionColor, BoundingHandlePenWidth))
-      using (Pen edge = new Pen(Color.Black, ResizeHandlePenWidth)) {
+      using (Pen box = new Pen(SelectionColor, BoundingHandlePenWidth)) {
         foreach (GoObject selected in mySelection) {
           GoObject obj = selected.SelectionObject;
-          RectangleF r = obj.Bounds;
-          if (!AllowResize || !obj.CanResize()) {
+          GoHandle[] handles = mySelection.GetHandles(obj);
+          if (handles.Length == 0) {
+            RectangleF r = obj.Bounds;
             g.DrawRectangle(box, r.X - 2, r.Y - 2, r.Width + 4, r.Height + 4);
-            continue;
           }
-          foreach (int spot in HandleSpots) {
-            PointF p = obj.GetSpotLocation(spot);
-            g.FillRectangle(fill, p.X - w / 2, p.Y - h / 2, w, h);
-            g.DrawRectangle(edge, p.X - w / 2, p.Y - h / 2, w, h);
-          }
+          foreach (GoHandle h in handles) h.Paint(g, this);
         }
       }
     }
 
-    // The resize handle of the primary selection at the document point p, else NoSpot.
-    internal int PickHandle(PointF p) {
-      GoObject obj = (mySelection.Primary != null ? mySelection.Primary.SelectionObject : null);
-      if (obj == null || !AllowResize || !obj.CanResize()) return GoObject.NoSpot;
-      foreach (int spot in HandleSpots) {
-        PointF s = obj.GetSpotLocation(spot);
-        if (Math.Abs(p.X - s.X) <= ResizeHandleWidth && Math.Abs(p.Y - s.Y) <= ResizeHandleHeight) return spot;
-      }
-      return GoObject.NoSpot;
+    // The handle at the document point p, or null.
+    internal GoHandle PickHandle(PointF p) {
+      return mySelection.PickHandle(p);
     }
 
     // Printing: the whole document, scaled down to fit the page's margins when needed.
@@ -906,12 +891,14 @@ namespace Northwoods.Go {
       if (obj == null || myObjects.Contains(obj)) return;
       myObjects.Add(obj);
       if (!myOfView) return;
+      obj.SelectionObject.AddSelectionHandles(this, obj);
       myView.Invalidate();
       myView.OnObjectGotSelection(new GoSelectionEventArgs(obj));
     }
 
     public void Remove(GoObject obj) {
       if (!myObjects.Remove(obj) || !myOfView) return;
+      obj.SelectionObject.RemoveSelectionHandles(this);
       myView.Invalidate();
       myView.OnObjectLostSelection(new GoSelectionEventArgs(obj));
     }
@@ -922,7 +909,9 @@ namespace Northwoods.Go {
 
     // The handles are drawn from the selection as it is, at the view's handle sizes.
     public void AddAllSelectionHandles() {
-      if (myOfView) myView.Invalidate();
+      if (!myOfView) return;
+      foreach (GoObject obj in myObjects.ToArray()) obj.SelectionObject.AddSelectionHandles(this, obj);
+      myView.Invalidate();
     }
 
     private GoView myView;
