@@ -553,18 +553,18 @@ namespace Northwoods.Go.Svg
       {
         default:
         case GoObject.TopLeft:
-        case GoObject.Left:
+        case GoObject.MiddleLeft:
         case GoObject.BottomLeft:
           rect.Width = swidth;
           break;
         case GoObject.TopCenter:
-        case GoObject.Center:
+        case GoObject.Middle:
         case GoObject.BottomCenter:
           rect.X = rect.X + rect.Width/2 - swidth/2;
           rect.Width = swidth;
           break;
         case GoObject.TopRight:
-        case GoObject.Right:
+        case GoObject.MiddleRight:
         case GoObject.BottomRight: 
           rect.X = rect.X + rect.Width - swidth;
           rect.Width = swidth;
@@ -595,17 +595,17 @@ namespace Northwoods.Go.Svg
       {
         default:
         case GoObject.TopLeft:
-        case GoObject.Left:
+        case GoObject.MiddleLeft:
         case GoObject.BottomLeft: 
           fmt.Alignment = StringAlignment.Near; 
           break;
         case GoObject.TopCenter:
-        case GoObject.Center:
+        case GoObject.Middle:
         case GoObject.BottomCenter: 
           fmt.Alignment = StringAlignment.Center; 
           break;
         case GoObject.TopRight:
-        case GoObject.Right:
+        case GoObject.MiddleRight:
         case GoObject.BottomRight: 
           fmt.Alignment = StringAlignment.Far; 
           break;

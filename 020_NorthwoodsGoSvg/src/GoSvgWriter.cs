@@ -71,7 +71,7 @@ namespace Northwoods.Go.Svg {
 
     public bool Fragment {
       get { return myFragment; }
-      set { myFragment = value; }
+      set { myFragment = value; XmlWriterSettings.OmitXmlDeclaration = value; }
     }
 
     public bool Scripting {
@@ -431,14 +431,11 @@ namespace Northwoods.Go.Svg {
       Image bg = View.BackgroundImage;
       if (bg != null) {
         // background image
-        string name = FindShared(bg);
         // An image already shared is defined only once and then referenced by name.
-        if (name == null) {
-          name = MakeShared(bg);
-          DefineObject(bg);
-        }
+        DefineObject(bg);
+        string name = FindShared(bg);
         WriteStartElement("use");
-        WriteAttrVal("xlink:href", "#" + name);
+        WriteAttrVal("xlink:href", "#S" + name);
         WriteEndElement();
       }
     }

@@ -352,20 +352,20 @@ namespace Northwoods.Go.Svg {
       // infinity.
       const float HUGE = 9.999e7f;
       int spots = grid.UnboundedSpots;
-      if ((spots & (GoObject.Left + GoObject.TopLeft + GoObject.BottomLeft)) != 0) {
+      if ((spots & (GoObject.MiddleLeft + GoObject.TopLeft + GoObject.BottomLeft)) != 0) {
         // if the RIGHT is defined, the rect is HUGE wide. 
         rect.X = (rect.X + rect.Width) - HUGE;
         rect.Width = HUGE;
       }
-      if ((spots & (GoObject.Top + GoObject.TopLeft + GoObject.TopRight)) != 0) {
+      if ((spots & (GoObject.MiddleTop + GoObject.TopLeft + GoObject.TopRight)) != 0) {
         // If the BOTTOM is defined, the rect is HUGE tall
         rect.Y = (rect.Y + rect.Height) - HUGE;
         rect.Height = HUGE;
       }
-      if ((spots & (GoObject.Right + GoObject.TopRight + GoObject.BottomRight)) != 0) {
+      if ((spots & (GoObject.MiddleRight + GoObject.TopRight + GoObject.BottomRight)) != 0) {
         rect.Width += HUGE;
       }
-      if ((spots & (GoObject.Bottom + GoObject.BottomLeft + GoObject.BottomRight)) != 0) {
+      if ((spots & (GoObject.MiddleBottom + GoObject.BottomLeft + GoObject.BottomRight)) != 0) {
         rect.Height += HUGE;
       }
       return rect;

@@ -45,6 +45,28 @@ namespace Northwoods.Go {
     private List<GoObject> myObjects = new List<GoObject>();
   }
 
+  // A part of a graph that carries user flags (nodes).
+  public interface IGoGraphPart {
+    int UserFlags { get; set; }
+  }
+
+  // Goes over a snapshot of some objects.
+  public class GoCollectionEnumerator : IEnumerator<GoObject>, IEnumerable<GoObject> {
+    public GoCollectionEnumerator(IEnumerable<GoObject> objects) { myObjects = new List<GoObject>(objects); }
+
+    public GoObject Current { get { return myObjects[myIndex]; } }
+    object IEnumerator.Current { get { return Current; } }
+    public bool MoveNext() { return ++myIndex < myObjects.Count; }
+    public void Reset() { myIndex = -1; }
+    public void Dispose() {}
+    public GoCollectionEnumerator GetEnumerator() { return this; }
+    IEnumerator<GoObject> IEnumerable<GoObject>.GetEnumerator() { return this; }
+    IEnumerator IEnumerable.GetEnumerator() { return this; }
+
+    private List<GoObject> myObjects;
+    private int myIndex = -1;
+  }
+
   // A link between two ports (GoLink, GoLabeledLink).
   public interface IGoLink {}
 

@@ -22,12 +22,21 @@ namespace Northwoods.Go {
 
     public GoLayerCollection Layers { get { return myLayers; } }
 
+    // The document's name (a title when it is written as SVG).
+    public string Name { get; set; } = "";
+
+    // The colour behind the objects (Empty: the view's).
+    public Color PaperColor { get; set; } = Color.Empty;
+
+    // The view whose own objects (handles) this document holds, or null for a document.
+    internal GoView ViewOwner { get; set; }
+
     public GoLayer DefaultLayer { get { return myLayers.Default; } }
 
     // The top-level objects of all the layers, in painting order (a snapshot).
     public IEnumerator<GoObject> GetEnumerator() {
       var all = new List<GoObject>();
-      foreach (GoLayer layer in myLayers) all.AddRange(layer);
+      foreach (GoLayer layer in myLayers.Own) all.AddRange(layer);
       return all.GetEnumerator();
     }
 
@@ -124,7 +133,7 @@ namespace Northwoods.Go {
 
     // Removes every object from every layer.
     public virtual void Clear() {
-      foreach (GoLayer layer in myLayers) layer.Clear();
+      foreach (GoLayer layer in myLayers.Own) layer.Clear();
     }
 
     public RectangleF Bounds {
@@ -152,7 +161,7 @@ namespace Northwoods.Go {
     public virtual RectangleF ComputeBounds() {
       RectangleF r = RectangleF.Empty;
       bool any = false;
-      foreach (GoLayer layer in myLayers) {
+      foreach (GoLayer layer in myLayers.Own) {
         foreach (GoObject obj in layer) {
           r = any ? RectangleF.Union(r, obj.Bounds) : obj.Bounds;
           any = true;
@@ -377,6 +386,9 @@ namespace Northwoods.Go {
 
     public GoDocument Document { get { return myDocument; } }
 
+    // A layer of a view's own objects, not of a document.
+    public bool IsInView { get { return myDocument.ViewOwner != null; } }
+
     public int Count { get { return myObjects.Count; } }
 
     public IEnumerator<GoObject> GetEnumerator() {
@@ -462,9 +474,15 @@ namespace Northwoods.Go {
 
     public int Count { get { return myLayers.Count; } }
 
+    // The layers in painting order; a view's own layers come after those of the view's document.
     public IEnumerator<GoLayer> GetEnumerator() {
-      return myLayers.GetEnumerator();
+      GoView view = myDocument.ViewOwner;
+      if (view == null || view.Document == null) return myLayers.GetEnumerator();
+      return System.Linq.Enumerable.Concat(view.Document.Layers.Own, myLayers).GetEnumerator();
     }
+
+    // This collection's own layers.
+    internal List<GoLayer> Own { get { return myLayers; } }
 
     IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 

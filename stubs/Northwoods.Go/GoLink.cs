@@ -145,6 +145,13 @@ namespace Northwoods.Go {
       else base.ChangeValue(e, undo);
     }
 
+    // The open line through the points (what a writer draws; painting adds the styles).
+    public override System.Drawing.Drawing2D.GraphicsPath MakePath() {
+      var path = new System.Drawing.Drawing2D.GraphicsPath();
+      if (myPoints.Count >= 2) path.AddLines(myPoints.ToArray());
+      return path;
+    }
+
     public override void Paint(Graphics g, GoView view) {
       if (myPoints.Count < 2 || Pen == null) return;
       PointF[] pts = myPoints.ToArray();
@@ -152,26 +159,73 @@ namespace Northwoods.Go {
         if (myHighlightPen != null) g.DrawLines(myHighlightPen, pts);
         else using (Pen band = HighlightPen) g.DrawLines(band, pts);
       }
-      PointF[] toHead = (myToArrow ? Arrowhead(pts, pts.Length - 1, pts.Length - 2, ToArrowLength, ToArrowWidth) : null);
-      PointF[] fromHead = (FromArrow ? Arrowhead(pts, 0, 1, FromArrowLength, FromArrowWidth) : null);
+      PointF[] toHead = (myToArrow ? Arrowhead(pts, true) : null);
+      PointF[] fromHead = (FromArrow ? Arrowhead(pts, false) : null);
       DrawLines(g, pts);
-      foreach (PointF[] head in new[] { toHead, fromHead }) {
-        if (head == null) continue;
-        if (Brush != null) g.FillPolygon(Brush, head);
-        g.DrawPolygon(Pen, head);
+      if (toHead != null) DrawArrowhead(g, view, Pen, Brush, true, 0, 0, toHead);
+      if (fromHead != null) DrawArrowhead(g, view, Pen, Brush, false, 0, 0, fromHead);
+    }
+
+    // The arrowhead at the end (or the start) of pts; the line then stops at its shaft's back.
+    private PointF[] Arrowhead(PointF[] pts, bool atEnd) {
+      int tip = (atEnd ? pts.Length - 1 : 0);
+      PointF[] head = new PointF[GetArrowheadPointsCount(atEnd)];
+      CalculateArrowhead(pts[atEnd ? tip - 1 : 1], pts[tip], atEnd, head);
+      if (head[0] == head[2]) return null;
+      pts[tip] = head[2];
+      return head;
+    }
+
+    // Draws the arrowhead poly of the end (or start) in its style, with pen and (when filled)
+    // brush, moved by offsetw and offseth (a shadow's offset).
+    protected virtual void DrawArrowhead(Graphics g, GoView view, Pen pen, Brush brush, bool atEnd, float offsetw, float offseth, PointF[] poly) {
+      if (poly == null) return;
+      GoStrokeArrowheadStyle style = (atEnd ? ToArrowStyle : FromArrowStyle);
+      bool filled = (atEnd ? ToArrowFilled : FromArrowFilled);
+      PointF[] head = Array.ConvertAll(poly, p => new PointF(p.X + offsetw, p.Y + offseth));
+      if (style == GoStrokeArrowheadStyle.Polygon) {
+        if (filled && brush != null) g.FillPolygon(brush, head);
+        if (pen != null) g.DrawPolygon(pen, head);
+      } else if (style == GoStrokeArrowheadStyle.Circle) {
+        float d = (float)Math.Sqrt((head[0].X - head[2].X) * (head[0].X - head[2].X) + (head[0].Y - head[2].Y) * (head[0].Y - head[2].Y));
+        RectangleF r = new RectangleF((head[0].X + head[2].X - d) / 2, (head[0].Y + head[2].Y - d) / 2, d, d);
+        if (filled && brush != null) g.FillEllipse(brush, r);
+        if (pen != null) g.DrawEllipse(pen, r);
+      } else if (pen != null) {
+        g.DrawLine(pen, head[1], head[3]);
       }
     }
 
-    // The arrowhead at pts[tip], pointing away from pts[prev]; the line then stops at its back.
-    private static PointF[] Arrowhead(PointF[] pts, int tip, int prev, float length, float width) {
-      PointF end = pts[tip], before = pts[prev];
-      float dx = end.X - before.X, dy = end.Y - before.Y, len = (float)Math.Sqrt(dx * dx + dy * dy);
-      if (len <= 0) return null;
-      dx /= len; dy /= len;
+    // The points of an arrowhead: 4, as CalculateArrowhead fills them.
+    public int GetArrowheadPointsCount(bool atEnd) { return 4; }
+
+    // The arrowhead with its tip at end, pointing away from anchor: poly gets the tip, one side
+    // (ArrowLength back, ArrowWidth/2 across), the shaft's back on the line (ArrowShaftLength
+    // back) and the other side.
+    public virtual void CalculateArrowhead(PointF anchor, PointF end, bool atEnd, PointF[] poly) {
+      float length = (atEnd ? ToArrowLength : FromArrowLength), width = (atEnd ? ToArrowWidth : FromArrowWidth);
+      float shaft = (atEnd ? ToArrowShaftLength : FromArrowShaftLength);
+      float dx = end.X - anchor.X, dy = end.Y - anchor.Y, len = (float)Math.Sqrt(dx * dx + dy * dy);
+      if (len > 0) { dx /= len; dy /= len; }
       PointF back = new PointF(end.X - dx * length, end.Y - dy * length);
-      pts[tip] = back;
-      return new PointF[] { end, new PointF(back.X - dy * width / 2, back.Y + dx * width / 2), new PointF(back.X + dy * width / 2, back.Y - dx * width / 2) };
+      poly[0] = end;
+      poly[1] = new PointF(back.X - dy * width / 2, back.Y + dx * width / 2);
+      poly[2] = new PointF(end.X - dx * shaft, end.Y - dy * shaft);
+      poly[3] = new PointF(back.X + dy * width / 2, back.Y - dx * width / 2);
     }
+
+    // The arrowheads' lines: from the anchor point (the next point in) to the end point.
+    public PointF ToArrowEndPoint { get { return myPoints[myPoints.Count - 1]; } }
+    public PointF ToArrowAnchorPoint { get { return myPoints[myPoints.Count - 2]; } }
+    public PointF FromArrowEndPoint { get { return myPoints[0]; } }
+    public PointF FromArrowAnchorPoint { get { return myPoints[1]; } }
+
+    public float ToArrowShaftLength { get; set; } = 10;
+    public float FromArrowShaftLength { get; set; } = 10;
+    public bool ToArrowFilled { get; set; } = true;
+    public bool FromArrowFilled { get; set; } = true;
+    public GoStrokeArrowheadStyle ToArrowStyle { get; set; } = GoStrokeArrowheadStyle.Polygon;
+    public GoStrokeArrowheadStyle FromArrowStyle { get; set; } = GoStrokeArrowheadStyle.Polygon;
 
     public bool FromArrow {
       get { return myFromArrow; }
@@ -302,6 +356,17 @@ namespace Northwoods.Go {
     private Pen myHighlightPen;
     [NonSerialized]
     private bool myFollowingPoints;
+  }
+
+  // Arrow is Polygon; Cross, Slash, Square and Diamond draw the line across the head.
+  public enum GoStrokeArrowheadStyle {
+    Polygon,
+    Arrow = Polygon,
+    Circle,
+    Cross,
+    Slash,
+    Square,
+    Diamond
   }
 
   public enum GoStrokeStyle {
@@ -513,12 +578,29 @@ namespace Northwoods.Go {
       set {
         if (myMidLabel != null) Remove(myMidLabel);
         myMidLabel = value;
-        if (value != null) Add(value);
+        if (value != null) { Add(value); LayoutChildren(null); }
       }
     }
 
+    // Labels beside the link's first and last points.
+    public GoObject FromLabel {
+      get { return myFromLabel; }
+      set { if (myFromLabel != null) Remove(myFromLabel); myFromLabel = value; if (value != null) { Add(value); LayoutChildren(null); } }
+    }
+
+    public GoObject ToLabel {
+      get { return myToLabel; }
+      set { if (myToLabel != null) Remove(myToLabel); myToLabel = value; if (value != null) { Add(value); LayoutChildren(null); } }
+    }
+
     public override void LayoutChildren(GoObject childchanged) {
-      if (childchanged == null || childchanged == myRealLink) LayoutMidLabel(childchanged);
+      if (childchanged == null || childchanged == myRealLink) {
+        LayoutMidLabel(childchanged);
+        int n = myRealLink.PointsCount;
+        if (n < 2) return;
+        if (myFromLabel != null) PositionMidLabel(myFromLabel, myRealLink.GetPoint(0), myRealLink.GetPoint(0));
+        if (myToLabel != null) PositionMidLabel(myToLabel, myRealLink.GetPoint(n - 1), myRealLink.GetPoint(n - 1));
+      }
     }
 
     // Puts the mid label at the link's middle segment.
@@ -542,9 +624,13 @@ namespace Northwoods.Go {
       GoLabeledLink copy = (GoLabeledLink)newgroup;
       copy.myRealLink = (GoLink)env[myRealLink];
       copy.myMidLabel = (myMidLabel != null ? (GoObject)env[myMidLabel] : null);
+      copy.myFromLabel = (myFromLabel != null ? (GoObject)env[myFromLabel] : null);
+      copy.myToLabel = (myToLabel != null ? (GoObject)env[myToLabel] : null);
     }
 
     private GoLink myRealLink;
     private GoObject myMidLabel;
+    private GoObject myFromLabel;
+    private GoObject myToLabel;
   }
 }

@@ -17,7 +17,7 @@ namespace Northwoods.Go {
   }
 
   [Serializable]
-  public class GoNode : GoGroup, IGoNode, IGoIdentifiablePart {
+  public class GoNode : GoGroup, IGoNode, IGoIdentifiablePart, IGoGraphPart {
     public GoNode() {}
 
     public int PartID { get; set; } = -1;
@@ -108,6 +108,9 @@ namespace Northwoods.Go {
       get { return myLabel; }
     }
 
+    // The node's port (its first), or null: Initialize makes none.
+    public GoPort Port { get { foreach (GoPort p in Ports) return p; return null; } }
+
     public override void LayoutChildren(GoObject childchanged) {
       if (myIcon != null && myLabel != null)
         myLabel.SetSpotLocation(MiddleTop, myIcon, MiddleBottom, 0, 0);
@@ -130,7 +133,7 @@ namespace Northwoods.Go {
   // inside the shape and the shape fits around it; otherwise the label sits outside, at that spot
   // of the shape.
   [Serializable]
-  public class GoBasicNode : GoNode, IGoLabeledNode {
+  public class GoBasicNode : GoNode, IGoLabeledNode, IGoLabeledPart {
     public GoBasicNode() {
       GoEllipse shape = new GoEllipse();
       shape.Size = new SizeF(20, 20);
@@ -334,7 +337,7 @@ namespace Northwoods.Go {
 
   // A text on a background shape that fits around it.
   [Serializable]
-  public class GoComment : GoGroup {
+  public class GoComment : GoGroup, IGoLabeledPart {
     public GoComment() {
       myBackground = new GoRectangle();
       myBackground.Selectable = false;
@@ -728,7 +731,7 @@ namespace Northwoods.Go {
   // A text on a background rectangle that fits around it, with a port the size of the
   // background.
   [Serializable]
-  public class GoTextNode : GoNode, IGoLabeledNode {
+  public class GoTextNode : GoNode, IGoLabeledNode, IGoLabeledPart {
     public GoTextNode() {
       myBackground = new GoRectangle();
       myBackground.Selectable = false;
@@ -750,6 +753,30 @@ namespace Northwoods.Go {
 
     public GoPort Port { get { return myPort; } }
 
+    // Ports at the middle of each side, when added (null until then).
+    public GoPort TopPort { get { return SidePort(MiddleTop); } set { SetSidePort(MiddleTop, value); } }
+    public GoPort RightPort { get { return SidePort(MiddleRight); } set { SetSidePort(MiddleRight, value); } }
+    public GoPort BottomPort { get { return SidePort(MiddleBottom); } set { SetSidePort(MiddleBottom, value); } }
+    public GoPort LeftPort { get { return SidePort(MiddleLeft); } set { SetSidePort(MiddleLeft, value); } }
+
+    private GoPort SidePort(int spot) {
+      GoPort p;
+      return (mySidePorts.TryGetValue(spot, out p) ? p : null);
+    }
+
+    private void SetSidePort(int spot, GoPort port) {
+      GoPort old = SidePort(spot);
+      if (old == port) return;
+      if (old != null) Remove(old);
+      mySidePorts.Remove(spot);
+      if (port == null) return;
+      port.FromSpot = spot;
+      port.ToSpot = spot;
+      mySidePorts[spot] = port;
+      Add(port);
+      LayoutChildren(null);
+    }
+
     public string Text {
       get { return myLabel.Text; }
       set { myLabel.Text = value; }
@@ -765,6 +792,7 @@ namespace Northwoods.Go {
         myBackground.Bounds = r;
       }
       myPort.Bounds = myBackground.Bounds;
+      foreach (KeyValuePair<int, GoPort> p in mySidePorts) p.Value.SetSpotLocation(Middle, myBackground.GetSpotLocation(p.Key));
     }
 
     protected override void CopyChildren(GoGroup newgroup, GoCopyDictionary env) {
@@ -773,8 +801,11 @@ namespace Northwoods.Go {
       copy.myBackground = (GoShape)env[myBackground];
       copy.myLabel = (GoText)env[myLabel];
       copy.myPort = (GoPort)env[myPort];
+      copy.mySidePorts = new Dictionary<int, GoPort>();
+      foreach (KeyValuePair<int, GoPort> p in mySidePorts) copy.mySidePorts[p.Key] = (GoPort)env[p.Value];
     }
 
+    private Dictionary<int, GoPort> mySidePorts = new Dictionary<int, GoPort>();
     private GoShape myBackground;
     private GoText myLabel;
     private GoPort myPort;

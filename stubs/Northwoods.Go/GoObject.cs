@@ -19,6 +19,8 @@ namespace Northwoods.Go {
     public const int MiddleBottom = 128;
     public const int MiddleLeft = 256;
     public const int MiddleCenter = Middle;
+    public const int TopCenter = MiddleTop;
+    public const int BottomCenter = MiddleBottom;
 
     public const int ChangedBounds = 1001;
 
@@ -164,6 +166,30 @@ namespace Northwoods.Go {
     public GoDocument Document {
       get { GoLayer layer = Layer; return (layer != null ? layer.Document : null); }
     }
+
+    // In a layer of a document, not of a view's own objects (handles).
+    public bool IsInDocument { get { GoLayer layer = Layer; return (layer != null && !layer.IsInView); } }
+
+    // In a layer of a view's own objects.
+    public bool IsInView { get { GoLayer layer = Layer; return (layer != null && layer.IsInView); } }
+
+    // The view whose own objects this is one of, or null.
+    public GoView View { get { GoLayer layer = Layer; return (layer != null ? layer.Document.ViewOwner : null); } }
+
+    // The cursor over this object: "move" for one that can be selected and moved, else none.
+    public virtual string GetCursorName(GoView view) {
+      return (CanSelect() && Movable ? "move" : null);
+    }
+
+    // The shadow that Shadowed objects cast: offset, grey brush and pen.
+    public virtual SizeF GetShadowOffset(GoView view) { return new SizeF(ShadowOffset, ShadowOffset); }
+
+    public virtual Brush GetShadowBrush(GoView view) { return new SolidBrush(ShadowColor); }
+
+    public virtual Pen GetShadowPen(GoView view, float width) { return new Pen(ShadowColor, width); }
+
+    internal const float ShadowOffset = 5;
+    internal static readonly Color ShadowColor = Color.FromArgb(80, Color.Black);
 
     // Flags
 
@@ -386,5 +412,10 @@ namespace Northwoods.Go {
     private int myFollowingBounds;
     [NonSerialized]
     private System.Collections.Generic.List<GoObject> myObservers;
+  }
+
+  // A part that shows a text (its label's): a labeled node, a comment.
+  public interface IGoLabeledPart {
+    string Text { get; }
   }
 }

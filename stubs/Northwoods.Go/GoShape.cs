@@ -314,15 +314,13 @@ namespace Northwoods.Go {
       if (pen != null) g.DrawEllipse(pen, x, y, width, height);
     }
 
-    private const float ShadowOffset = 5;
-
     // Fills and outlines GetPath(), over a grey copy of it when Shadowed.
     public override void Paint(Graphics g, GoView view) {
       GraphicsPath path = GetPath();
       if (Shadowed) {
         using (GraphicsPath shadow = (GraphicsPath)path.Clone())
         using (Matrix m = new Matrix())
-        using (Brush sb = new SolidBrush(Color.FromArgb(80, Color.Black))) {
+        using (Brush sb = new SolidBrush(ShadowColor)) {
           m.Translate(ShadowOffset, ShadowOffset);
           shadow.Transform(m);
           if (Brush != null) g.FillPath(sb, shadow);
@@ -595,17 +593,31 @@ namespace Northwoods.Go {
 
     public SizeF Corner { get; set; } = new SizeF(10, 10);
 
+    // The corners that are rounded (the others are square): a sum of TopLeft, TopRight,
+    // BottomRight and BottomLeft.
+    public int RoundedCornerSpots { get; set; } = TopLeft + TopRight + BottomRight + BottomLeft;
+
     public override System.Drawing.Drawing2D.GraphicsPath MakePath() {
       RectangleF r = Bounds;
       float w = Math.Min(Corner.Width * 2, r.Width), h = Math.Min(Corner.Height * 2, r.Height);
       var path = new System.Drawing.Drawing2D.GraphicsPath();
       if (w <= 0 || h <= 0) { path.AddRectangle(r); return path; }
-      path.AddArc(r.X, r.Y, w, h, 180, 90);
-      path.AddArc(r.Right - w, r.Y, w, h, 270, 90);
-      path.AddArc(r.Right - w, r.Bottom - h, w, h, 0, 90);
-      path.AddArc(r.X, r.Bottom - h, w, h, 90, 90);
+      AddCorner(path, TopLeft, r.X, r.Y, w, h, 180);
+      AddCorner(path, TopRight, r.Right - w, r.Y, w, h, 270);
+      AddCorner(path, BottomRight, r.Right - w, r.Bottom - h, w, h, 0);
+      AddCorner(path, BottomLeft, r.X, r.Bottom - h, w, h, 90);
       path.CloseFigure();
       return path;
+    }
+
+    // A rounded corner is an arc in the box x, y, w, h from angle start; a square one its corner.
+    private void AddCorner(System.Drawing.Drawing2D.GraphicsPath path, int spot, float x, float y, float w, float h, float start) {
+      if ((RoundedCornerSpots & spot) != 0) {
+        path.AddArc(x, y, w, h, start, 90);
+      } else {
+        float px = (start == 180 || start == 90 ? x : x + w), py = (start == 180 || start == 270 ? y : y + h);
+        path.AddLine(px, py, px, py);
+      }
     }
 
     public override void Paint(Graphics g, GoView view) {
@@ -618,7 +630,8 @@ namespace Northwoods.Go {
 
   public enum GoPortStyle {
     None,
-    Ellipse
+    Ellipse,
+    Object
   }
 
   // A place on a node where links connect. A port knows its links and has them recompute their
@@ -631,6 +644,10 @@ namespace Northwoods.Go {
     }
 
     public GoPortStyle Style { get; set; } = GoPortStyle.Ellipse;
+
+    // What a port of Style Object shows, drawn over the port's bounds; one object (not in any
+    // layer) may be shared by many ports.
+    public GoObject PortObject { get; set; }
 
     public int FromSpot { get; set; } = Middle;
 
@@ -718,6 +735,15 @@ namespace Northwoods.Go {
       if (Style == GoPortStyle.Ellipse) {
         if (Brush != null) g.FillEllipse(Brush, r);
         if (Pen != null) g.DrawEllipse(Pen, r);
+      } else if (Style == GoPortStyle.Object && PortObject != null) {
+        RectangleF ob = PortObject.Bounds;
+        if (ob.Width <= 0 || ob.Height <= 0) return;
+        var state = g.Save();
+        g.TranslateTransform(r.X, r.Y);
+        g.ScaleTransform(r.Width / ob.Width, r.Height / ob.Height);
+        g.TranslateTransform(-ob.X, -ob.Y);
+        PortObject.Paint(g, view);
+        g.Restore(state);
       }
     }
 

@@ -39,6 +39,19 @@ namespace Northwoods.Go {
     // Spots where the grid goes on beyond its bounds (kept as given).
     public int UnboundedSpots { get; set; }
 
+    // Unbounded on some side: the grid goes on past its bounds there.
+    public bool IsUnbounded { get { return UnboundedSpots != 0; } }
+
+    // The fill under the cells and lines (none when null).
+    public Brush Brush { get; set; }
+
+    // The colours of the cells, repeated from Origin (an Empty colour leaves a cell unfilled).
+    public Color[,] CellColors { get; set; } = new Color[1, 1];
+
+    public float LineWidth { get; set; }
+
+    public System.Drawing.Drawing2D.DashStyle LineDashStyle { get; set; } = System.Drawing.Drawing2D.DashStyle.Solid;
+
     private PointF GridOrigin { get { return (OriginRelative ? new PointF(Left + Origin.X, Top + Origin.Y) : Origin); } }
 
     // The grid point nearest p; for obj, the place where obj's snap spot then lies is what moves
@@ -57,6 +70,7 @@ namespace Northwoods.Go {
     }
 
     public override void Paint(Graphics g, GoView view) {
+      if (Brush != null && Width > 0 && Height > 0) g.FillRectangle(Brush, Bounds);
       if (Style != GoViewGridStyle.Line || CellSize.Width <= 0 || CellSize.Height <= 0) return;
       RectangleF r = (Width > 0 && Height > 0 ? RectangleF.Intersect(Bounds, view.DocExtent) : view.DocExtent);
       if (r.Width <= 0 || r.Height <= 0) return;
@@ -64,7 +78,7 @@ namespace Northwoods.Go {
       float w = CellSize.Width, h = CellSize.Height;
       float x0 = Origin.X + (float)Math.Ceiling((r.Left - Origin.X) / w) * w;
       float y0 = Origin.Y + (float)Math.Ceiling((r.Top - Origin.Y) / h) * h;
-      using (Pen pen = new Pen(LineColor, 0))
+      using (Pen pen = new Pen(LineColor, LineWidth) { DashStyle = LineDashStyle })
       using (Pen major = (Pen != null ? (Pen)Pen.Clone() : new Pen(ControlPaint.Dark(LineColor), 0))) {
         for (float x = x0; x <= r.Right; x += w) g.DrawLine(IsMajor(x - Origin.X, MajorLineFrequency.Width) ? major : pen, x, r.Top, x, r.Bottom);
         for (float y = y0; y <= r.Bottom; y += h) g.DrawLine(IsMajor(y - Origin.Y, MajorLineFrequency.Height) ? major : pen, r.Left, y, r.Right, y);
@@ -92,21 +106,40 @@ namespace Northwoods.Go {
 
     public GoGrid Grid { get { return myGrid; } }
 
+    // The paper: a rectangle of PaperColor over the sheet's bounds.
+    public GoShape Paper {
+      get {
+        myPaper.Bounds = Bounds;
+        myPaper.BrushColor = PaperColor;
+        return myPaper;
+      }
+    }
+
+    // An image over the paper, stretched to the sheet's bounds (none when null).
+    public GoImage BackgroundImage {
+      get { return myBackgroundImage; }
+      set { myBackgroundImage = value; if (value != null) value.Bounds = Bounds; }
+    }
+
     public Color PaperColor { get; set; } = Color.White;
 
     protected override void OnBoundsChanged(RectangleF old) {
       base.OnBoundsChanged(old);
       if (myGrid != null) myGrid.Bounds = Bounds;
+      if (myBackgroundImage != null) myBackgroundImage.Bounds = Bounds;
     }
 
     public override void Paint(Graphics g, GoView view) {
       RectangleF r = Bounds;
       using (Brush shadow = new SolidBrush(Color.FromArgb(80, Color.Black))) g.FillRectangle(shadow, r.X + 6, r.Y + 6, r.Width, r.Height);
       using (Brush paper = new SolidBrush(PaperColor)) g.FillRectangle(paper, r);
+      if (myBackgroundImage != null) myBackgroundImage.Paint(g, view);
       myGrid.Paint(g, view);
       g.DrawRectangle(Pens.Gray, r.X, r.Y, r.Width, r.Height);
     }
 
     private GoGrid myGrid = new GoGrid();
+    private GoRectangle myPaper = new GoRectangle { Selectable = false, Pen = null };
+    private GoImage myBackgroundImage;
   }
 }

@@ -28,6 +28,23 @@ namespace Northwoods.Go {
 
     public GoText Label { get { return myLabel; } }
 
+    // The port of the subgraph itself: it covers the body, behind the members, so links to the
+    // subgraph end at its edge.
+    public GoPort Port {
+      get { return myPort; }
+      set {
+        if (myPort != null) Remove(myPort);
+        myPort = value;
+        if (value != null) {
+          value.Selectable = false;
+          value.Style = GoPortStyle.None;
+          value.FromSpot = NoSpot;
+          value.ToSpot = NoSpot;
+          InsertBefore(myLabel, value);
+        }
+      }
+    }
+
     public string Text {
       get { return myLabel.Text; }
       set { myLabel.Text = value; }
@@ -64,7 +81,7 @@ namespace Northwoods.Go {
       if (myExpanded == expanded) return;
       myExpanded = expanded;
       foreach (GoObject obj in this) {
-        if (obj != myLabel) obj.Visible = expanded;
+        if (obj != myLabel && obj != myPort) obj.Visible = expanded;
       }
       Changed(ChangedExpanded, 0, !expanded, NullRect, 0, expanded, NullRect);
       Relayout(null);
@@ -76,7 +93,7 @@ namespace Northwoods.Go {
         RectangleF r = RectangleF.Empty;
         bool any = false;
         foreach (GoObject obj in this) {
-          if (obj == myLabel || !obj.Visible) continue;
+          if (obj == myLabel || obj == myPort || !obj.Visible) continue;
           r = (any ? RectangleF.Union(r, obj.Bounds) : obj.Bounds);
           any = true;
         }
@@ -90,6 +107,7 @@ namespace Northwoods.Go {
       if (myLabel == null) return;
       RectangleF body = Body;
       if (body != myLabel.Bounds) myLabel.SetSpotLocation(BottomLeft, new PointF(body.Left, body.Top));
+      if (myPort != null) myPort.Bounds = body;
     }
 
     public override RectangleF ComputeBounds() {
@@ -133,6 +151,7 @@ namespace Northwoods.Go {
     protected override void CopyChildren(GoGroup newgroup, GoCopyDictionary env) {
       base.CopyChildren(newgroup, env);
       ((GoSubGraph)newgroup).myLabel = (GoText)env[myLabel];
+      ((GoSubGraph)newgroup).myPort = (myPort != null ? (GoPort)env[myPort] : null);
     }
 
     public override GoObject CopyObject(GoCopyDictionary env) {
@@ -142,6 +161,7 @@ namespace Northwoods.Go {
     }
 
     private GoText myLabel;
+    private GoPort myPort;
     private Color myBackgroundColor = Color.WhiteSmoke;
     [NonSerialized]
     private Pen myBorderPen = new Pen(Color.Gray);

@@ -20,6 +20,16 @@ namespace Northwoods.Go {
       UpdateSize();
     }
 
+    // The font of a new text.
+    public static string DefaultFontFamilyName { get { return "Microsoft Sans Serif"; } }
+
+    public static float DefaultFontSize { get { return 10; } }
+
+    // The text runs from right to left; with RightToLeftFromView, as its view's RightToLeft says.
+    public bool RightToLeft { get; set; }
+
+    public bool RightToLeftFromView { get; set; } = true;
+
     public virtual string Text {
       get { return myText; }
       set {
@@ -214,6 +224,7 @@ namespace Northwoods.Go {
       using (StringFormat format = new StringFormat()) {
         format.Trimming = myStringTrimming;
         if (!myWrapping) format.FormatFlags |= StringFormatFlags.NoWrap;
+        if (RightToLeftFromView && view != null ? view.RightToLeft == System.Windows.Forms.RightToLeft.Yes : RightToLeft) format.FormatFlags |= StringFormatFlags.DirectionRightToLeft;
         if (!Clipping) format.FormatFlags |= StringFormatFlags.NoClip;
         if ((myAlignment & (TopLeft | MiddleLeft | BottomLeft)) != 0) format.Alignment = StringAlignment.Near;
         else if ((myAlignment & (TopRight | MiddleRight | BottomRight)) != 0) format.Alignment = StringAlignment.Far;
@@ -227,8 +238,8 @@ namespace Northwoods.Go {
     }
 
     private string myText = "";
-    private string myFamilyName = "Microsoft Sans Serif";
-    private float myFontSize = 10;
+    private string myFamilyName = DefaultFontFamilyName;
+    private float myFontSize = DefaultFontSize;
     private Color myTextColor = Color.Black;
     private bool myMultiline;
     private int myAlignment = TopLeft;

@@ -25,6 +25,7 @@ namespace Northwoods.Go {
       Controls.Add(myVBar);
       mySelection = new GoSelection(this, true);
       CreateTools();
+      myViewObjects.ViewOwner = this;
       myViewObjects.Changed += (s, e) => Invalidate();
       SetDocument(new GoDocument());
     }
@@ -58,6 +59,25 @@ namespace Northwoods.Go {
       myDocument.Changed += DocumentWasChanged;
       UpdateScrollBars();
       Invalidate();
+    }
+
+    // The CSS name of a cursor given by its WinForms name (or already by its CSS name).
+    public virtual string StandardizeCursorName(string name) {
+      if (string.IsNullOrEmpty(name)) return "default";
+      switch (name.ToLowerInvariant()) {
+        case "arrow": case "default": return "default";
+        case "hand": return "pointer";
+        case "cross": return "crosshair";
+        case "sizeall": return "move";
+        case "sizens": return "ns-resize";
+        case "sizewe": return "ew-resize";
+        case "sizenwse": return "nwse-resize";
+        case "sizenesw": return "nesw-resize";
+        case "ibeam": return "text";
+        case "waitcursor": return "wait";
+        case "no": return "not-allowed";
+        default: return name.ToLowerInvariant();
+      }
     }
 
     public void RaisePropertyChangedEvent(string name) {
@@ -470,7 +490,7 @@ namespace Northwoods.Go {
       myGrid.Paint(g, this);
       PaintObjects(g);
       foreach (GoLayer layer in myViewObjects.Layers)
-        foreach (GoObject obj in layer) if (obj.CanView()) obj.Paint(g, this);
+        if (layer.IsInView) foreach (GoObject obj in layer) if (obj.CanView()) obj.Paint(g, this);
       PaintHandles(g);
       GoToolLinkingNew linking = Tool as GoToolLinkingNew;
       if (linking != null && linking.OriginalStartPort != null) g.DrawLine(Pens.Black, linking.OriginalStartPort.Center, LastInput.DocPoint);
@@ -865,6 +885,12 @@ namespace Northwoods.Go {
   public class GoSelection : IGoCollection {
     internal GoSelection(GoView view, bool ofView) { myView = view; myOfView = ofView; }
 
+    // A selection of objects of view that is not the view's own selection.
+    public GoSelection(GoView view) : this(view, false) {}
+
+    // The handles made for obj.
+    public IEnumerable<GoObject> GetHandleEnumerable(GoObject obj) { return this.GetHandles(obj); }
+
     public GoView View { get { return myView; } }
 
     public int Count { get { return myObjects.Count; } }
@@ -951,7 +977,11 @@ namespace Northwoods.Go {
 
   public enum GoViewGridStyle {
     None,
-    Line
+    Line,
+    HorizontalLine,
+    VerticalLine,
+    Dot,
+    Cross
   }
 
   public enum GoViewSheetStyle {

@@ -1,12 +1,17 @@
 // Stand-in for the core diagram library's XML reading and writing (the library itself is not part
 // of this kit): a GoXmlReader walks an XML document and hands each element to the transformer
-// registered for its name; a GoXmlWriter writes a document's objects, each as an element of the
-// transformer registered for its type. A GoXmlBindingTransformer binds attributes to property
-// paths: it reads an element into a copy of its prototype (a prototype that is not a GoObject, a
-// GoDocument, into a new instance that becomes the root), with nested elements read as the
-// object's children or, for a tree, linked from the parent's node with a copy of
+// registered for its name; a GoXmlWriter writes objects, each through the transformer registered
+// for its type or, without one, for its nearest base type that has one. A writer's transformer
+// writes an object in steps (SkipGeneration, GenerateDefinitions, GenerateElement,
+// GenerateAttributes, GenerateBody, GenerateElementFinish); each step does by default what the
+// transformer of its type's base type does, so a transformer adds to the one of its base type.
+// Shared definitions (a gradient, an image, a port that links refer to) are written once under an
+// id that others refer to (FindShared, MakeShared). A GoXmlBindingTransformer binds attributes to
+// property paths: it reads an element into a copy of its prototype (a prototype that is not a
+// GoObject, a GoDocument, into a new instance that becomes the root), with nested elements read as
+// the object's children or, for a tree, linked from the parent's node with a copy of
 // TreeLinkPrototype; it writes the bound properties as attributes and, when it handles children,
-// the children as nested elements. Shared objects (ports) carry an id by which others refer to them.
+// the children as nested elements.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,50 +21,149 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text;
 using System.Xml;
 
 namespace Northwoods.Go.Xml {
   public abstract class GoXmlTransformer {
     public string ElementName { get; set; }
 
+    // The type of the objects that this transformer writes (a binding transformer: its prototype's).
+    public Type TransformerType {
+      get { return myTransformerType ?? PrototypeType; }
+      set { myTransformerType = value; }
+    }
+
+    internal virtual Type PrototypeType { get { return null; } }
+
+    // The writer that this transformer was added to.
+    public GoXmlWriter Writer { get; internal set; }
+
     // Makes (or finds) the object for element; parentObject is the object of the nearest
-    // enclosing element that made one.
-    public abstract object Consume(GoXmlReader reader, XmlElement element, object parentObject);
-  }
-
-  // What readers and writers share: the transformers, one per element name.
-  public abstract class GoXmlReaderWriterBase {
-    public void AddTransformer(GoXmlTransformer t) {
-      myTransformers[t.ElementName] = t;
+    // enclosing element that made one. A transformer that only writes makes nothing.
+    public virtual object Consume(GoXmlReader reader, XmlElement element, object parentObject) {
+      return null;
     }
 
-    internal GoXmlTransformer FindTransformer(string elementname) {
-      GoXmlTransformer t;
-      return (myTransformers.TryGetValue(elementname, out t) ? t : null);
-    }
-
-    internal IEnumerable<GoXmlTransformer> Transformers { get { return myTransformers.Values; } }
-
-    // Maps each GoObject prototype's type to its transformer, as the prototypes are now.
-    internal void MapTypes() {
-      myByType = new Dictionary<Type, GoXmlBindingTransformer>();
-      foreach (GoXmlTransformer t in myTransformers.Values) {
-        GoXmlBindingTransformer bt = t as GoXmlBindingTransformer;
-        if (bt != null && bt.Prototype is GoObject) myByType[bt.Prototype.GetType()] = bt;
+    // The transformer of TransformerType's nearest base type that has one.
+    private GoXmlTransformer BaseTransformer {
+      get {
+        Type t = TransformerType;
+        return (Writer != null && t != null ? Writer.FindTransformer(t.BaseType) : null);
       }
     }
 
-    // The transformer of the type, else of its nearest base type that has one.
-    internal GoXmlBindingTransformer TransformerFor(Type type) {
-      GoXmlBindingTransformer t;
-      for (; type != null && myByType != null; type = type.BaseType) {
+    // Writing, in the order the writer calls them. Without a transformer of a base type: nothing
+    // is skipped or defined, the element is ElementName (none when that is null) and finishing
+    // ends the element that this object's GenerateElement started.
+
+    public virtual bool SkipGeneration(object obj) {
+      GoXmlTransformer b = BaseTransformer;
+      return (b != null && b.SkipGeneration(obj));
+    }
+
+    public virtual void GenerateDefinitions(object obj) {
+      GoXmlTransformer b = BaseTransformer;
+      if (b != null) b.GenerateDefinitions(obj);
+    }
+
+    // Starts the object's element; false: the object writes nothing more.
+    public virtual bool GenerateElement(object obj) {
+      GoXmlTransformer b = BaseTransformer;
+      if (b != null) return b.GenerateElement(obj);
+      if (ElementName != null) WriteStartElement(ElementName);
+      return true;
+    }
+
+    public virtual void GenerateAttributes(object obj) {
+      GoXmlTransformer b = BaseTransformer;
+      if (b != null) b.GenerateAttributes(obj);
+    }
+
+    public virtual void GenerateBody(object obj) {
+      GoXmlTransformer b = BaseTransformer;
+      if (b != null) b.GenerateBody(obj);
+    }
+
+    public virtual void GenerateElementFinish(object obj) {
+      GoXmlTransformer b = BaseTransformer;
+      if (b != null) b.GenerateElementFinish(obj);
+      else Writer.EndObjectElement();
+    }
+
+    public void WriteStartElement(string name) { Writer.WriteStartElement(name); }
+
+    public void WriteEndElement() { Writer.WriteEndElement(); }
+
+    public void WriteAttrVal(string name, string value) { Writer.WriteAttrVal(name, value); }
+
+    public void WriteAttrVal(string name, float value) { Writer.WriteAttrVal(name, value); }
+
+    public void WriteTextBody(string text) { Writer.WriteTextBody(text); }
+
+    private Type myTransformerType;
+  }
+
+  // What readers and writers share: the transformers, by element name and by type.
+  public abstract class GoXmlReaderWriterBase {
+    // The name of the root element that is written, and that a reader requires when it is set.
+    public string RootElementName { get; set; }
+
+    // Adds the transformers that this reader or writer always has; called once, before the first
+    // transformer is added or the first file is read or written, so that transformers added
+    // later replace them.
+    public virtual void RegisterTransformers() {}
+
+    internal void EnsureRegistered() {
+      if (myRegistered) return;
+      myRegistered = true;
+      RegisterTransformers();
+    }
+
+    // Adds t, replacing the transformer of the same element name or, without a name, of the same
+    // type.
+    public void AddTransformer(GoXmlTransformer t) {
+      if (t == null) return;
+      EnsureRegistered();
+      myTransformers.RemoveAll(x => (t.ElementName != null ? x.ElementName == t.ElementName : x.ElementName == null && x.TransformerType == t.TransformerType));
+      myTransformers.Add(t);
+      if (this is GoXmlWriter) t.Writer = (GoXmlWriter)this;
+      myByType = null;
+    }
+
+    // The transformer of that element name, or null.
+    public GoXmlTransformer FindTransformer(string elementname) {
+      return myTransformers.LastOrDefault(t => t.ElementName == elementname);
+    }
+
+    // The transformer of the type, else of its nearest base type that has one, else null; types
+    // as the transformers' prototypes are now (the last added wins).
+    public GoXmlTransformer FindTransformer(Type type) {
+      if (myByType == null) MapTypes();
+      GoXmlTransformer t;
+      for (; type != null; type = type.BaseType) {
         if (myByType.TryGetValue(type, out t)) return t;
       }
       return null;
     }
 
-    private Dictionary<string, GoXmlTransformer> myTransformers = new Dictionary<string, GoXmlTransformer>();
-    private Dictionary<Type, GoXmlBindingTransformer> myByType;
+    internal IEnumerable<GoXmlTransformer> Transformers { get { return myTransformers; } }
+
+    internal void MapTypes() {
+      myByType = new Dictionary<Type, GoXmlTransformer>();
+      foreach (GoXmlTransformer t in myTransformers) {
+        if (t.TransformerType != null) myByType[t.TransformerType] = t;
+      }
+    }
+
+    internal GoXmlBindingTransformer TransformerFor(Type type) {
+      return FindTransformer(type) as GoXmlBindingTransformer;
+    }
+
+    private List<GoXmlTransformer> myTransformers = new List<GoXmlTransformer>();
+    private Dictionary<Type, GoXmlTransformer> myByType;
+    private bool myRegistered;
   }
 
   public class GoXmlReader : GoXmlReaderWriterBase {
@@ -73,8 +177,21 @@ namespace Northwoods.Go.Xml {
     // everything is read, since a link may come before or after its ports.
     public object Consume(Stream stream) {
       XmlDocument doc = new XmlDocument();
-      doc.Load(stream);
+      // A text written to a string (declared utf-16) and then stored as UTF-8 reads as what it is.
+      MemoryStream data = new MemoryStream();
+      stream.CopyTo(data);
+      data.Position = 0;
+      try {
+        doc.Load(data);
+      } catch (XmlException) {
+        data.Position = 0;
+        doc.Load(new StreamReader(data, Encoding.UTF8, true));
+      }
+      if (RootElementName != null && doc.DocumentElement.Name != RootElementName) {
+        throw new XmlException("The root element is " + doc.DocumentElement.Name + ", not " + RootElementName);
+      }
       myContainer = null;
+      EnsureRegistered();
       MapTypes();
       try {
         Walk(doc.DocumentElement, null);
@@ -93,7 +210,7 @@ namespace Northwoods.Go.Xml {
       GoXmlTransformer t = FindTransformer(element.Name);
       if (t != null) made = t.Consume(this, element, parentObject) ?? parentObject;
       GoXmlBindingTransformer bt = t as GoXmlBindingTransformer;
-      if (bt != null && bt.BodyConsumesChildElements) return;
+      if (bt != null && bt.ConsumesChildren) return;
       // The objects of an ordinary element's nested elements go to the root.
       object saved = myContainer;
       if (t != null) myContainer = null;
@@ -158,9 +275,13 @@ namespace Northwoods.Go.Xml {
 
     internal void DefineId(string id, object obj) { myIds[id] = obj; }
 
+    // The object of that id, or for "id.Name" the port Name of the node of that id.
     internal object FindId(string id) {
       object obj;
-      return (myIds.TryGetValue(id, out obj) ? obj : null);
+      if (myIds.TryGetValue(id, out obj)) return obj;
+      int i = id.IndexOf('.');
+      GoGroup node = (i > 0 && myIds.TryGetValue(id.Substring(0, i), out obj) ? obj as GoGroup : null);
+      return (node != null ? GoXmlBindingTransformer.NamedPort(node, id.Substring(i + 1)) : null);
     }
 
     // Runs bind after the whole file is read, in the order of the calls.
@@ -173,75 +294,250 @@ namespace Northwoods.Go.Xml {
   }
 
   public class GoXmlWriter : GoXmlReaderWriterBase {
-    public GoXmlWriter() {}
+    public GoXmlWriter() {
+      XmlWriterSettings = new XmlWriterSettings();
+      XmlWriterSettings.Indent = true;
+      XmlWriterSettings.IndentChars = "  ";
+      XmlWriterSettings.Encoding = new UTF8Encoding(false);
+      XmlWriterSettings.CloseOutput = false;
+    }
 
     // What is written: a GoDocument, or any collection of GoObjects.
-    public object Objects { get; set; }
+    public IEnumerable Objects { get; set; }
 
-    // Writes one root element, of the transformer whose prototype is a GoDocument (its bindings
-    // read from Objects when that is a document; "graph" without one), holding an element for
-    // each top-level object that has a transformer.
-    public void Generate(TextWriter output) {
-      MapTypes();
-      GoXmlBindingTransformer root = null;
-      foreach (GoXmlTransformer t in Transformers) {
-        GoXmlBindingTransformer bt = t as GoXmlBindingTransformer;
-        if (bt != null && bt.Prototype is GoDocument) root = bt;
-      }
-      List<GoObject> top = TopLevelObjects();
-      // Shared objects are numbered first, so that a link may refer to a port written after it.
-      myIds = new Dictionary<GoObject, string>();
-      foreach (GoObject obj in top) AssignIds(obj);
-      XmlWriterSettings settings = new XmlWriterSettings();
-      settings.Indent = true;
-      settings.IndentChars = "  ";
+    // The namespace of the elements (none when null).
+    public string DefaultNamespace { get; set; }
+
+    // Nodes are written before the other objects of the same level.
+    public bool NodesGeneratedFirst { get; set; }
+
+    // How XML is written to a path, stream or TextWriter.
+    public XmlWriterSettings XmlWriterSettings { get; set; }
+
+    // The XmlWriter being written to, during Generate.
+    public XmlWriter XmlWriter { get { return myXml; } }
+
+    // Declares prefix (as in "xlink:href") on the root element.
+    public void SetNamespaceUri(string prefix, string uri) {
+      myNamespaces[prefix] = uri;
+    }
+
+    public string GetNamespaceUri(string prefix) {
+      string uri;
+      if (prefix == "xml") return "http://www.w3.org/XML/1998/namespace";
+      return (myNamespaces.TryGetValue(prefix, out uri) ? uri : null);
+    }
+
+    public void Generate(string path) {
+      using (StreamWriter output = new StreamWriter(path)) Generate(output);
+    }
+
+    // Writes to stream and leaves it open.
+    public void Generate(Stream stream) {
+      XmlWriterSettings settings = XmlWriterSettings.Clone();
       settings.CloseOutput = false;
-      using (XmlWriter xml = XmlWriter.Create(output, settings)) {
-        xml.WriteStartDocument();
-        xml.WriteStartElement(root != null ? root.ElementName : "graph");
-        if (root != null && root.Prototype.GetType().IsInstanceOfType(Objects)) root.WriteAttributes(xml, Objects, IdOf);
-        foreach (GoObject obj in top) WriteObject(xml, obj);
-        xml.WriteEndElement();
-        xml.WriteEndDocument();
+      using (XmlWriter xml = XmlWriter.Create(stream, settings)) Generate(xml);
+    }
+
+    public void Generate(TextWriter output) {
+      using (XmlWriter xml = XmlWriter.Create(output, XmlWriterSettings)) Generate(xml);
+    }
+
+    public virtual void Generate(XmlWriter destination) {
+      GenerateTo(destination);
+    }
+
+    // A new XmlDocument holding what is written (its DOCTYPE kept, no DTD fetched).
+    public virtual XmlDocument Generate() {
+      MemoryStream mem = new MemoryStream();
+      XmlWriterSettings settings = XmlWriterSettings.Clone();
+      settings.CloseOutput = false;
+      using (XmlWriter xml = XmlWriter.Create(mem, settings)) GenerateTo(xml);
+      mem.Position = 0;
+      XmlDocument doc = new XmlDocument();
+      doc.XmlResolver = null;
+      XmlReaderSettings rs = new XmlReaderSettings();
+      rs.DtdProcessing = DtdProcessing.Parse;
+      rs.XmlResolver = null;
+      using (XmlReader reader = XmlReader.Create(mem, rs)) doc.Load(reader);
+      return doc;
+    }
+
+    // One root element: RootElementName, else the name of the transformer whose prototype is a
+    // GoDocument, else "graph"; in it the root's attributes, the definitions and the objects.
+    private void GenerateTo(XmlWriter xml) {
+      EnsureRegistered();
+      MapTypes();
+      myXml = xml;
+      myShared.Clear();
+      myStarts.Clear();
+      myDepth = 0;
+      try {
+        if (!XmlWriterSettings.OmitXmlDeclaration && xml.WriteState == WriteState.Start) xml.WriteStartDocument();
+        // Shared objects are numbered first, so that a link may refer to a port written after it.
+        foreach (GoObject obj in TopLevelObjects()) AssignIds(obj);
+        GenerateInstructions();
+        GoXmlBindingTransformer root = RootTransformer;
+        string name = RootElementName ?? (root != null ? root.ElementName : "graph");
+        xml.WriteStartElement(name, DefaultNamespace ?? "");
+        myDepth++;
+        foreach (KeyValuePair<string, string> ns in myNamespaces) xml.WriteAttributeString("xmlns", ns.Key, null, ns.Value);
+        GenerateRootAttributes();
+        GenerateDefinitions();
+        GenerateObjects();
+        WriteEndElement();
+        xml.Flush();
+      } finally {
+        myXml = null;
       }
+    }
+
+    private GoXmlBindingTransformer RootTransformer {
+      get { return Transformers.OfType<GoXmlBindingTransformer>().LastOrDefault(t => t.Prototype is GoDocument); }
+    }
+
+    // Processing instructions and DOCTYPE, before the root element.
+    protected virtual void GenerateInstructions() {}
+
+    // The bindings of the GoDocument transformer, when Objects is such a document.
+    protected virtual void GenerateRootAttributes() {
+      GoXmlBindingTransformer root = RootTransformer;
+      if (root != null && root.Prototype.GetType().IsInstanceOfType(Objects)) root.WriteBindings(Objects);
+    }
+
+    // The definitions of the top-level objects.
+    protected virtual void GenerateDefinitions() {
+      foreach (GoObject obj in TopLevelObjects()) DefineObject(obj);
+    }
+
+    // The top-level objects, nodes first when NodesGeneratedFirst.
+    protected virtual void GenerateObjects() {
+      foreach (GoObject obj in Ordered(TopLevelObjects())) GenerateObject(obj);
+    }
+
+    internal IEnumerable<GoObject> Ordered(IEnumerable<GoObject> objects) {
+      if (!NodesGeneratedFirst) return objects;
+      return objects.Where(o => o is IGoNode).Concat(objects.Where(o => !(o is IGoNode)));
     }
 
     private List<GoObject> TopLevelObjects() {
       var list = new List<GoObject>();
-      if (Objects is IEnumerable) list.AddRange(((IEnumerable)Objects).OfType<GoObject>());
-      else if (Objects is GoObject) list.Add((GoObject)Objects);
+      if (Objects != null) list.AddRange(Objects.OfType<GoObject>());
       return list;
     }
 
+    // Writes obj's definitions through the transformer of its type.
+    public virtual void DefineObject(object obj) {
+      if (obj == null) return;
+      GoXmlTransformer t = FindTransformer(obj.GetType());
+      if (t != null && !t.SkipGeneration(obj)) t.GenerateDefinitions(obj);
+    }
+
+    // Writes obj through the transformer of its type: its element, attributes and body.
+    public virtual void GenerateObject(object obj) {
+      if (obj == null) return;
+      GoXmlTransformer t = FindTransformer(obj.GetType());
+      if (t == null || t.SkipGeneration(obj)) return;
+      myStarts.Push(myDepth);
+      try {
+        if (!t.GenerateElement(obj)) return;
+        t.GenerateAttributes(obj);
+        t.GenerateBody(obj);
+        t.GenerateElementFinish(obj);
+      } finally {
+        myStarts.Pop();
+      }
+    }
+
+    // Writes obj's attributes as the transformer of type (a brush's, a pen's) writes them.
+    public virtual void InvokeGenerateAttributes(Type type, object obj) {
+      GoXmlTransformer t = FindTransformer(type);
+      if (t != null) t.GenerateAttributes(obj);
+    }
+
+    // The id under which obj's shared definition was made, or null.
+    public string FindShared(object obj) {
+      string id;
+      return (obj != null && myShared.TryGetValue(obj, out id) ? id : null);
+    }
+
+    // Gives obj a new id (its definition is then written once and referred to by it).
+    public string MakeShared(object obj) {
+      string id = (myShared.Count + 1).ToString(CultureInfo.InvariantCulture);
+      myShared[obj] = id;
+      return id;
+    }
+
+    // Ends the element that the current object's GenerateElement started, if it did.
+    internal void EndObjectElement() {
+      if (myStarts.Count > 0 && myDepth > myStarts.Peek()) WriteEndElement();
+    }
+
+    // Elements and attributes; a name "prefix:name" is in the namespace given to the prefix.
+
+    public void WriteStartElement(string name) {
+      int i = name.IndexOf(':');
+      if (i > 0) myXml.WriteStartElement(name.Substring(0, i), name.Substring(i + 1), GetNamespaceUri(name.Substring(0, i)));
+      else myXml.WriteStartElement(name, DefaultNamespace ?? "");
+      myDepth++;
+    }
+
+    public void WriteEndElement() {
+      myXml.WriteEndElement();
+      myDepth--;
+    }
+
+    public void WriteAttrVal(string name, string value) {
+      int i = name.IndexOf(':');
+      if (i > 0) myXml.WriteAttributeString(name.Substring(0, i), name.Substring(i + 1), GetNamespaceUri(name.Substring(0, i)), value);
+      else myXml.WriteAttributeString(name, value);
+    }
+
+    public void WriteAttrVal(string name, float value) {
+      WriteAttrVal(name, XmlConvert.ToString(value));
+    }
+
+    public void WriteTextBody(string text) {
+      myXml.WriteString(text ?? "");
+    }
+
+    // Objects that others refer to get their ids: those of transformers with
+    // IdAttributeUsedForSharedObjects, and nodes whose transformer HandlesNamedPorts.
     private void AssignIds(GoObject obj) {
       GoXmlBindingTransformer t = TransformerFor(obj.GetType());
       if (t == null) return;
-      if (t.IdAttributeUsedForSharedObjects) myIds[obj] = (myIds.Count + 1).ToString(CultureInfo.InvariantCulture);
-      if (t.HandlesChildren && obj is GoGroup) {
-        foreach (GoObject child in (GoGroup)obj) AssignIds(child);
+      if (t.IdAttributeUsedForSharedObjects || (t.HandlesNamedPorts && obj is GoGroup)) MakeShared(obj);
+      if (t.WritesChildrenOf(obj)) {
+        foreach (GoObject child in Ordered((GoGroup)obj)) AssignIds(child);
       }
     }
 
-    private string IdOf(object value) {
-      string id;
-      GoObject obj = value as GoObject;
-      return (obj != null && myIds.TryGetValue(obj, out id) ? id : null);
+    // How a binding refers to value: the id of a shared object, or "id.Name" for a port that a
+    // node with named ports has as its property Name; else null.
+    internal string ReferenceTo(object value) {
+      string id = FindShared(value);
+      if (id != null) return id;
+      GoPort port = value as GoPort;
+      GoGroup node = (port != null ? port.Parent : null);
+      if (node == null) return null;
+      GoXmlBindingTransformer t = TransformerFor(node.GetType());
+      id = FindShared(node);
+      if (t == null || !t.HandlesNamedPorts || id == null) return null;
+      string pname = GoXmlBindingTransformer.PortName(node, port);
+      return (pname != null ? id + "." + pname : null);
     }
 
-    private void WriteObject(XmlWriter xml, GoObject obj) {
-      GoXmlBindingTransformer t = TransformerFor(obj.GetType());
-      if (t == null) return;
-      xml.WriteStartElement(t.ElementName);
-      string id;
-      if (myIds.TryGetValue(obj, out id)) xml.WriteAttributeString(GoXmlBindingTransformer.IdAttribute, id);
-      t.WriteAttributes(xml, obj, IdOf);
-      if (t.HandlesChildren && obj is GoGroup) {
-        foreach (GoObject child in (GoGroup)obj) WriteObject(xml, child);
-      }
-      xml.WriteEndElement();
-    }
+    private XmlWriter myXml;
+    private int myDepth;
+    private Stack<int> myStarts = new Stack<int>();
+    private Dictionary<object, string> myShared = new Dictionary<object, string>(new SameObject());
+    private Dictionary<string, string> myNamespaces = new Dictionary<string, string>();
+  }
 
-    private Dictionary<GoObject, string> myIds;
+  // Objects compared by identity.
+  internal sealed class SameObject : IEqualityComparer<object> {
+    public new bool Equals(object a, object b) { return ReferenceEquals(a, b); }
+    public int GetHashCode(object obj) { return RuntimeHelpers.GetHashCode(obj); }
   }
 
   public class GoXmlBindingTransformer : GoXmlTransformer {
@@ -258,6 +554,8 @@ namespace Northwoods.Go.Xml {
 
     public object Prototype { get; set; }
 
+    internal override Type PrototypeType { get { return (Prototype is GoObject ? Prototype.GetType() : null); } }
+
     // Nested elements are children in a tree: each is linked from its parent.
     public bool TreeStructured { get; set; }
 
@@ -266,8 +564,41 @@ namespace Northwoods.Go.Xml {
     // Nested elements are read as this object's children: each object is added to it.
     public bool BodyConsumesChildElements { get; set; }
 
-    // The writer writes this object's children that have transformers as nested elements.
+    // The writer writes this object's children that have transformers as nested elements, and
+    // the reader reads nested elements as its children.
     public bool HandlesChildren { get; set; }
+
+    // Nodes are written with an id, and links refer to their ports as "id.Name", Name being the
+    // node's property that holds the port ("Port", "TopPort").
+    public bool HandlesNamedPorts { get; set; }
+
+    // The nested elements of this object's children carry what the group holds of them: a hidden
+    // child is written visible="false" and read back hidden.
+    public bool HandlesChildAttributes { get; set; }
+
+    // A collapsed subgraph is written collapsed="true" with its children, and read back collapsed
+    // after its children; without this, its children are not written.
+    public bool HandlesSubGraphCollapsedChildren { get; set; }
+
+    internal bool ConsumesChildren { get { return BodyConsumesChildElements || HandlesChildren; } }
+
+    internal bool WritesChildrenOf(object obj) {
+      GoSubGraph sg = obj as GoSubGraph;
+      return (HandlesChildren && obj is GoGroup && (sg == null || sg.IsExpanded || HandlesSubGraphCollapsedChildren));
+    }
+
+    // The name of node's property that holds port, or null.
+    internal static string PortName(GoGroup node, GoPort port) {
+      foreach (PropertyInfo pi in node.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)) {
+        if (typeof(GoPort).IsAssignableFrom(pi.PropertyType) && pi.GetIndexParameters().Length == 0 && pi.GetValue(node, null) == port) return pi.Name;
+      }
+      return null;
+    }
+
+    internal static GoPort NamedPort(GoGroup node, string name) {
+      PropertyInfo pi = FindProperty(node.GetType(), name);
+      return (pi != null && typeof(GoPort).IsAssignableFrom(pi.PropertyType) ? (GoPort)pi.GetValue(node, null) : null);
+    }
 
     // Objects of this transformer are written with an id attribute; other objects' bindings whose
     // value is such an object are written as that id.
@@ -295,12 +626,18 @@ namespace Northwoods.Go.Xml {
         part = (group != null ? reader.TakePart(group, this) : null);
         obj = part ?? proto.Copy();
       }
-      if (IdAttributeUsedForSharedObjects && element.HasAttribute(IdAttribute)) reader.DefineId(element.GetAttribute(IdAttribute), obj);
+      if ((IdAttributeUsedForSharedObjects || HandlesNamedPorts) && element.HasAttribute(IdAttribute)) reader.DefineId(element.GetAttribute(IdAttribute), obj);
+      // A body's parts are read before the element's own attributes (so that "loc" moves the whole
+      // node); a group's children, which are written where they are, after them.
       if (BodyConsumesChildElements) reader.ConsumeChildren(element, obj);
       ReadBindings(reader, element, obj);
+      if (!BodyConsumesChildElements && ConsumesChildren) reader.ConsumeChildren(element, obj);
       GoObject goobj = obj as GoObject;
       if (goobj == null) return obj;
       if (part == null) reader.Place(goobj);
+      GoXmlBindingTransformer pt = (goobj.Parent != null ? reader.TransformerFor(goobj.Parent.GetType()) : null);
+      if (pt != null && pt.HandlesChildAttributes && element.GetAttribute("visible") == "false") goobj.Visible = false;
+      if (HandlesSubGraphCollapsedChildren && goobj is GoSubGraph && element.GetAttribute("collapsed") == "true") ((GoSubGraph)goobj).Collapse();
       GoObject parent = parentObject as GoObject;
       if (TreeStructured && TreeLinkPrototype != null && parent != null) {
         GoObject link = TreeLinkPrototype.Copy();
@@ -330,7 +667,7 @@ namespace Northwoods.Go.Xml {
     }
 
     private bool IsIdBinding(string attrname) {
-      return (IdAttributeUsedForSharedObjects && attrname == IdAttribute);
+      return ((IdAttributeUsedForSharedObjects || HandlesNamedPorts) && attrname == IdAttribute);
     }
 
     // A path that can't be followed or set (a null on the way, a missing or read-only property,
@@ -397,12 +734,44 @@ namespace Northwoods.Go.Xml {
       return !IsText(type);
     }
 
-    internal void WriteAttributes(XmlWriter xml, object obj, Func<object, string> idOf) {
+    // Writing: the element, its id when it is shared, the bound properties as attributes, then
+    // the children; nothing of a base type's transformer.
+
+    public override bool SkipGeneration(object obj) { return false; }
+
+    public override void GenerateDefinitions(object obj) {}
+
+    public override bool GenerateElement(object obj) {
+      WriteStartElement(ElementName);
+      string id = Writer.FindShared(obj);
+      if (id != null) WriteAttrVal(IdAttribute, id);
+      return true;
+    }
+
+    public override void GenerateAttributes(object obj) {
+      WriteBindings(obj);
+      GoObject goobj = obj as GoObject;
+      GoXmlBindingTransformer pt = (goobj != null && goobj.Parent != null ? Writer.TransformerFor(goobj.Parent.GetType()) : null);
+      if (pt != null && pt.HandlesChildAttributes && !goobj.Visible) WriteAttrVal("visible", "false");
+      GoSubGraph sg = obj as GoSubGraph;
+      if (HandlesSubGraphCollapsedChildren && sg != null && !sg.IsExpanded) WriteAttrVal("collapsed", "true");
+    }
+
+    public override void GenerateBody(object obj) {
+      if (!WritesChildrenOf(obj)) return;
+      foreach (GoObject child in Writer.Ordered((GoGroup)obj)) Writer.GenerateObject(child);
+    }
+
+    public override void GenerateElementFinish(object obj) {
+      WriteEndElement();
+    }
+
+    internal void WriteBindings(object obj) {
       foreach (KeyValuePair<string, string> b in myBindings) {
         if (IsIdBinding(b.Key)) continue;
         object value = GetPath(obj, b.Value);
-        string text = (value != null ? idOf(value) ?? FormatValue(value) : null);
-        if (text != null) xml.WriteAttributeString(b.Key, text);
+        string text = (value != null ? Writer.ReferenceTo(value) ?? FormatValue(value) : null);
+        if (text != null) WriteAttrVal(b.Key, text);
       }
     }
 
