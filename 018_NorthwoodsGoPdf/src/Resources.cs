@@ -63,8 +63,10 @@ namespace Northwoods.Go.Pdf
             // static constructor.
             fontreg = Registry.LocalMachine.OpenSubKey("SOFTWARE").OpenSubKey("Microsoft").OpenSubKey("Windows NT").OpenSubKey("CurrentVersion").OpenSubKey("Fonts");
 
-            // The fonts folder is taken as a sibling of the system folder.
-            fontdirectory = Path.Combine(Directory.GetParent(Environment.GetFolderPath(Environment.SpecialFolder.System)).FullName, "Fonts");
+            // The fonts folder is taken as a sibling of the system folder; Mono has none, and there the
+            // registry names each font file by its full path.
+            string system = Environment.GetFolderPath(Environment.SpecialFolder.System);
+            fontdirectory = system.Length == 0 ? "" : Path.Combine(Directory.GetParent(system).FullName, "Fonts");
         }
         /// <summary>
         /// FontFamily throws ArgumentException for a name that is not installed; that becomes a

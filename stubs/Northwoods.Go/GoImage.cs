@@ -10,6 +10,9 @@ namespace Northwoods.Go {
 
     public GoImage() {}
 
+    // The index into the view's ImageList, used when Image is null.
+    public int Index { get; set; } = -1;
+
     public virtual Image Image {
       get { return myImage; }
       set {

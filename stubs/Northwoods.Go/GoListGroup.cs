@@ -22,6 +22,9 @@ namespace Northwoods.Go {
       set { Pen old = myLinePen; myLinePen = value; Changed(ChangedLinePen, 0, old, NullRect, 0, value, NullRect); }
     }
 
+    // The size of the rounded corners of the border; empty for square ones.
+    public SizeF Corner { get; set; }
+
     public Pen BorderPen {
       get { return myBorderPen; }
       set { Pen old = myBorderPen; myBorderPen = value; Changed(ChangedBorderPen, 0, old, NullRect, 0, value, NullRect); }

@@ -50,6 +50,12 @@ namespace Northwoods.Go {
 
     public float LineWidth { get; set; }
 
+    // The lines every MajorLineFrequency cells, and the dash patterns of both kinds of line.
+    public Color MajorLineColor { get; set; } = Color.Gray;
+    public float MajorLineWidth { get; set; }
+    public float[] MajorLineDashPattern { get; set; } = new float[0];
+    public float[] LineDashPattern { get; set; } = new float[0];
+
     public System.Drawing.Drawing2D.DashStyle LineDashStyle { get; set; } = System.Drawing.Drawing2D.DashStyle.Solid;
 
     private PointF GridOrigin { get { return (OriginRelative ? new PointF(Left + Origin.X, Top + Origin.Y) : Origin); } }

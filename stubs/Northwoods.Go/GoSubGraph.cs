@@ -50,6 +50,9 @@ namespace Northwoods.Go {
       set { myLabel.Text = value; }
     }
 
+    // The percentage of the background's and border's opacity that is drawn.
+    public float Opacity { get; set; } = 100;
+
     public Color BackgroundColor {
       get { return myBackgroundColor; }
       set { Color old = myBackgroundColor; myBackgroundColor = value; Changed(ChangedBackgroundColor, 0, old, NullRect, 0, value, NullRect); }

@@ -62,6 +62,10 @@ namespace Northwoods.Go {
     }
 
     // The spot that stays in place when the text is measured anew; also aligns the lines.
+    // The alignment spots by their text names.
+    public const int AlignTopLeft = TopLeft, AlignTop = MiddleTop, AlignTopRight = TopRight, AlignLeft = MiddleLeft, AlignCenter = Middle,
+      AlignRight = MiddleRight, AlignBottomLeft = BottomLeft, AlignBottom = MiddleBottom, AlignBottomRight = BottomRight;
+
     public int Alignment {
       get { return myAlignment; }
       set { int old = myAlignment; myAlignment = value; Changed(ChangedAlignment, old, null, NullRect, value, null, NullRect); }

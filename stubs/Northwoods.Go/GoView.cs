@@ -198,6 +198,9 @@ namespace Northwoods.Go {
     // GridCellSizeHeight from the grid origin, drawn as lines when GridStyle is Line.
     public GoGrid Grid { get { return myGrid; } }
 
+    // The images that GoImage objects name by Index.
+    public ImageList ImageList { get; set; }
+
     // The grid drawn behind the document (the same as Grid).
     public GoGrid BackgroundGrid {
       get { return myGrid; }
