@@ -61,11 +61,11 @@ namespace Northwoods.GoWeb.Instruments {
       // A degenerate ellipse less than one unit wide or tall is treated as a line segment along
       // its left or top edge.
       if (Width < 1) {
-        GoStroke.NearestIntersectionOnLine(Position, new PointF(Left, Top+Height), p1, p2, ref isect);
+        GoStroke.NearestIntersectionOnLine(Position, new PointF(Left, Top+Height), p1, p2, out isect);
       } else if (Height < 1) {
-        GoStroke.NearestIntersectionOnLine(Position, new PointF(Left+Width, Top), p1, p2, ref isect);
+        GoStroke.NearestIntersectionOnLine(Position, new PointF(Left+Width, Top), p1, p2, out isect);
       } else {
-        GoEllipse.NearestIntersectionOnEllipse(Bounds, p2, p1, ref isect);
+        GoEllipse.NearestIntersectionOnEllipse(Bounds, p2, p1, out isect);
       }
       // Theta is the angle of the hit point measured from the center, in the same degree
       // convention that StartAngle uses.

@@ -81,7 +81,7 @@ namespace Northwoods.GoWeb.Instruments {
 
     public override bool IntersectionWithLine(PointF p1, PointF p2, out double val) {
       PointF isect = new PointF();
-      bool overlap = GoStroke.NearestIntersectionOnLine(StartPoint, EndPoint, p1, p2, ref isect);
+      bool overlap = GoStroke.NearestIntersectionOnLine(StartPoint, EndPoint, p1, p2, out isect);
       val = GetValueAtPoint(isect);
       return overlap;
     }
@@ -89,7 +89,7 @@ namespace Northwoods.GoWeb.Instruments {
       PointF start = StartPoint;
       PointF end = EndPoint;
       PointF nearest = new PointF();
-      GoStroke.NearestPointOnLine(start, end, p, ref nearest);
+      GoStroke.NearestPointOnLine(start, end, p, out nearest);
       double min = Minimum;
       double max = Maximum;
       // A zero-length line maps every point to Minimum. Vertical lines interpolate on Y because

@@ -497,7 +497,7 @@ namespace Northwoods.GoWeb.Instruments
                 // The Line style has no filled area, so distance to the pivot–tip segment is used.
                 // This segment comes straight from the scale, so ConstantLength does not shorten
                 // it here.
-                GoStroke.NearestPointOnLine(this.PivotPoint, this.Scale.GetPointForValue(Value), p, ref nearest_point); 
+                GoStroke.NearestPointOnLine(this.PivotPoint, this.Scale.GetPointForValue(Value), p, out nearest_point); 
                 // Squared distances are compared, which avoids a square root. The limit is
                 // LINE_FUZZ squared, which is 9.
                 if (((p.X - nearest_point.X) * (p.X - nearest_point.X) + 

@@ -7,7 +7,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   public interface IGoCollection : IEnumerable<GoObject> {
     int Count { get; }
   }

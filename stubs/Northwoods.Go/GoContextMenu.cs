@@ -4,7 +4,11 @@
 using System;
 using System.Windows.Forms;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   public class GoContextMenu : ContextMenu {
     public GoContextMenu(GoView view) {}
   }

@@ -3,7 +3,11 @@
 using System;
 using System.Collections;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   [Serializable]
   public class GoCopyDictionary : Hashtable {
     public GoCopyDictionary() {}

@@ -8,7 +8,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   [Serializable]
   public class GoDocument : IEnumerable<GoObject> {
     private const int ChangedDocumentBounds = 204;

@@ -8,7 +8,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   public enum GoFigure {
     None,
     Rectangle,

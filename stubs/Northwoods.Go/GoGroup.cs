@@ -6,7 +6,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   [Serializable]
   public class GoGroup : GoObject, IEnumerable<GoObject> {
     public const int InsertedObject = 1051;
@@ -60,13 +64,22 @@ namespace Northwoods.Go {
       Relayout(obj);
     }
 
+#if GOWEB
+    // The web flavour's Remove tells whether obj was a child.
+    public virtual bool Remove(GoObject obj) {
+      if (obj == null || obj.Parent != this) return false;
+#else
     public virtual void Remove(GoObject obj) {
       if (obj == null || obj.Parent != this) return;
+#endif
       int index = myObjects.IndexOf(obj);
       myObjects.Remove(obj);
       obj.Parent = null;
       Changed(RemovedObject, index, obj, obj.Bounds, 0, null, NullRect);
       Relayout(null);
+#if GOWEB
+      return true;
+#endif
     }
 
     // Arranges the children after childchanged (or, when null, any of them) changed.

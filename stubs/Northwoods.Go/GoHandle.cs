@@ -8,7 +8,11 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.CompilerServices;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   public enum GoHandleStyle {
     None,
     Rectangle,

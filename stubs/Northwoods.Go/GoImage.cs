@@ -3,7 +3,11 @@
 using System;
 using System.Drawing;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   [Serializable]
   public class GoImage : GoObject {
     public const int ChangedImage = 1401;

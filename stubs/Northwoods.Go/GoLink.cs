@@ -5,7 +5,11 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   [Serializable]
   public class GoStroke : GoShape {
     public const int ChangedPoints = 1203;

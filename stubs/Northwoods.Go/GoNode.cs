@@ -8,7 +8,11 @@ using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   public interface IGoNode {
     int UserFlags { get; set; }
     IEnumerable<IGoNode> Sources { get; }
@@ -128,7 +132,11 @@ namespace Northwoods.Go {
   }
 }
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   // A shape with a label and a port covering the shape. With LabelSpot Middle the label sits
   // inside the shape and the shape fits around it; otherwise the label sits outside, at that spot
   // of the shape.
@@ -453,7 +461,11 @@ namespace Northwoods.Go {
   }
 }
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   // A node with an Icon in the middle, a label above and below, input ports along its left side
   // and output ports along its right side (top and bottom when Orientation is Vertical), each
   // port with a label of its Name beside it, outside the icon or, when asked, inside it.
@@ -580,14 +592,22 @@ namespace Northwoods.Go {
       base.Add(obj);
     }
 
+#if GOWEB
+    public override bool Remove(GoObject obj) {
+#else
     public override void Remove(GoObject obj) {
+#endif
       GoGeneralNodePort port = obj as GoGeneralNodePort;
       if (port != null) {
         myLeftPorts.Remove(port);
         myRightPorts.Remove(port);
         if (port.Label != null && port.Label.Parent == this) base.Remove(port.Label);
       }
+#if GOWEB
+      return base.Remove(obj);
+#else
       base.Remove(obj);
+#endif
     }
 
     internal void Sort(GoGeneralNodePort port) {
@@ -727,7 +747,11 @@ namespace Northwoods.Go {
   }
 }
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   // A text on a background rectangle that fits around it, with a port the size of the
   // background.
   [Serializable]

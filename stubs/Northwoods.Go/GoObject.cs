@@ -5,7 +5,11 @@
 using System;
 using System.Drawing;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   [Serializable]
   public class GoObject {
     public const int NoSpot = 0;
@@ -354,6 +358,10 @@ namespace Northwoods.Go {
     protected virtual void OnObservedChanged(GoObject observed, int subhint, int oldI, object oldVal, RectangleF oldRect, int newI, object newVal, RectangleF newRect) {}
 
     public virtual bool CanView() { return Visible; }
+
+    // The mouse moves over this object with no button down: true when handled, which stops the
+    // view from asking its parents.
+    public virtual bool OnMouseOver(GoInputEventArgs evt, GoView view) { return false; }
 
     // Changes are reported to the document, which raises its Changed event.
     public virtual void Changed(int subhint, int oldI, object oldVal, RectangleF oldRect, int newI, object newVal, RectangleF newRect) {

@@ -8,7 +8,11 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   public class GoPalette : GoView {
     public GoPalette() {}
 
@@ -104,7 +108,7 @@ namespace Northwoods.Go {
     }
 
     protected override void OnMouseDown(MouseEventArgs e) {
-      if (myObserved == null || e.Button != MouseButtons.Left) { base.OnMouseDown(e); return; }
+      if (myObserved == null || e.Button != System.Windows.Forms.MouseButtons.Left) { base.OnMouseDown(e); return; }
       RectangleF box = Box;
       // Pressing outside the box centres it there first.
       myGrab = (box.Contains(e.Location) ? new SizeF(e.X - box.X, e.Y - box.Y) : new SizeF(box.Width / 2, box.Height / 2));

@@ -2,7 +2,11 @@
 // continued: which links a port takes, and its part ID.
 using System;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   public partial class GoPort : IGoIdentifiablePart {
     public int PartID { get; set; } = -1;
 

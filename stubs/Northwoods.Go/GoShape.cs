@@ -6,7 +6,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   // How a shape's brush is made from its BrushColor, BrushForeColor, BrushMidColor and
   // BrushMidFraction over its bounds. A gradient goes from BrushColor at the style's start (top,
   // left, the corner named, or the centre) to BrushForeColor at the other end; the hatches draw

@@ -8,7 +8,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   // Paints and picks an outline for the shapes below (and disposes of it).
   internal static class GoOutline {
     public static GraphicsPath Polygon(params PointF[] points) {

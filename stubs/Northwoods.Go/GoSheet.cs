@@ -6,7 +6,11 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   [Serializable]
   public class GoGrid : GoObject {
     public GoGrid() {

@@ -6,7 +6,11 @@
 using System;
 using System.Drawing;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   [Serializable]
   public class GoSubGraphBase : GoNode {
     public GoSubGraphBase() {}

@@ -10,7 +10,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   [Serializable]
   public abstract class GoTool {
     protected GoTool(GoView view) { myView = view; }

@@ -7,7 +7,11 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   [Serializable]
   public class GoToolPanning : GoTool {
     public GoToolPanning(GoView view) : base(view) {}

@@ -12,7 +12,11 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 
+#if GOWEB
+namespace Northwoods.GoWeb {
+#else
 namespace Northwoods.Go {
+#endif
   public class GoView : Control {
     public GoView() {
       SetStyle(ControlStyles.UserPaint | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
@@ -35,7 +39,10 @@ namespace Northwoods.Go {
       if (doc != null) SetDocument(doc);
     }
 
-    // The library's own version, "major.minor.build"; assigning a licence string keeps it as the key.
+    // The library's version as a number, and as "major.minor.build"; assigning a licence string to
+    // VersionName keeps it as the key.
+    public static float Version { get { return 1.0f; } }
+
     public static string VersionName {
       get { return "1.0.0"; }
       set { LicenseKey = value; }
@@ -610,8 +617,8 @@ namespace Northwoods.Go {
 
     // The mouse: each event goes to the current Tool (see GoTool.cs).
 
-    public GoInputEventArgs FirstInput { get; private set; } = new GoInputEventArgs(PointF.Empty, Point.Empty, MouseButtons.None, Keys.None);
-    public GoInputEventArgs LastInput { get; private set; } = new GoInputEventArgs(PointF.Empty, Point.Empty, MouseButtons.None, Keys.None);
+    public GoInputEventArgs FirstInput { get; private set; } = new GoInputEventArgs(PointF.Empty, Point.Empty, System.Windows.Forms.MouseButtons.None, Keys.None);
+    public GoInputEventArgs LastInput { get; private set; } = new GoInputEventArgs(PointF.Empty, Point.Empty, System.Windows.Forms.MouseButtons.None, Keys.None);
 
     // Whether a button is down, and whether the mouse has moved farther than a click since.
     internal bool IsMousePressed { get; set; }
@@ -698,6 +705,8 @@ namespace Northwoods.Go {
         IsDragged = Math.Abs(e.X - FirstInput.ViewPoint.X) > drag.Width || Math.Abs(e.Y - FirstInput.ViewPoint.Y) > drag.Height;
       }
       Tool.DoMouseMove();
+      if (!IsMousePressed)
+        for (GoObject obj = PickObject(LastInput.DocPoint, false); obj != null && !obj.OnMouseOver(LastInput, this); obj = obj.Parent) {}
     }
 
     protected override void OnMouseUp(MouseEventArgs e) {
@@ -805,7 +814,7 @@ namespace Northwoods.Go {
       StartTransaction();
       myDocument.Add(copy);
       mySelection.Select(copy);
-      if (ExternalObjectsDropped != null) ExternalObjectsDropped(this, new GoInputEventArgs(ConvertViewToDoc(p), p, MouseButtons.Left, Control.ModifierKeys));
+      if (ExternalObjectsDropped != null) ExternalObjectsDropped(this, new GoInputEventArgs(ConvertViewToDoc(p), p, System.Windows.Forms.MouseButtons.Left, Control.ModifierKeys));
       FinishTransaction("Drop");
     }
 
@@ -979,7 +988,11 @@ namespace Northwoods.Go {
   public delegate void GoObjectEnterLeaveEventHandler(object sender, GoObjectEnterLeaveEventArgs e);
 
   public enum GoViewGridStyle {
-    None,
+#if GOWEB
+    // the web flavour's names
+    Lines = 1, LinesHorizontal = 2, LinesVertical = 3, Dots = 4, Crosses = 5,
+#endif
+    None = 0,
     Line,
     HorizontalLine,
     VerticalLine,
@@ -1001,10 +1014,11 @@ namespace Northwoods.Go {
   }
 
   public class GoInputEventArgs : EventArgs {
-    public GoInputEventArgs(PointF docPoint, Point viewPoint, MouseButtons buttons, Keys modifiers) {
+    // The web flavour has its own MouseButtons with the same values.
+    public GoInputEventArgs(PointF docPoint, Point viewPoint, System.Windows.Forms.MouseButtons buttons, Keys modifiers) {
       DocPoint = docPoint;
       ViewPoint = viewPoint;
-      Buttons = buttons;
+      Buttons = (MouseButtons)buttons;
       Modifiers = modifiers;
     }
     public PointF DocPoint { get; }

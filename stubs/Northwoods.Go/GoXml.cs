@@ -25,7 +25,11 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Xml;
 
+#if GOWEB
+namespace Northwoods.GoWeb.Xml {
+#else
 namespace Northwoods.Go.Xml {
+#endif
   public abstract class GoXmlTransformer {
     public string ElementName { get; set; }
 
@@ -91,6 +95,14 @@ namespace Northwoods.Go.Xml {
       if (b != null) b.GenerateElementFinish(obj);
       else Writer.EndObjectElement();
     }
+
+#if GOWEB
+    // Where the web flavour's transformers write: this writer always writes through an XmlWriter,
+    // never into a DOM element, so WriterElement and XmlDocument stay null.
+    public XmlWriter XmlWriter { get { return Writer.XmlWriter; } }
+    public XmlElement WriterElement { get { return null; } }
+    public XmlDocument XmlDocument { get { return null; } }
+#endif
 
     public void WriteStartElement(string name) { Writer.WriteStartElement(name); }
 
