@@ -29,6 +29,8 @@ namespace UpdateDemo
 		}
 	}
 
+	public delegate void TableEventHandler(object sender, TableEventArgs e);
+
 	/// <summary>
 	/// Rows are keyed by int ID in a Hashtable; subclasses seed myIDcounter so generated IDs start
 	/// in their own range.

@@ -393,6 +393,9 @@ namespace Northwoods.Go {
     // A layer of a view's own objects, not of a document.
     public bool IsInView { get { return myDocument.ViewOwner != null; } }
 
+    // A layer of a document's objects.
+    public bool IsInDocument { get { return myDocument.ViewOwner == null; } }
+
     public int Count { get { return myObjects.Count; } }
 
     public IEnumerator<GoObject> GetEnumerator() {

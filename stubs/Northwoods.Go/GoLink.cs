@@ -391,13 +391,25 @@ namespace Northwoods.Go {
 
     public int PartID { get; set; } = -1;
 
+    // The hints of a change of either end.
+    public const int ChangedFromPort = 1302;
+    public const int ChangedToPort = 1303;
+
+    public override void ChangeValue(GoChangedEventArgs e, bool undo) {
+      if (e.SubHint == ChangedFromPort) FromPort = (GoPort)e.GetValue(undo);
+      else if (e.SubHint == ChangedToPort) ToPort = (GoPort)e.GetValue(undo);
+      else base.ChangeValue(e, undo);
+    }
+
     public GoPort FromPort {
       get { return myFromPort; }
       set {
-        if (myFromPort == value) return;
+        GoPort old = myFromPort;
+        if (old == value) return;
         if (myFromPort != null) myFromPort.RemoveLink(this);
         myFromPort = value;
         if (value != null) value.AddLink(this);
+        Changed(ChangedFromPort, 0, old, NullRect, 0, value, NullRect);
         CalculateStroke();
       }
     }
@@ -405,10 +417,12 @@ namespace Northwoods.Go {
     public GoPort ToPort {
       get { return myToPort; }
       set {
-        if (myToPort == value) return;
+        GoPort old = myToPort;
+        if (old == value) return;
         if (myToPort != null) myToPort.RemoveLink(this);
         myToPort = value;
         if (value != null) value.AddLink(this);
+        Changed(ChangedToPort, 0, old, NullRect, 0, value, NullRect);
         CalculateStroke();
       }
     }
@@ -566,6 +580,15 @@ namespace Northwoods.Go {
     public GoLink RealLink { get { return myRealLink; } }
 
     public int PartID { get; set; } = -1;
+
+    // A number of the application's own.
+    public int UserFlags { get; set; }
+
+    // The nodes of the two ports (null at an end without one).
+    public GoObject FromNode { get { return (FromPort != null ? FromPort.Node : null); } }
+    public GoObject ToNode { get { return (ToPort != null ? ToPort.Node : null); } }
+
+    public float PenWidth { get { return myRealLink.PenWidth; } set { myRealLink.PenWidth = value; } }
 
     public virtual GoPort FromPort { get { return myRealLink.FromPort; } set { myRealLink.FromPort = value; } }
     public virtual GoPort ToPort { get { return myRealLink.ToPort; } set { myRealLink.ToPort = value; } }

@@ -359,6 +359,12 @@ namespace Northwoods.Go {
 
     public virtual bool CanView() { return Visible; }
 
+    // Takes this object out of its group, else out of its layer.
+    public void Remove() {
+      if (Parent != null) Parent.Remove(this);
+      else if (Layer != null) Layer.Remove(this);
+    }
+
     // The mouse moves over this object with no button down: true when handled, which stops the
     // view from asking its parents.
     public virtual bool OnMouseOver(GoInputEventArgs evt, GoView view) { return false; }

@@ -785,6 +785,36 @@ namespace Northwoods.Go {
       GoObject obj = PickObject(LastInput.DocPoint, false);
       if (obj != null) { if (ObjectDoubleClicked != null) ObjectDoubleClicked(this, new GoObjectEventArgs(obj, LastInput)); }
       else if (BackgroundDoubleClicked != null) BackgroundDoubleClicked(this, LastInput);
+      GoText text = obj as GoText;
+      if (text != null && text.Editable && AllowEdit) EditText(text);
+    }
+
+    // In-place editing: a text box over the text; Enter (Ctrl+Enter when Multiline) or leaving
+    // the box sets the new text in a transaction, Escape drops the edit.
+    public void EditText(GoText text) {
+      TextBox box = new TextBox { Text = text.Text, Multiline = text.Multiline, Font = new Font(text.Font.FontFamily, text.Font.Size * DocScale, text.Font.Style) };
+      Point p = ConvertDocToView(text.Position), q = ConvertDocToView(new PointF(text.Right, text.Bottom));
+      box.Bounds = new Rectangle(p.X, p.Y, Math.Max(q.X - p.X + 20, 60), Math.Max(q.Y - p.Y, box.PreferredHeight));
+      bool done = false;
+      Action<bool> finish = ok => {
+        if (done) return;
+        done = true;
+        Controls.Remove(box);
+        if (ok && box.Text != text.Text) {
+          myDocument.StartTransaction();
+          text.Text = box.Text;
+          myDocument.FinishTransaction("Text Edited");
+        }
+        Focus();
+      };
+      box.KeyDown += (s, e) => {
+        if (e.KeyCode == Keys.Enter && (!box.Multiline || e.Control)) { e.SuppressKeyPress = true; finish(true); }
+        else if (e.KeyCode == Keys.Escape) finish(false);
+      };
+      box.Leave += (s, e) => finish(true);
+      Controls.Add(box);
+      box.Focus();
+      box.SelectAll();
     }
 
     internal void RaiseContextClicked(GoObject obj) {
