@@ -58,8 +58,7 @@ namespace Northwoods.Go.Pdf
                     float[] m = info[c, r].matrix.Elements;
                     Resources.addOperator(myPages[c, r], "cm", m[0], m[1], m[2], m[3], m[4], m[5]);
                 }
-            if (View.Grid != null && View.Grid.Style != GoViewGridStyle.None)
-                RenderOntoDoc(View.Grid, false);
+            RenderOntoDoc(View.Grid, false);
             foreach (GoLayer layer in View.Document.Layers)
             {
                 if (!layer.AllowView) continue;
@@ -78,9 +77,8 @@ namespace Northwoods.Go.Pdf
             if ((Alignment & GoPdfAlignment.VStretch) == GoPdfAlignment.VStretch && doc.Height > 0) sy = ph / doc.Height;
             int cols = Math.Max(1, (int)Math.Ceiling(doc.Width * sx / pw - 0.001));
             int rows = Math.Max(1, (int)Math.Ceiling(doc.Height * sy / ph - 0.001));
-            myOffX = Offset(cols * pw - doc.Width * sx, GoPdfAlignment.Left, GoPdfAlignment.Right);
-            myOffY = Offset(rows * ph - doc.Height * sy, GoPdfAlignment.Top, GoPdfAlignment.Bottom);
-            myDoc = doc;
+            float offx = Offset(cols * pw - doc.Width * sx, GoPdfAlignment.Left, GoPdfAlignment.Right);
+            float offy = Offset(rows * ph - doc.Height * sy, GoPdfAlignment.Top, GoPdfAlignment.Bottom);
             info = new GoPdfPageInfo[cols, rows];
             for (int r = 0; r < rows; r++)
                 for (int c = 0; c < cols; c++)
@@ -92,12 +90,11 @@ namespace Northwoods.Go.Pdf
                     p.totalDocumentBounds = doc;
                     p.pageBounds = new RectangleF(c * pw, r * ph, pw, ph);
                     p.viewport = new RectangleF(0, 0, pw, ph);
-                    p.viewportBounds = new RectangleF(doc.X + (c * pw - myOffX) / sx, doc.Y + (r * ph - myOffY) / sy, pw / sx, ph / sy);
+                    p.viewportBounds = new RectangleF(doc.X + (c * pw - offx) / sx, doc.Y + (r * ph - offy) / sy, pw / sx, ph / sy);
                     // page y runs upward from the bottom of the paper
                     p.matrix = new Matrix(sx, 0, 0, -sy, -p.viewportBounds.X * sx, ph + p.viewportBounds.Y * sy);
                     info[c, r] = p;
                 }
-            mySX = sx; mySY = sy; myPW = pw; myPH = ph;
         }
 
         private float Offset(float spare, GoPdfAlignment near, GoPdfAlignment far)
@@ -112,8 +109,9 @@ namespace Northwoods.Go.Pdf
         /// </summary>
         internal void getPageFromGoCoords(float x, float y, out int col, out int row)
         {
-            col = (int)Math.Floor(((x - myDoc.X) * mySX + myOffX) / myPW);
-            row = (int)Math.Floor(((y - myDoc.Y) * mySY + myOffY) / myPH);
+            RectangleF first = info[0, 0].viewportBounds;
+            col = (int)Math.Floor((x - first.X) / first.Width);
+            row = (int)Math.Floor((y - first.Y) / first.Height);
             col = Math.Max(0, Math.Min(info.GetLength(0) - 1, col));
             row = Math.Max(0, Math.Min(info.GetLength(1) - 1, row));
         }
@@ -412,7 +410,7 @@ namespace Northwoods.Go.Pdf
                     content.EnsureCompression();
                     PDFDictionary page = new PDFDictionary();
                     page.AddKey("Type", "/Page"); page.AddKey("Parent", pages);
-                    page.AddKey("MediaBox", new object[] { 0, 0, myPW, myPH });
+                    page.AddKey("MediaBox", new object[] { 0, 0, info[c, r].size.Width, info[c, r].size.Height });
                     page.AddKey("Resources", myResources); page.AddKey("Contents", content);
                     Add(content); Add(page);
                     kids.Add(page);
@@ -473,7 +471,5 @@ namespace Northwoods.Go.Pdf
         private List<PDFObject> myObjects = new List<PDFObject>();
         private PDFDictionary myResources = new PDFDictionary();
         private StringBuilder[,] myPages;
-        private RectangleF myDoc;
-        private float myOffX, myOffY, mySX, mySY, myPW, myPH;
     }
 }

@@ -705,8 +705,6 @@ namespace Northwoods.Go {
         IsDragged = Math.Abs(e.X - FirstInput.ViewPoint.X) > drag.Width || Math.Abs(e.Y - FirstInput.ViewPoint.Y) > drag.Height;
       }
       Tool.DoMouseMove();
-      if (!IsMousePressed)
-        for (GoObject obj = PickObject(LastInput.DocPoint, false); obj != null && !obj.OnMouseOver(LastInput, this); obj = obj.Parent) {}
     }
 
     protected override void OnMouseUp(MouseEventArgs e) {
@@ -728,8 +726,13 @@ namespace Northwoods.Go {
       SetHoverObject(null);
     }
 
+    // With no button down, the object under the mouse and then its parents are asked OnMouseOver
+    // until one handles it.
     internal void DoHover(PointF p) {
-      SetHoverObject(PickObject(p, false));
+      GoObject hover = PickObject(p, false);
+      SetHoverObject(hover);
+      if (!IsMousePressed)
+        for (GoObject obj = hover; obj != null && !obj.OnMouseOver(LastInput, this); obj = obj.Parent) {}
     }
 
     internal void RaiseObjectSingleClicked(GoObject obj) {
