@@ -1,5 +1,4 @@
 using System.Drawing;
-using System.Drawing.Printing;
 using System.Linq;
 using System.Windows.Forms;
 using Northwoods.Go;
@@ -60,11 +59,10 @@ public class Part007Tests {
 
   [Fact]
   public void PrintPaintsTheDiagramOnThePage() {
-    using (var page = new Bitmap(850, 1100))
-    using (Graphics g = Graphics.FromImage(page)) {
-      g.Clear(Color.White);
-      var e = new PrintPageEventArgs(g, new Rectangle(50, 50, 750, 1000), new Rectangle(0, 0, 850, 1100), new PageSettings());
-      Forms.Call(view, "PrintDocumentPage", view, e);
+    // With no printer here, the Print button shows the page in a window.
+    Bitmap shown = null;
+    Assert.Equal(1, Forms.WithDialogsClosed(() => Forms.Call(form, "button1_Click", form, System.EventArgs.Empty), f => shown = new Bitmap(f.Controls[0].Controls.OfType<PictureBox>().Single().Image)));
+    using (Bitmap page = shown) {
       int inked = 0;
       for (int x = 0; x < 850; x += 5)
         for (int y = 0; y < 1100; y += 5)

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -55,13 +54,18 @@ public class Part011Tests : IDisposable {
     GoDocument empty = Doc;
     Assert.ThrowsAny<Exception>(() => Forms.Call(form, "LoadXml", new MemoryStream(new byte[] { 1, 2, 3 }), "bad"));
     Assert.Same(empty, Doc);
-    using (Stream s = File.OpenRead(file)) Forms.Call(form, "LoadXml", s, file);
+    // As the Open button does: the opened file's stream goes to LoadXml.
+    Forms.Call(form, "LoadXml", File.OpenRead(file), file);
     Assert.Equal(6, Nodes.Length);
     Assert.Equal(GoFigure.Diamond, Node("Gain").Figure);
     Assert.Equal(GoFigure.CurvedTriangleDown, ((DecorationFigure)Node("Scope").OfType<Decoration>().Single()[0]).Figure);
     Assert.All(Links, l => Assert.True(l.FromPort.Node is DotGeneralNode && l.ToPort.Node is DotGeneralNode));
     Assert.Same(Node("Out1").GetLeftPort(0), Links.Single(l => l.FromDotPort.Segment >= 0).ToPort);
     Assert.Equal(file, Forms.Field(form, "CurrentFile"));
+    Node("Gain").Position = new PointF(7, 9);
+    Assert.Equal(0, Forms.WithDialogsClosed(() => Click("saveToolStripButton_Click")));
+    Forms.Call(form, "LoadXml", File.OpenRead(file), file);
+    Assert.Equal(new PointF(7, 9), Node("Gain").Position);
   }
 
   [Fact]
@@ -77,16 +81,39 @@ public class Part011Tests : IDisposable {
     Assert.Equal(6, Nodes.Length);
     Assert.DoesNotContain(gain, Nodes);
     Assert.Equal(2, Links.Length);
-    using (var page = new Bitmap(850, 1100))
-    using (Graphics g = Graphics.FromImage(page)) {
-      g.Clear(Color.White);
-      Forms.Call(view, "PrintDocumentPage", view, new PrintPageEventArgs(g, new Rectangle(50, 50, 750, 1000), new Rectangle(0, 0, 850, 1100), new PageSettings()));
-      RectangleF icon = Node("In1").Icon.Bounds;
-      int inked = 0;
-      for (float x = icon.Left; x < icon.Right; x++)
-        if (page.GetPixel(50 + (int)(x - Doc.Bounds.X), 50 + (int)(icon.Top + icon.Height / 2 - Doc.Bounds.Y)).ToArgb() != Color.White.ToArgb()) inked++;
-      Assert.InRange(inked, 1, (int)icon.Width - 4);
-    }
+    // With no printer here, Print shows the pages in a window.
+    Bitmap page = null;
+    Assert.Equal(1, Forms.WithDialogsClosed(() => Click("printButton_Click"), f => page = new Bitmap(f.Controls[0].Controls.OfType<PictureBox>().Single().Image)));
+    RectangleF icon = Node("In1").Icon.Bounds;
+    int inked = 0;
+    for (float x = icon.Left; x < icon.Right; x++)
+      if (page.GetPixel(100 + (int)(x - Doc.Bounds.X), 100 + (int)(icon.Top + icon.Height / 2 - Doc.Bounds.Y)).ToArgb() != Color.White.ToArgb()) inked++;
+    Assert.InRange(inked, 1, (int)icon.Width - 4);
+  }
+
+  [Fact]
+  public void ADeletedOrUndoneLinkLeavesItsPortSoANewLinkStartsThere() {
+    GoPort port = Node("In1").GetRightPort(0), target = Node("Gain").GetLeftPort(0);
+    GoLink old = port.Links.Single();
+    view.Selection.Select(old.Parent);
+    view.DeleteSelection();
+    Assert.Empty(port.Links);
+    Action draw = () => {
+      port.Size = target.Size = new SizeF(8, 8);
+      Forms.Mouse(view, "OnMouseDown", port.Center);
+      Forms.Mouse(view, "OnMouseMove", new PointF(port.Center.X + 20, port.Center.Y));
+      Forms.Mouse(view, "OnMouseUp", target.Center);
+      DotLink drawn = (DotLink)port.Links.Single().Parent;
+      Assert.Equal(-1, drawn.FromDotPort.Segment);
+      Assert.Equal(port.GetFromLinkPoint(drawn.RealLink), drawn.Points[0]);
+    };
+    draw();
+    view.Undo();
+    Assert.Empty(port.Links);
+    draw();
+    view.Undo();
+    view.Undo();
+    Assert.Same(old, port.Links.Single());
   }
 
   [Fact]
@@ -118,7 +145,12 @@ public class Part011Tests : IDisposable {
 
   [Fact]
   public void RotateTurnsTheSelectedBlockAndLayoutIsBehindTheCheck() {
-    DotGeneralNode plus = Nodes.Single(n => n.MidText == "+");
+    DotGeneralNode plus = Nodes.Single(n => n.MidText == "+"), input = Node("In1");
+    // A click on a block's icon selects the block.
+    Forms.Click(view, new PointF(input.Icon.Center.X, input.Icon.Top + 5));
+    Assert.Same(input, view.Selection.Primary);
+    Click("toolStripButtonRotateNode_Click");
+    Assert.Equal(Orientation.Vertical, input.Orientation);
     view.Selection.Select(plus);
     Click("toolStripButtonRotateNode_Click");
     Assert.Equal(Orientation.Vertical, plus.Orientation);
@@ -128,6 +160,10 @@ public class Part011Tests : IDisposable {
     Assert.Equal(Orientation.Horizontal, plus.Orientation);
     Assert.True(plus.Flipped);
     Assert.Equal(plus.Icon.Right, plus.GetLeftPort(0).Left, 1);
+    // Resized, a block keeps its ports' size and lays them out on its sides again.
+    plus.Bounds = new RectangleF(plus.Left, plus.Top, plus.Width * 2, plus.Height * 2);
+    Assert.Equal(new SizeF(8, 8), plus.GetLeftPort(1).Size);
+    Assert.Equal(plus.Icon.Right, plus.GetLeftPort(1).Left, 1);
 
     var e = Assert.Throws<TargetInvocationException>(() => Click("toolStripButtonLayout_Click"));
     Assert.IsType<System.ComponentModel.LicenseException>(e.InnerException);
@@ -136,12 +172,13 @@ public class Part011Tests : IDisposable {
   }
 
   [Fact]
-  public void HelpShowsTheNoteAndTheSamplesLoad() {
+  public void HelpShowsTheNoteAndTheSamplesLoadAndTheOverviewShowsThem() {
     Click("helpToolStripButton_Click");
     Assert.Equal(2, Doc.OfType<GoComment>().Count());
     Assert.Equal(new PointF(50, 50), Doc.OfType<GoComment>().Last().Location);
     Click("toolStripButtonSample2_Click");
     Assert.Equal(7, Nodes.Length);
+    Assert.Same(Doc, ((GoOverview)Forms.Field(form, "goOverview1")).Document);
     Assert.Equal("", Forms.Field(form, "CurrentFile"));
     Click("toolStripButtonSample1_Click");
     Assert.Equal(6, Nodes.Length);

@@ -65,13 +65,13 @@ static class Forms {
   }
 
   // Runs action, closing each window that it opens (message boxes, file dialogs) as soon as the
-  // window waits for the user; returns how many were closed.
-  public static int WithDialogsClosed(Action action) {
+  // window waits for the user (after seen looks at it); returns how many were closed.
+  public static int WithDialogsClosed(Action action, Action<System.Windows.Forms.Form> seen = null) {
     var before = new System.Collections.ArrayList(System.Windows.Forms.Application.OpenForms);
     int closed = 0;
     EventHandler close = (s, e) => {
       foreach (System.Windows.Forms.Form f in new System.Collections.ArrayList(System.Windows.Forms.Application.OpenForms))
-        if (!before.Contains(f) && f.Visible) { closed++; f.Close(); }
+        if (!before.Contains(f) && f.Visible) { closed++; seen?.Invoke(f); f.Close(); }
     };
     System.Windows.Forms.Application.Idle += close;
     try { action(); } finally { System.Windows.Forms.Application.Idle -= close; }

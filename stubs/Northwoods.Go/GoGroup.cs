@@ -112,7 +112,7 @@ namespace Northwoods.Go {
     }
 
     // A move or resize of the group (not one that follows its children) moves and scales them
-    // (texts only move); after a resize LayoutChildren arranges them.
+    // (texts and ports only move); after a resize LayoutChildren arranges them.
     protected override void OnBoundsChanged(RectangleF old) {
       base.OnBoundsChanged(old);
       if (mySuspended) return;
@@ -122,9 +122,9 @@ namespace Northwoods.Go {
       mySuspended = true;
       try {
         foreach (GoObject obj in myObjects) {
-          // A text keeps the size of its string.
+          // A text keeps the size of its string, a port its own size.
           RectangleF r = obj.Bounds;
-          SizeF size = (obj is GoText ? r.Size : new SizeF(r.Width * sx, r.Height * sy));
+          SizeF size = (obj is GoText || obj is GoPort ? r.Size : new SizeF(r.Width * sx, r.Height * sy));
           obj.Bounds = new RectangleF(new PointF(now.X + (r.X - old.X) * sx, now.Y + (r.Y - old.Y) * sy), size);
         }
         if (now.Size != old.Size) {

@@ -427,6 +427,17 @@ namespace Northwoods.Go {
       }
     }
 
+    // A link taken out of its layer (deleted, or its insertion undone) leaves its ports' links;
+    // put back, it joins them again.
+    protected override void OnLayerChanged(GoLayer oldlayer, GoLayer newlayer, GoObject mainObj) {
+      base.OnLayerChanged(oldlayer, newlayer, mainObj);
+      foreach (GoPort port in new GoPort[] { myFromPort, myToPort }) {
+        if (port == null) continue;
+        if (newlayer == null) port.RemoveLink(this);
+        else port.AddLink(this);
+      }
+    }
+
     public bool Orthogonal {
       get { return myOrthogonal; }
       set { myOrthogonal = value; CalculateStroke(); }

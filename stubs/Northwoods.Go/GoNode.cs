@@ -511,13 +511,15 @@ namespace Northwoods.Go {
       return new GoGeneralNodePort();
     }
 
-    // A new icon takes the old one's place, centred where it was.
+    // A new icon takes the old one's place, centred where it was; it is a part of the node, which
+    // a click on it selects.
     public GoObject Icon {
       get { return myIcon; }
       set {
         if (value == null || value == myIcon) return;
         GoObject old = myIcon;
         myIcon = value;
+        value.Selectable = false;
         if (old != null) {
           value.Center = old.Center;
           InsertBefore(old, value);

@@ -88,7 +88,9 @@ namespace Northwoods.Go {
       }
     }
 
+    // Follows the observed view when its document is replaced.
     private void ObservedChanged(object sender, PropertyChangedEventArgs e) {
+      if (e.PropertyName == "Document") Document = myObserved.Document;
       Invalidate();
     }
 

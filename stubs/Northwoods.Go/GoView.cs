@@ -547,9 +547,30 @@ namespace Northwoods.Go {
     // Printing: the whole document, scaled down to fit the page's margins when needed.
 
     public virtual void Print() {
+      if (PrinterSettings.InstalledPrinters.Count == 0) { ShowPrintPages(); return; }
       using (PrintDocument pd = new PrintDocument()) {
         pd.PrintPage += PrintDocumentPage;
         pd.Print();
+      }
+    }
+
+    // A printer is a device this stand-in does not have: with none installed, the pages that
+    // PrintDocumentPage draws (Letter at 100 per inch, inch margins) are shown in a window.
+    private void ShowPrintPages() {
+      using (Form preview = new Form { Text = "Print Preview", Size = new Size(900, 700) }) {
+        FlowLayoutPanel pages = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true };
+        preview.Controls.Add(pages);
+        PrintPageEventArgs e;
+        do {
+          Bitmap page = new Bitmap(850, 1100);
+          using (Graphics g = Graphics.FromImage(page)) {
+            g.Clear(Color.White);
+            e = new PrintPageEventArgs(g, new Rectangle(100, 100, 650, 900), new Rectangle(0, 0, 850, 1100), new PageSettings());
+            PrintDocumentPage(this, e);
+          }
+          pages.Controls.Add(new PictureBox { Image = page, SizeMode = PictureBoxSizeMode.AutoSize, BorderStyle = BorderStyle.FixedSingle });
+        } while (e.HasMorePages);
+        preview.ShowDialog(FindForm());
       }
     }
 

@@ -186,12 +186,13 @@ namespace Northwoods.Go.Xml {
     public object RootObject { get; set; }
 
     // Reads the whole stream and returns RootObject. References by id are resolved once
-    // everything is read, since a link may come before or after its ports.
+    // everything is read, since a link may come before or after its ports. The stream is closed
+    // once it is read, so a file that was read can be written again.
     public object Consume(Stream stream) {
       XmlDocument doc = new XmlDocument();
       // A text written to a string (declared utf-16) and then stored as UTF-8 reads as what it is.
       MemoryStream data = new MemoryStream();
-      stream.CopyTo(data);
+      using (stream) stream.CopyTo(data);
       data.Position = 0;
       try {
         doc.Load(data);
