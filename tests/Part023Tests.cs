@@ -27,10 +27,13 @@ public class Part023Tests : IDisposable {
   static string Ends(StickyNode n) => string.Join(" ", Ports(n).Select(p => (p.Center.X - n.Icon.Left) + "," + (p.Center.Y - n.Icon.Top)).OrderBy(s => s));
   void Button(string name) { Forms.Call(form, name, form, EventArgs.Empty); }
 
-  // Drops palette piece i at (300, 300) in the view, then puts it at (x, y).
-  StickyNode Drop(int i, float x = -1, float y = 0) {
-    Point s = view.PointToScreen(new Point(300, 300));
-    Forms.Call(view, "OnDragDrop", new DragEventArgs(new DataObject(typeof(GoObject).FullName, pal[i]), 0, s.X, s.Y, DragDropEffects.Copy, DragDropEffects.Copy));
+  // Drags palette piece i into the view and drops it at view point at ((300, 300) if not given),
+  // then puts it at (x, y).
+  StickyNode Drop(int i, float x = -1, float y = 0, Point? at = null) {
+    Point drop = view.PointToScreen(at ?? new Point(300, 300));
+    var data = new DataObject(typeof(GoObject).FullName, pal[i]);
+    foreach (var step in new[] { ("OnDragEnter", -50), ("OnDragOver", 0), ("OnDragDrop", 0) })
+      Forms.Call(view, step.Item1, new DragEventArgs(data, 0, drop.X + step.Item2, drop.Y, DragDropEffects.Copy, DragDropEffects.Copy));
     var n = (StickyNode)view.Selection.Primary;
     if (x < 0) return n;
     n.Position = new PointF(x, y);
@@ -76,6 +79,15 @@ public class Part023Tests : IDisposable {
   }
 
   [Fact]
+  public void APieceDroppedNearAFreeEndSticksToIt() {
+    StickyNode t = Drop(0, 100, 100);
+    StickyNode h = Drop(4, at: new Point(230, 140));
+    Assert.Equal(new PointF(175, 125), h.Position);
+    Assert.Same(Ports(t)[2], Ports(h)[0].ConnectedTo);
+    Assert.False(h.Label.Visible);
+  }
+
+  [Fact]
   public void WithDragAllOnADragMovesTheWholeRunElseItBreaksTheRun() {
     StickyNode a = Drop(4, 100, 100), b = Drop(4, 200, 100), c = Drop(4, 300, 100);
     ((CheckBox)Forms.Field(form, "chkDragAll")).Checked = true;
@@ -114,6 +126,23 @@ public class Part023Tests : IDisposable {
   }
 
   [Fact]
+  public void TurningAJoinedRunKeepsItJoinedOnTheGrid() {
+    StickyNode t = Drop(0, 100, 100), h = Drop(4, 175, 125);
+    StickyPort tr = Ports(t)[2], hl = Ports(h)[0];
+    Assert.Same(tr, hl.ConnectedTo);
+    view.Selection.Select(t);
+    view.Selection.Add(h);
+    foreach (string turn in new[] { "btnRotateCW_Click", "btnRotateCW_Click", "btnRotateCCW_Click", "btnRotateCCW_Click", "btnRotateCCW_Click" }) {
+      Button(turn);
+      Assert.True(tr.ConnectedTo == hl && hl.ConnectedTo == tr);
+      Assert.All(new[] { t, h }, n => Assert.True(n.Location.X % 25 == 0 && n.Location.Y % 25 == 0));
+    }
+    for (int i = 0; i < 5; i++) view.Undo();
+    Assert.Equal(new[] { new PointF(100, 100), new PointF(175, 125) }, new[] { t.Position, h.Position });
+    Assert.Equal(Ends(pal[0]), Ends(t));
+  }
+
+  [Fact]
   public void UndoAndRedoStepThroughADropAMoveAndADelete() {
     StickyNode a = Drop(4, 100, 100), b = Drop(4);
     StickyPort ar = Ports(a)[1], bl = Ports(b)[0];
@@ -146,10 +175,15 @@ public class Part023Tests : IDisposable {
   [Fact]
   public void ViewGridShowsOrHidesTheGrid() {
     Assert.True(view.Grid is MyGrid && view.Grid.Style == GoViewGridStyle.None);
+    view.Focus();
+    int repaints = 0;
+    view.Invalidated += (s, e) => repaints++;
     ((CheckBox)Forms.Field(form, "chkGrid")).Checked = true;
     Assert.Equal(GoViewGridStyle.Line, view.Grid.Style);
+    Assert.Equal(1, Math.Sign(repaints));
     ((CheckBox)Forms.Field(form, "chkGrid")).Checked = false;
     Assert.Equal(GoViewGridStyle.None, view.Grid.Style);
+    Assert.Equal(1, Math.Sign(repaints - 1));
   }
 
   [Fact]

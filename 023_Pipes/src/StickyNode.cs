@@ -7,15 +7,16 @@ namespace Pipes
 {
   /// <summary>
   /// A pipe piece: a picture (the Icon, a drawing from PipeBuilder), a label at LabelOffset from
-  /// the picture's top-left corner, and a StickyPort at each open end. Rotate turns the picture
-  /// a quarter turn about its top-left corner and carries the ports along; CheckConnections
-  /// connects the ports that touch a port of another pipe.
+  /// the picture's top-left corner, and a StickyPort at each open end. The Location is the corner
+  /// of the picture that was its top-left corner as drawn; Rotate turns the picture a quarter
+  /// turn about it and carries the ports along, so Form1 turns a run rigidly by turning each pipe
+  /// and its Location. CheckConnections connects the ports that touch a port of another pipe.
   /// </summary>
   [Serializable]
   public class StickyNode : GoNode, IGoLabeledNode
   {
     // A quarter turn, as Undo and Redo set it back and again: the old and new numbers of turns
-    // and the old and new sizes of the picture.
+    // and the old and new bounds of the picture.
     private const int ChangedTurns = 10101;
 
     private GoObject icon;
@@ -121,6 +122,28 @@ namespace Pipes
       get { return turns; }
     }
 
+    public override PointF Location
+    {
+      get { return (icon != null ? icon.GetSpotLocation(Corner(turns)) : base.Location); }
+      set
+      {
+        PointF now = Location;
+        Position = new PointF(Position.X + value.X - now.X, Position.Y + value.Y - now.Y);
+      }
+    }
+
+    // Where the picture's top-left corner as drawn is after the given quarter turns clockwise.
+    private static int Corner(int turns)
+    {
+      switch (turns)
+      {
+        case 1: return TopRight;
+        case 2: return BottomRight;
+        case 3: return BottomLeft;
+        default: return TopLeft;
+      }
+    }
+
     /// <summary>
     /// Adds an open end: offset is its place on the picture as drawn, on the edge of the given
     /// side (a StickyPort side). The id numbers the ends in Form1's listing; a port needs no
@@ -135,7 +158,7 @@ namespace Pipes
     }
 
     /// <summary>
-    /// Turns the picture a quarter turn (clockwise or not) about its top-left corner; the ports
+    /// Turns the picture a quarter turn (clockwise or not) about its Location; the ports
     /// keep their places on it and face their new sides. One change, which Undo reverses.
     /// </summary>
     public void Rotate(bool clockwise)
@@ -145,10 +168,18 @@ namespace Pipes
         return;
       }
       int newTurns = (turns + (clockwise ? 1 : 3)) % 4;
-      SizeF oldSize = icon.Size;
-      SizeF newSize = new SizeF(oldSize.Height, oldSize.Width);
-      Changed(ChangedTurns, turns, oldSize, NullRect, newTurns, newSize, NullRect);
-      Turn(newTurns, newSize);
+      SizeF size = new SizeF(icon.Height, icon.Width);
+      RectangleF r = new RectangleF(Location, size);
+      if (newTurns == 1 || newTurns == 2)
+      {
+        r.X -= size.Width;
+      }
+      if (newTurns >= 2)
+      {
+        r.Y -= size.Height;
+      }
+      Changed(ChangedTurns, turns, null, icon.Bounds, newTurns, null, r);
+      Turn(newTurns, r);
     }
 
     /// <summary>
@@ -221,7 +252,7 @@ namespace Pipes
     {
       if (e.SubHint == ChangedTurns)
       {
-        Turn(e.GetInt(undo), (SizeF)e.GetValue(undo));
+        Turn(e.GetInt(undo), e.GetRect(undo));
       }
       else
       {
@@ -229,13 +260,11 @@ namespace Pipes
       }
     }
 
-    // Puts the picture, turned by newTurns quarter turns and of the given size, at its top-left
-    // corner, and the ports on it. The drawing is made again from its shape as drawn, so the
+    // Puts the picture, turned by newTurns quarter turns, at r, and the ports on it. The drawing is made again from its shape as drawn, so the
     // result does not depend on how the picture was stretched before.
-    private void Turn(int newTurns, SizeF size)
+    private void Turn(int newTurns, RectangleF r)
     {
       turns = newTurns;
-      RectangleF r = new RectangleF(icon.Position, size);
       GoDrawing drawing = icon as GoDrawing;
       if (drawing != null && shape != null)
       {

@@ -7,6 +7,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 
 #if GOWEB
 namespace Northwoods.GoWeb {
@@ -481,11 +482,13 @@ namespace Northwoods.Go {
 
     public int Count { get { return myLayers.Count; } }
 
-    // The layers in painting order; a view's own layers come after those of the view's document.
+    // The layers in painting order; a view's own layers come after those of the view's document,
+    // but for those before its Default layer, which come first.
     public IEnumerator<GoLayer> GetEnumerator() {
       GoView view = myDocument.ViewOwner;
       if (view == null || view.Document == null) return myLayers.GetEnumerator();
-      return System.Linq.Enumerable.Concat(view.Document.Layers.Own, myLayers).GetEnumerator();
+      int i = myLayers.IndexOf(myDefault);
+      return myLayers.Take(i).Concat(view.Document.Layers.Own).Concat(myLayers.Skip(i)).GetEnumerator();
     }
 
     // This collection's own layers.

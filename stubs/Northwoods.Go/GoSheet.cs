@@ -17,7 +17,24 @@ namespace Northwoods.Go {
       Selectable = false;
     }
 
-    public GoViewGridStyle Style { get; set; } = GoViewGridStyle.None;
+    // A change of Style is reported, so the view that shows the grid repaints it.
+    public const int ChangedStyle = 2601;
+
+    public GoViewGridStyle Style {
+      get { return myStyle; }
+      set {
+        GoViewGridStyle old = myStyle;
+        myStyle = value;
+        if (old != value) Changed(ChangedStyle, 0, old, NullRect, 0, value, NullRect);
+      }
+    }
+
+    public override void ChangeValue(GoChangedEventArgs e, bool undo) {
+      if (e.SubHint == ChangedStyle) Style = (GoViewGridStyle)e.GetValue(undo);
+      else base.ChangeValue(e, undo);
+    }
+
+    private GoViewGridStyle myStyle = GoViewGridStyle.None;
 
     public SizeF CellSize { get; set; } = new SizeF(50, 50);
 

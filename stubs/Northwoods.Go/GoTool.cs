@@ -248,8 +248,9 @@ namespace Northwoods.Go {
       return obj != null && ((View.AllowMove && obj.Movable) || View.AllowDragOut);
     }
 
+    // Moves the object under the mouse, or the one it was given (a drop's copy).
     public override void Start() {
-      CurrentObject = View.PickObject(FirstInput.DocPoint, true);
+      if (CurrentObject == null) CurrentObject = View.PickObject(FirstInput.DocPoint, true);
       if (!Selection.Contains(CurrentObject)) Selection.Select(CurrentObject);
       if (!View.AllowMove || !CurrentObject.Movable) {
         // Out to another view, as a copy.

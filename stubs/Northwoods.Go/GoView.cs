@@ -31,6 +31,8 @@ namespace Northwoods.Go {
       CreateTools();
       myViewObjects.ViewOwner = this;
       myViewObjects.Changed += (s, e) => Invalidate();
+      myBackgroundLayer = myViewObjects.Layers.CreateNewLayerBefore(myViewObjects.Layers.Default);
+      myBackgroundLayer.Add(myGrid);
       SetDocument(new GoDocument());
     }
 
@@ -201,7 +203,7 @@ namespace Northwoods.Go {
       Focus();
     }
 
-    // The view's grid (a GoGrid over the visible part): cells of GridCellSizeWidth by
+    // The view's grid (a GoGrid over the visible part, in a view layer behind the document): cells of GridCellSizeWidth by
     // GridCellSizeHeight from the grid origin, drawn as lines when GridStyle is Line.
     public GoGrid Grid { get { return myGrid; } }
 
@@ -211,7 +213,7 @@ namespace Northwoods.Go {
     // The grid drawn behind the document (the same as Grid).
     public GoGrid BackgroundGrid {
       get { return myGrid; }
-      set { if (value != null) { myGrid = value; OnGridChanged(); } }
+      set { if (value != null) { myBackgroundLayer.Remove(myGrid); myGrid = value; myBackgroundLayer.Add(value); OnGridChanged(); } }
     }
 
     public bool GridOriginRelative { get { return myGrid.OriginRelative; } set { myGrid.OriginRelative = value; OnGridChanged(); } }
@@ -220,7 +222,7 @@ namespace Northwoods.Go {
     public int GridUnboundedSpots { get { return myGrid.UnboundedSpots; } set { myGrid.UnboundedSpots = value; } }
 
     // The view's own layers, drawn over the document (notes that belong to the view, not to the
-    // document).
+    // document); those made before its Default layer are drawn behind the document.
     public GoLayerCollection Layers { get { return myViewObjects.Layers; } }
 
     // Moves the movable objects of sel by offset, in one transaction; with snap, each lands on
@@ -497,10 +499,8 @@ namespace Northwoods.Go {
       g.ScaleTransform(myDocScale, myDocScale);
       g.TranslateTransform(-myDocPosition.X, -myDocPosition.Y);
       if (myBackgroundHasSheet) mySheet.Paint(g, this);
-      myGrid.Paint(g, this);
-      PaintObjects(g);
       foreach (GoLayer layer in myViewObjects.Layers)
-        if (layer.IsInView) foreach (GoObject obj in layer) if (obj.CanView()) obj.Paint(g, this);
+        if (layer.AllowView) foreach (GoObject obj in layer) if (obj.CanView()) obj.Paint(g, this);
       PaintHandles(g);
       GoToolLinkingNew linking = Tool as GoToolLinkingNew;
       if (linking != null && linking.OriginalStartPort != null) g.DrawLine(Pens.Black, linking.OriginalStartPort.Center, LastInput.DocPoint);
@@ -846,30 +846,64 @@ namespace Northwoods.Go {
       else if (BackgroundContextClicked != null) BackgroundContextClicked(this, LastInput);
     }
 
-    // Dropping: an object dragged out of another view is copied to where it is dropped.
+    // Dropping: an object dragged out of another view is copied to where it is dropped. With
+    // ExternalDragDropsOnEnter the copy is made as the drag enters, and the view's dragging tool
+    // moves it with the drag until the drop; leaving the view takes it out again.
 
     protected override void OnDragOver(DragEventArgs e) {
       base.OnDragOver(e);
       e.Effect = (AllowInsert && e.Data.GetDataPresent(typeof(GoObject).FullName) ? DragDropEffects.Copy : DragDropEffects.None);
+      if (myDropping) { LastInput = DropInput(e); Tool.DoMouseMove(); }
     }
 
     protected override void OnDragEnter(DragEventArgs e) {
       base.OnDragEnter(e);
       OnDragOver(e);
+      GoToolDragging tool = FindMouseTool(typeof(GoToolDragging), true) as GoToolDragging;
+      if (!ExternalDragDropsOnEnter || tool == null || !AddDropped(e)) return;
+      IsMousePressed = IsDragged = myDropping = true;
+      tool.CurrentObject = mySelection.Primary;
+      Tool = tool;
+    }
+
+    protected override void OnDragLeave(EventArgs e) {
+      base.OnDragLeave(e);
+      if (!myDropping) return;
+      myDropping = IsMousePressed = false;
+      Tool.DoCancelMouse();
+      foreach (GoObject obj in new List<GoObject>(mySelection)) myDocument.Remove(obj);
+      FinishTransaction("Drop");
     }
 
     protected override void OnDragDrop(DragEventArgs e) {
       base.OnDragDrop(e);
-      GoObject obj = e.Data.GetData(typeof(GoObject).FullName) as GoObject;
-      if (obj == null || !AllowInsert || obj.Document == myDocument) return;
-      GoObject copy = obj.Copy();
+      if (myDropping) {
+        LastInput = DropInput(e);
+        Tool.DoMouseUp();
+        myDropping = IsMousePressed = false;
+      } else if (!AddDropped(e)) {
+        return;
+      }
+      if (ExternalObjectsDropped != null) ExternalObjectsDropped(this, LastInput);
+      FinishTransaction("Drop");
+    }
+
+    private GoInputEventArgs DropInput(DragEventArgs e) {
       Point p = PointToClient(new Point(e.X, e.Y));
-      copy.Center = ConvertViewToDoc(p);
+      return new GoInputEventArgs(ConvertViewToDoc(p), p, System.Windows.Forms.MouseButtons.Left, Control.ModifierKeys);
+    }
+
+    // Starts a drop's transaction with a copy of the dragged object centred at the mouse, selected.
+    private bool AddDropped(DragEventArgs e) {
+      GoObject obj = e.Data.GetData(typeof(GoObject).FullName) as GoObject;
+      if (obj == null || !AllowInsert || obj.Document == myDocument) return false;
+      FirstInput = LastInput = DropInput(e);
+      GoObject copy = obj.Copy();
+      copy.Center = LastInput.DocPoint;
       StartTransaction();
       myDocument.Add(copy);
       mySelection.Select(copy);
-      if (ExternalObjectsDropped != null) ExternalObjectsDropped(this, new GoInputEventArgs(ConvertViewToDoc(p), p, System.Windows.Forms.MouseButtons.Left, Control.ModifierKeys));
-      FinishTransaction("Drop");
+      return true;
     }
 
     // The objects the mouse leaves and enters hear of it (OnEnterLeave), with their parents.
@@ -935,10 +969,12 @@ namespace Northwoods.Go {
     private GoObject myHoverObject;
     private GoSelection mySelection;
     private GoGrid myGrid = new GoGrid();
+    private GoLayer myBackgroundLayer;
     private ToolTip myToolTip = new ToolTip();
     private GoDocument myViewObjects = new GoDocument();
     private GoTool myDefaultTool;
     private GoTool myTool;
+    private bool myDropping;
     private Control myTopBar;
     private Control myLeftBar;
     private GoSheet mySheet = new GoSheet();
