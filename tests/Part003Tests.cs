@@ -100,6 +100,33 @@ public class Part003Tests : IDisposable {
   }
 
   [Fact]
+  public void TheBrushColourButtonOpensItsFormWhichSettlesAndPicksAColourForTheSelection() {
+    Menu("windowBrushProperties_Click");
+    GoBrushControl brush = Control<GoBrushControl>(Window("brushProperties"));
+    view.Selection.Select(ellipse);
+    object button = Forms.Field(brush, "myColorButtonBrush");
+    var colorForm = (Form)Forms.Get(button, "ColorForm");
+    var palette = (Control)Forms.Field(Forms.Field(Forms.Field(colorForm, "myPropertyControl"), "mySolidPanel"), "myBasicColorPalette");
+    // The palette's size settles: more messages resize it no more (a hundred resizes end the
+    // snapping, so that a size that never settles fails here instead of spinning).
+    int resizes = 0;
+    palette.Resize += (s, e) => { if (++resizes == 100) Forms.Set(palette, "IntegralSize", false); };
+    Forms.Call(button, "myButton_Click", button, EventArgs.Empty);
+    for (int i = 0; i < 50; i++) Application.DoEvents();
+    Assert.True(colorForm.Visible);
+    int settled = resizes;
+    for (int i = 0; i < 50; i++) Application.DoEvents();
+    Assert.Equal(settled, resizes);
+    Assert.InRange(resizes, 1, 99);
+    Color picked = ((GoColor)((System.Collections.IList)Forms.Get(palette, "Items"))[12]).Color;
+    Forms.Set(palette, "HighlightedIndex", 12);
+    Forms.Call(palette, "OnClick", EventArgs.Empty);
+    Assert.NotEqual(Color.LightGreen.ToArgb(), picked.ToArgb());
+    Assert.Equal(picked.ToArgb(), ellipse.BrushColor.ToArgb());
+    colorForm.Hide();
+  }
+
+  [Fact]
   public void ThePenWindowChangesColourWidthAndDashOfTheSelection() {
     Menu("windowPenProperties_Click");
     GoPenControl pen = Control<GoPenControl>(Window("penProperties"));

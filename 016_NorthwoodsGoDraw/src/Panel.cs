@@ -47,6 +47,7 @@ namespace Northwoods.Go.Draw {
 		private HScrollBar myHorizontalScrollBar;
 		private Point myScrollPosition;
 		private bool myIntegralSize;
+		private bool mySnapping;
 		private ToolTip myToolTip;
 		#endregion
 
@@ -748,15 +749,16 @@ namespace Northwoods.Go.Draw {
 			base.OnResize(e);
 			// Only the non-scrolling dimension is snapped. With 4 rows at pitch 23, the height
 			// becomes 3 + 4 * 23 = 95.
-			if (IntegralSize) {
+			// The Resize that the snap itself raises (and one that docking raises meanwhile, setting
+			// the size back) does not snap again, so a docked palette keeps the size docking gives.
+			if (IntegralSize && !mySnapping) {
+				mySnapping = true;
 				Size sp = ItemSpacing;
 				Size size = ItemSize;
 				Point os = new Point(sp);
 				if (Orientation == Orientation.Vertical) {
 					int rows = GetVisibleRows();
 					if (rows > 0) {
-						// Setting Height raises Resize again. That second pass computes the same
-						// size and changes nothing further.
 						Height = os.Y + rows * (size.Height + sp.Height);
 					}
 				} else {
@@ -765,6 +767,7 @@ namespace Northwoods.Go.Draw {
 						Width = os.X + cols * (size.Width + sp.Width);
 					}
 				}
+				mySnapping = false;
 			}
 			// Refresh lays out the scroll bars again for the new size before repainting.
 			Refresh();
