@@ -37,6 +37,14 @@ public class Part020Tests {
     svg.LoadXml(file);
     Assert.Equal("demo", All(svg, "title")[0].InnerText);
     Assert.Single(All(svg, "ellipse"));  // the node's shape, from the view's document layer
+    Assert.Empty(All(svg, "line"));
+    // With PaintView, the view's grid is written from its view layer, behind the document.
+    view.Grid.Style = GoViewGridStyle.Line;
+    XmlDocument painted = new GoSvgWriter { View = view, PaintView = true }.Generate();
+    XmlElement[] lines = All(painted, "line");
+    Assert.NotEmpty(lines);
+    var order = painted.SelectNodes("//*").Cast<XmlNode>().ToList();
+    Assert.True(order.IndexOf(lines.Last()) < order.IndexOf(All(painted, "ellipse")[0]));
 
     var mem = new MemoryStream();
     new GoSvgWriter { Objects = Doc() }.Generate(new RectangleF(10, 20, 300, 200), 2, mem);

@@ -968,7 +968,8 @@ namespace Northwoods.Go {
     private GoViewScrollBarVisibility myShowVBar = GoViewScrollBarVisibility.Needed;
     private GoObject myHoverObject;
     private GoSelection mySelection;
-    private GoGrid myGrid = new GoGrid();
+    // The view's grid goes on past its bounds on every side.
+    private GoGrid myGrid = new GoGrid { UnboundedSpots = GoObject.TopLeft | GoObject.BottomRight };
     private GoLayer myBackgroundLayer;
     private ToolTip myToolTip = new ToolTip();
     private GoDocument myViewObjects = new GoDocument();
