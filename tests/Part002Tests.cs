@@ -1,5 +1,3 @@
-// Out of the build until 002 builds (it needs 020 and the core members listed for 002): then
-// drop this #if with its #endif and add 002 to Tests.csproj.
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -28,7 +26,7 @@ public class Part002Tests {
 
   // Each object's kind, text and place, with its members; links by their ends' texts.
   static string Describe(GoObject o) {
-    if (o is GoTextNode) return "T(" + ((GoTextNode)o).Text + "@" + o.Position + ")";
+    if (o is GoTextNode) return "T(" + ((GoTextNode)o).Text + "@" + o.Position + "#" + ((GoTextNode)o).Shape.BrushColor.ToArgb() + ")";
     if (o is GoLabeledLink) { var l = (GoLabeledLink)o; return "L(" + Name(l.FromPort) + ">" + Name(l.ToPort) + ":" + ((GoText)l.MidLabel).Text + ")"; }
     if (o is GoLink) return "K(" + Name(((GoLink)o).FromPort) + ">" + Name(((GoLink)o).ToPort) + ")";
     if (o is GoSubGraph) return "S(" + ((GoSubGraph)o).Text + "[" + string.Join(",", ((GoGroup)o).Select(Describe).Where(s => s != "")) + "])";
@@ -50,6 +48,8 @@ public class Part002Tests {
     doc.Add(shut);
     GoTextNode c = Text(null, "C", 20, 200);
     doc.Add(c);
+    a.Shape.BrushColor = Color.Yellow;
+    c.Shape.BrushColor = Color.Red;
     doc.Add(new GoLabeledLink { FromPort = b.Port, ToPort = c.Port, MidLabel = new GoText { Text = "bc" } });
     doc.Add(new GoLink { FromPort = c.Port, ToPort = sg.Port });
     doc.Add(new GoLink { FromPort = c.Port, ToPort = d.Port });

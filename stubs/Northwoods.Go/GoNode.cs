@@ -777,6 +777,9 @@ namespace Northwoods.Go {
 
     public GoShape Background { get { return myBackground; } }
 
+    // The background, under the name that a binding path reads (Shape.BrushColor).
+    public GoShape Shape { get { return myBackground; } }
+
     public GoPort Port { get { return myPort; } }
 
     // Ports at the middle of each side, when added (null until then).
