@@ -47,6 +47,9 @@ public class Part011Tests : IDisposable {
     Assert.False(File.Exists(file));
     typeof(Form1).GetField("CurrentFile", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, file);
     Node("Gain").Figure = GoFigure.Diamond;
+    // Two palette blocks go along, with their drawings, decorations, brushes and fonts.
+    foreach (GoObject block in ((GoPalette)Forms.Field(form, "goPalette1")).Document.OfType<DotGeneralNode>().Where(n => n.BottomText == "Custom GoDrawing" || n.BottomText == "Decorations"))
+      Doc.Add(block.Copy());
     Click("saveToolStripButton_Click");
     Click("newToolStripButton_Click");
     Assert.Empty(Doc);
@@ -56,7 +59,7 @@ public class Part011Tests : IDisposable {
     Assert.Same(empty, Doc);
     // As the Open button does: the opened file's stream goes to LoadXml.
     Forms.Call(form, "LoadXml", File.OpenRead(file), file);
-    Assert.Equal(6, Nodes.Length);
+    Assert.Equal(8, Nodes.Length);
     Assert.Equal(GoFigure.Diamond, Node("Gain").Figure);
     Assert.Equal(GoFigure.CurvedTriangleDown, ((DecorationFigure)Node("Scope").OfType<Decoration>().Single()[0]).Figure);
     Assert.All(Links, l => Assert.True(l.FromPort.Node is DotGeneralNode && l.ToPort.Node is DotGeneralNode));
@@ -66,6 +69,11 @@ public class Part011Tests : IDisposable {
     Assert.Equal(0, Forms.WithDialogsClosed(() => Click("saveToolStripButton_Click")));
     Forms.Call(form, "LoadXml", File.OpenRead(file), file);
     Assert.Equal(new PointF(7, 9), Node("Gain").Position);
+    // What was read writes the same file again (the links' inner strokes take new part IDs).
+    string again = Path.Combine(Programs.TempFolder(), "again.xml");
+    Forms.Call(form, "WriteXml", again);
+    Func<string, string> content = path => System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(path), "lastpartid=\"\\d+\"", "");
+    Assert.Equal(content(file), content(again));
   }
 
   [Fact]
