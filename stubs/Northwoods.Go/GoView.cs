@@ -203,8 +203,9 @@ namespace Northwoods.Go {
       Focus();
     }
 
-    // The view's grid (a GoGrid over the visible part, in a view layer behind the document): cells of GridCellSizeWidth by
-    // GridCellSizeHeight from the grid origin, drawn as lines when GridStyle is Line.
+    // The view's grid (a GoGrid over the visible part, in a view layer behind the document):
+    // cells of GridCellSizeWidth by GridCellSizeHeight from the grid origin, drawn as lines when
+    // GridStyle is Line.
     public GoGrid Grid { get { return myGrid; } }
 
     // The images that GoImage objects name by Index.
