@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 
 #if GOWEB
 namespace Northwoods.GoWeb {
@@ -151,16 +152,8 @@ namespace Northwoods.Go {
 
     private void PointsChanged() {
       Changed(ChangedPoints, 0, null, NullRect, 0, null, NullRect);
-      bool any = false;
-      float minx = 0, miny = 0, maxx = 0, maxy = 0;
-      foreach (Part part in myFigures) {
-        foreach (PointF p in part.Points) {
-          if (!any) { minx = maxx = p.X; miny = maxy = p.Y; any = true; continue; }
-          minx = Math.Min(minx, p.X); miny = Math.Min(miny, p.Y);
-          maxx = Math.Max(maxx, p.X); maxy = Math.Max(maxy, p.Y);
-        }
-      }
-      if (any) FollowPoints(new RectangleF(minx, miny, maxx - minx, maxy - miny));
+      List<PointF> all = myFigures.SelectMany(part => part.Points).ToList();
+      if (all.Count > 0) FollowPoints(BoundsOf(all));
     }
 
     // Sets the bounds to r without moving the points.
@@ -173,13 +166,7 @@ namespace Northwoods.Go {
     protected override void OnBoundsChanged(RectangleF old) {
       base.OnBoundsChanged(old);
       if (myFollowingPoints) return;
-      RectangleF now = Bounds;
-      float sx = (old.Width > 0 ? now.Width / old.Width : 1), sy = (old.Height > 0 ? now.Height / old.Height : 1);
-      foreach (Part part in myFigures) {
-        List<PointF> pts = part.Points;
-        for (int i = 0; i < pts.Count; i++)
-          pts[i] = new PointF(now.X + (pts[i].X - old.X) * sx, now.Y + (pts[i].Y - old.Y) * sy);
-      }
+      foreach (Part part in myFigures) MovePoints(part.Points, old, Bounds);
     }
 
     public override GoObject CopyObject(GoCopyDictionary env) {

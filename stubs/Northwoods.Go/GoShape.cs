@@ -91,6 +91,23 @@ namespace Northwoods.Go {
 
     public GoShape() {}
 
+    // The box around points (at least one), for the shapes whose bounds follow their points.
+    internal static RectangleF BoundsOf(List<PointF> points) {
+      float minx = float.MaxValue, miny = float.MaxValue, maxx = float.MinValue, maxy = float.MinValue;
+      foreach (PointF p in points) {
+        minx = Math.Min(minx, p.X); miny = Math.Min(miny, p.Y);
+        maxx = Math.Max(maxx, p.X); maxy = Math.Max(maxy, p.Y);
+      }
+      return new RectangleF(minx, miny, maxx - minx, maxy - miny);
+    }
+
+    // Moves and scales points as their shape's bounds go from old to now.
+    internal static void MovePoints(List<PointF> points, RectangleF old, RectangleF now) {
+      float sx = (old.Width > 0 ? now.Width / old.Width : 1), sy = (old.Height > 0 ? now.Height / old.Height : 1);
+      for (int i = 0; i < points.Count; i++)
+        points[i] = new PointF(now.X + (points[i].X - old.X) * sx, now.Y + (points[i].Y - old.Y) * sy);
+    }
+
     public virtual Pen Pen {
       get { return myPen; }
       set { Pen old = myPen; myPen = value; Changed(ChangedPen, 0, old, NullRect, 0, value, NullRect); }

@@ -293,28 +293,14 @@ namespace Northwoods.Go {
 
     private void PointsChanged(PointF[] old) {
       Changed(ChangedPoints, 0, old, NullRect, 0, myPoints.ToArray(), NullRect);
-      RectangleF r = NullRect;
-      if (myPoints.Count > 0) {
-        float minx = float.MaxValue, miny = float.MaxValue, maxx = float.MinValue, maxy = float.MinValue;
-        foreach (PointF p in myPoints) {
-          minx = Math.Min(minx, p.X); miny = Math.Min(miny, p.Y);
-          maxx = Math.Max(maxx, p.X); maxy = Math.Max(maxy, p.Y);
-        }
-        r = new RectangleF(minx, miny, maxx - minx, maxy - miny);
-      }
       myFollowingPoints = true;
-      try { Bounds = r; } finally { myFollowingPoints = false; }
+      try { Bounds = (myPoints.Count > 0 ? BoundsOf(myPoints) : NullRect); } finally { myFollowingPoints = false; }
     }
 
     protected override void OnBoundsChanged(RectangleF old) {
       base.OnBoundsChanged(old);
       if (myFollowingPoints) return;
-      RectangleF now = Bounds;
-      float sx = (old.Width > 0 ? now.Width / old.Width : 1), sy = (old.Height > 0 ? now.Height / old.Height : 1);
-      for (int i = 0; i < myPoints.Count; i++) {
-        PointF p = myPoints[i];
-        myPoints[i] = new PointF(now.X + (p.X - old.X) * sx, now.Y + (p.Y - old.Y) * sy);
-      }
+      MovePoints(myPoints, old, Bounds);
     }
 
     public override void ChangeValue(GoChangedEventArgs e, bool undo) {
