@@ -8,15 +8,16 @@ namespace Demo1 {
     /// Converts a system Icon to Bitmap for XP icons with alpha transparency
     /// </summary>
     public class XPIcon {
-        [StructLayout(LayoutKind.Explicit)]
+        [StructLayout(LayoutKind.Sequential)]
         internal class ICONINFO {
             /// <summary>
-            /// Only the two bitmap handles are mapped. The offsets match the 32-bit ICONINFO
-            /// layout, and the fields before them are left unmapped.
+            /// All ICONINFO fields are mapped in order, so the bitmap handles land at the
+            /// correct offsets for the process bitness.
             /// </summary>
-            [FieldOffset(12)]
+            public int fIcon = 0;
+            public int xHotspot = 0;
+            public int yHotspot = 0;
             public IntPtr hbmMask = new IntPtr(0);
-            [FieldOffset(16)]
             public IntPtr hbmColor = new IntPtr(0);
         }
         [DllImport("user32.dll", EntryPoint="GetIconInfo")]
