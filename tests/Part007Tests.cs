@@ -45,7 +45,10 @@ public class Part007Tests {
     var labelled = Links.Where(l => l.MidLabel != null).ToArray();
     Assert.Equal(5, labelled.Select(l => l.FromPort.Node).Distinct().Count());
     Assert.All(labelled, l => Assert.Equal("USES PARTS", ((GoText)l.MidLabel).Text));
-    Assert.All(labelled, l => Assert.Equal(l.RealLink.GetPoint(2), l.MidLabel.Center));
+    Assert.All(labelled, l => {
+      PointF a = l.RealLink.GetPoint(l.RealLink.PointsCount / 2 - 1), b = l.RealLink.GetPoint(l.RealLink.PointsCount / 2);
+      Assert.Equal(new PointF((a.X + b.X) / 2, (a.Y + b.Y) / 2), l.MidLabel.Center);
+    });
 
     GoBalloon balloon = doc.OfType<GoBalloon>().Single();
     Assert.Equal("SERIALIZED\nCOMPART", balloon.Text);

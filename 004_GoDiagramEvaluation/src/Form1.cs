@@ -109,8 +109,15 @@ namespace GoDiagramEvaluation {
         ActionNode a = (e.GoObject.ParentNode as ActionNode);
         if (a.Action == "open") {
           goView1.UseWaitCursor = true;
-          Process.Start(a.Fullpath);
-          goView1.UseWaitCursor = false;
+          try {
+            Process.Start(a.Fullpath);
+          }
+          catch (Exception ex) {
+            MessageBox.Show("Could not open " + a.Fullpath + "\n" + ex.Message);
+          }
+          finally {
+            goView1.UseWaitCursor = false;
+          }
         }
       }
       else if (e.GoObject.Parent is MenuItem) {
@@ -204,6 +211,8 @@ namespace GoDiagramEvaluation {
         icon = IconFromFilePath(fullpath);
         if (icon == null)
           icon = IconFromFilePath(DocsDir + "go.ico");
+        if (icon == null)
+          icon = SystemIcons.Application;
       }
       Bitmap iconBitmap = icon.ToBitmap();
 
