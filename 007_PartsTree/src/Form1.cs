@@ -354,8 +354,8 @@ namespace PartsTree
                 GoLink link = this.RealLink;
                 // must have three points to find the middle segment
                 if (link.PointsCount < 3) { return; }
-                PointF start = link.GetPoint(2);
-                PointF end = link.GetPoint(2);
+                PointF start = link.GetPoint(link.PointsCount / 2 - 1);
+                PointF end = link.GetPoint(link.PointsCount / 2);
 
                 // find where on the middle segment the mid-label should go
                 this.PositionMidLabel(label, start, end);
