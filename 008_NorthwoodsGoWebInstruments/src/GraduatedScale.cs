@@ -433,8 +433,7 @@ namespace Northwoods.GoWeb.Instruments {
         IList nu = value;
         if (old != nu) {
           myLabelChoices = nu;
-          // No ResetPath here, so label strings cached by ComputeTicks keep their old text until
-          // some other change rebuilds the path.
+          ResetPath();
           Changed(ChangedLabelChoices, 0, old, NullRect, 0, nu, NullRect);
         }
       }
@@ -490,7 +489,8 @@ namespace Northwoods.GoWeb.Instruments {
       float len = Length*view.DocScale;
       // Ticks are drawn only when the on-screen length in pixels exceeds the number of major
       // intervals; e.g. a range of 100 with unit 1 and frequency 10 needs more than 10 pixels.
-      bool ticksNotCrowded = Range > 0 && len > Range/(TickMajorFrequency*TickUnit);
+      bool ticksNotCrowded = Range > 0 && len > Range/(TickMajorFrequency*TickUnit) &&
+                             Length > Range/(TickMajorFrequency*TickUnit);
       // Minor ticks need more room: half the length must exceed the minor interval count, so the
       // same scale needs over 200 pixels.
       bool labelsNotCrowded = ticksNotCrowded && (len/2) > Range/TickUnit;
