@@ -91,7 +91,7 @@ namespace Northwoods.GoWeb.Instruments {
             val = GetValueForAngle(theta, sa, sw);
             return true;
           } else {  // closer to start or end value?
-            if (sa-theta < theta-(sa+sw-360)) { val = Minimum; }
+            if ((sa-theta+360)%360 < (theta-sa-sw+360)%360) { val = Minimum; }
             else { val = Maximum; }
             return false;
           }
@@ -336,8 +336,8 @@ namespace Northwoods.GoWeb.Instruments {
         float a = Math.Max(Width, Height);
         float b = Math.Min(Width, Height);
         // Ramanujan-style approximation of the ellipse perimeter from the full width and height,
-        // scaled by the fraction of the circle that the sweep covers.
-        return (float)(Math.PI*Math.Sqrt(2*(a*a+b*b) - (a-b)*(a-b)/2))*(Math.Abs(SweepAngle)/360);
+        // halved to match semi-axes, scaled by the fraction of the circle that the sweep covers.
+        return (float)(Math.PI*Math.Sqrt(2*(a*a+b*b) - (a-b)*(a-b)/2)/2)*(Math.Abs(SweepAngle)/360);
       }
     }
     /// <summary>
