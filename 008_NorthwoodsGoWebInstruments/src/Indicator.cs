@@ -228,10 +228,9 @@ namespace Northwoods.GoWeb.Instruments
             // had before we started the action - in which case, we don't need to create a transaction
             // (in fact, we would generate an infinite number of Redo's with every Undo (and vice versa).
             double newVal = GetValueForPoint(e.DocPoint);
-            // When the drag already left Value equal to the release value, assigning it again
-            // would record nothing; restoring the original first, without undo, makes the
-            // transaction record original-to-new.
-            if (Value== newVal)
+            // The drag may have left Value at an intermediate or snapped value; restoring the
+            // original first, without undo, makes the transaction record original-to-new.
+            if (Value != myOriginalValue)
             {
                 bool oldSkipsUndoManager = SkipsUndoManager;
                 SkipsUndoManager = true;
