@@ -104,7 +104,7 @@ namespace Northwoods.GoWeb.Instruments
             // max stays an empty sweep.
             if (sweepAngle < 0 || (sweepAngle == 0 && min != max)) sweepAngle += 360;
             // Counter-clockwise fill uses the complementary negative sweep, e.g. 90 becomes -270.
-            if (!FillClockwise) sweepAngle -= 360;
+            if (!FillClockwise && sweepAngle != 0) sweepAngle -= 360;
 
             // draw bigger arc
             rect = Bounds;
