@@ -183,13 +183,15 @@ namespace Northwoods.GoWeb.Instruments
             InsertAfter(Scale, value);
           Changed(ChangedIndicator, 0, oldIndicator, NullRect, 0, value, NullRect);
 
-          // A new indicator with no scale inherits the old one's, so swapping indicators keeps its
-          // link to the current scale.
+          // A new indicator with no scale inherits the old one's, or else the Meter's, so it keeps
+          // its link to the current scale.
           if (oldIndicator != null && value != null)
           {
             if (oldIndicator.Scale != null && value.Scale == null)
               value.Scale = oldIndicator.Scale;
           }
+          else if (value != null && value.Scale == null)
+            value.Scale = Scale;
         }
       }
     }
@@ -437,9 +439,9 @@ namespace Northwoods.GoWeb.Instruments
         {
           myLabelSpot = value;
           Changed(ChangedLabelSpot, old, null, NullRect, value, null, NullRect);
-          // Only the caption moves when a spot changes, so LayoutChildren is given the Label and
+          // Only the caption moves when a spot changes, so LayoutChildren is given the Background and
           // skips resizing the Background.
-          LayoutChildren(Label);
+          LayoutChildren(Background);
         }
       }
     }
@@ -455,7 +457,7 @@ namespace Northwoods.GoWeb.Instruments
         {
           myLabelRelativeSpot = value;
           Changed(ChangedLabelRelativeSpot, old, null, NullRect, value, null, NullRect);
-          LayoutChildren(Label);
+          LayoutChildren(Background);
         }
       }
     }
