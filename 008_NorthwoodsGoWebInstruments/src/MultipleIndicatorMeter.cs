@@ -94,7 +94,11 @@ namespace Northwoods.GoWeb.Instruments
       // list before this slot is replaced.
       base.Remove(old);
       if (ind == null)
+      {
         myIndicators.RemoveAt(index);
+        Changed(RemovedIndicator, index, old, NullRect, 0, null, NullRect);
+        return;
+      }
       else
       {
         myIndicators[index] = ind;
