@@ -152,7 +152,7 @@ public class GraduatedScaleElliptical : GraduatedScale
           return false;
         }
       } else if (theta < sa || theta > (sa + sw)) {
-        if (sa - theta < theta - (sa + sw - 360))
+        if ((sa - theta + 360) % 360 < (theta - (sa + sw) + 360) % 360)
           val = this.Minimum;
         else
           val = this.Maximum;
@@ -476,11 +476,11 @@ public class GraduatedScaleElliptical : GraduatedScale
   /// <include file='GraduatedScale.cs' path='doc/doc[@name="Length"]/*'/>
   public override float Length {
     get {
-      float a = Math.Max(this.Width, this.Height);
-      float b = Math.Min(this.Width, this.Height);
+      float a = Math.Max(this.Width, this.Height) / 2;
+      float b = Math.Min(this.Width, this.Height) / 2;
 
-      // This is a Ramanujan-style approximation of the ellipse perimeter using the full width and
-      // height, scaled by the share of a full turn that the arc covers.
+      // This is a Ramanujan-style approximation of the ellipse perimeter using the semi-axes,
+      // scaled by the share of a full turn that the arc covers.
       float circ = (float)(Math.PI * Math.Sqrt(2.0 * (a * a + b * b) - (a - b) * (a - b) / 2.0));
       return circ * (Math.Abs(this.SweepAngle)/360);
     }
