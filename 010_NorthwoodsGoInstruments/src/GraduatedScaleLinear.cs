@@ -433,6 +433,7 @@ namespace Northwoods.Go.Instruments
           // Undo writes the fields directly and rebuilds the path and offsets, so no new change
           // record is made.
           this.myStart = p;
+          this.InvalidBounds = true;
           ResetPath();
           AdjustTickOffset();
         }
@@ -441,6 +442,7 @@ namespace Northwoods.Go.Instruments
         {
           System.Drawing.PointF p = e.GetPoint(undo);
           this.myEnd = p;
+          this.InvalidBounds = true;
           ResetPath();
           AdjustTickOffset();
         }
