@@ -138,7 +138,7 @@ namespace Northwoods.Go.Instruments
             if (finalAngle < 0.0f || (finalAngle == 0.0f && min != max)) finalAngle += 360.0f;
             // Counter-clockwise fill uses the rest of the circle in the negative direction.
             // Example: a 90-degree sweep becomes -270.
-            if (!FillClockwise) finalAngle -= 360;
+            if (!FillClockwise && min != max) finalAngle -= 360;
 
 
             rect = this.Bounds;
