@@ -193,10 +193,9 @@ namespace Northwoods.Go.Instruments {
           this.myIndicator = value;
           if (value != null) InsertAfter(Scale, value);
           this.Changed(ChangedIndicator, 0, old, NullRect, 0, value, NullRect);
-          // A replacement indicator that has no scale of its own takes over the scale of the
-          // indicator it replaces.
-          if (old != null && value != null && old.Scale != null && value.Scale == null) {
-            value.Scale = old.Scale;
+          // A new indicator that has no scale of its own takes over the meter's scale.
+          if (value != null && this.Scale != null && value.Scale == null) {
+            value.Scale = this.Scale;
           }
         }
       }
@@ -459,9 +458,9 @@ namespace Northwoods.Go.Instruments {
         if (old != value) {
           this.myLabelSpot = value;
           this.Changed(ChangedLabelSpot, old, null, NullRect, value, null, NullRect);
-          // Passing Label means the background is not resized; the label is moved only when
-          // childchanged is null or the background, so this call does not move it.
-          LayoutChildren(Label);
+          // Passing Background means the background is not resized; the label is moved only when
+          // childchanged is null or the background, so this call moves it.
+          LayoutChildren(Background);
         }
       }
     }
@@ -481,7 +480,7 @@ namespace Northwoods.Go.Instruments {
         if (old != value) {
           this.myLabelRelativeSpot = value;
           this.Changed(ChangedLabelRelativeSpot, old, null, NullRect, value, null, NullRect);
-          LayoutChildren(Label);
+          LayoutChildren(Background);
         }
       }
     }
