@@ -370,6 +370,7 @@ namespace Northwoods.Go.Instruments {
         System.Collections.ArrayList val = value;
         if (old != val) {
           myLabelChoices = val;
+          ResetPath();
           Changed(ChangedLabelChoices, 0, old, Northwoods.Go.GoObject.NullRect, 0, val, Northwoods.Go.GoObject.NullRect);
         }
       }
@@ -420,9 +421,10 @@ namespace Northwoods.Go.Instruments {
       // unit 1 and frequency 10, a length of 50 px shows major ticks only, and 250 px shows both.
       float pixels = Length*view.DocScale;
       // These tests mirror ComputeTicks, but at the current zoom, so the cached paths can be
-      // skipped when too dense.
+      // skipped when too dense. The unzoomed test is applied too, since the caches are empty when it fails.
       bool drawMinor = (Range > 0
-        && pixels > (float)(Range/(TickMajorFrequency*TickUnit)));
+        && pixels > (float)(Range/(TickMajorFrequency*TickUnit))
+        && Length > (float)(Range/(TickMajorFrequency*TickUnit)));
       bool doDrawSmallTicks = (drawMinor && (pixels/2 > (float)(Range/TickUnit)));
 
       if (drawMinor) {
