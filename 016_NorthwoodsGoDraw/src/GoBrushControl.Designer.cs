@@ -68,7 +68,7 @@ namespace Northwoods.Go.Draw {
         // Use Brushes.Black in case we the change doesn't modify all selected objects
         Brush result = Brushes.Black;
         object v = PropertyModifier.FindProperty(Property, GoPropertyModifierPart.BrushStyle, PropertyChoice);
-        v = PropertyModifier.FindProperty(1102, GoPropertyModifierPart.All, PropertyChoice);
+        v = PropertyModifier.FindProperty(Property, GoPropertyModifierPart.All, PropertyChoice);
         if (v is Brush) result = (Brush)v;
         return result;
       }
