@@ -405,7 +405,12 @@ namespace Northwoods.Go.Draw
         RaiseColorChangedEvent();
       }
       // The cleaned text is written back, so the box shows only what was actually used.
-      myRgbHexTextbox.Text = hexValue;
+      if (myRgbHexTextbox.Text != hexValue)
+      {
+        int caret = myRgbHexTextbox.SelectionStart;
+        myRgbHexTextbox.Text = hexValue;
+        myRgbHexTextbox.SelectionStart = Math.Min(caret, hexValue.Length);
+      }
     }
 
     #region Windows Form Designer generated code
