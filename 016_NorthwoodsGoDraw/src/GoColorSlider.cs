@@ -349,8 +349,13 @@ namespace Northwoods.Go.Draw
 
 		private void ReconstructBackgroundGraphics()
 		{
-			// The old bitmap is disposed only when CreateBackgroundGraphics runs, which happens at
-			// the next paint.
+			// The old bitmap is disposed here, and a new one is created at the next paint.
+			if ((myControlGraphics != null))
+				myControlGraphics.Dispose();
+			myControlGraphics = null;
+
+			if ((myControlBitmap != null))
+				myControlBitmap.Dispose();
 			myControlBitmap = null;
 			RefreshSliderClip();
 			InvalidateSlider();
