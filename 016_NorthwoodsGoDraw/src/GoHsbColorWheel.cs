@@ -69,6 +69,7 @@ namespace Northwoods.Go.Draw {
       // The cursor moves only after handlers run, so a handler that changes Color again
       // repositions it before painting.
       InvalidateCursor();
+      if (Dynamic) InvalidateWheel();
     }
     public event EventHandler ColorChanged;
 
