@@ -66,6 +66,7 @@ namespace Northwoods.Go.Draw {
       if (ColorChanged != null) ColorChanged(this, e);
       // The cursor is moved after handlers run, so a handler that sets Color again is reflected
       // before painting.
+      if (Dynamic) InvalidateWheel();
       InvalidateCursor();
     }
     public event EventHandler ColorChanged;
