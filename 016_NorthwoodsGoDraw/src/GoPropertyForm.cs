@@ -87,12 +87,15 @@ public virtual GoPropertyModifier PropertyModifier {
       this.myPropertyModifier = value;
       if (this.myPropertyModifier != null) 
       {
-        // Both are overwritten when either is missing, so a new modifier with only a View takes
-        // the old modifier's View too.
+        // Only a missing View or Collection is taken from the old modifier; one the new
+        // modifier already has is kept.
         if (this.myPropertyModifier.View == null || this.myPropertyModifier.Collection == null) 
         {
-          this.myPropertyModifier.View = v;
-          this.myPropertyModifier.Collection = c;
+          // Setting the View also sets the Collection to its selection, so the new modifier's own
+          // Collection is put back afterwards.
+          IGoCollection own = this.myPropertyModifier.Collection;
+          if (this.myPropertyModifier.View == null) this.myPropertyModifier.View = v;
+          this.myPropertyModifier.Collection = (own != null ? own : c);
         }
         // add collection event handler
         this.myPropertyModifier.PropertyChanged += this.myCollectionChangedHandler;
