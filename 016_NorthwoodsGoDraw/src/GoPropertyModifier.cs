@@ -618,6 +618,7 @@ public class GoPropertyModifier : INotifyPropertyChanged {
     // each item is modified, so the edits made here do not refresh the panels one by one.
     // FinishUpdate raises nothing afterwards.
     StartUpdate();
+    try {
     bool primary = true;
     foreach (GoObject item in Collection) {
       if (primary && (e.Choice & GoPropertyModifierChoice.Primary) == 0) {
@@ -630,7 +631,9 @@ public class GoPropertyModifier : INotifyPropertyChanged {
       ModifyItemProperty(item, e, newval);
       primary = false;  // no longer primary even if no properties were found in item
     }
-    FinishUpdate();
+    } finally {
+      FinishUpdate();
+    }
   }
 
   protected virtual void ModifyItemProperty(GoObject item, GoPropertyModifierArgs e, object newval) {
