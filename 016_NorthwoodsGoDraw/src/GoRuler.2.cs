@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
@@ -217,7 +218,7 @@ namespace Northwoods.Go.Draw {
     /// </summary>
     private GoRulerMark[] myMarks = (GoRulerMark[])myDefaultMarks.Clone();
     private bool ShouldSerializeMarks() {
-      return Marks.Equals(myDefaultMarks);
+      return Marks == null || !Marks.SequenceEqual(myDefaultMarks);
     }
     private void ResetMarks() {
       myMarks = (GoRulerMark[])myDefaultMarks.Clone();
@@ -256,7 +257,7 @@ namespace Northwoods.Go.Draw {
     }
     private double[] myIntervals = (double[])myDefaultIntervals.Clone();
     private bool ShouldSerializeIntervals() {
-      return Intervals.Equals(myDefaultIntervals);
+      return Intervals == null || !Intervals.SequenceEqual(myDefaultIntervals);
     }
     private void ResetIntervals() {
       myIntervals = (double[])myDefaultIntervals.Clone();
