@@ -124,17 +124,17 @@ public class GoTextControl : GoPropertyUserControl
     // refreshes from the selection.
     if (PropertyModifier == null || IsUpdating || !Enabled) return;
 
-    StartUpdate();
+    base.StartUpdate();
 
-    // Children refresh while this control and they are marked as updating. Any setter that calls
-    // ModifyObjects during the refresh therefore returns early and does not write back.
+    // Children refresh while this control is marked as updating, and each child marks itself during
+    // its own refresh. Any setter that calls ModifyObjects during the refresh therefore returns early and does not write back.
     myFontList.UpdateControl();
     mySizeList.UpdateControl();
     myAlignment.UpdateControl();
     myBasicAttributes.UpdateControl();
     myColorButton.UpdateControl();
 
-    FinishUpdate();
+    base.FinishUpdate();
   }
 
   public override bool StartUpdate()
