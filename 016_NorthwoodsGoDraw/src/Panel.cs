@@ -508,6 +508,10 @@ namespace Northwoods.Go.Draw {
 
 			myVerticalScrollBar.Visible = vScroll;
 			myHorizontalScrollBar.Visible = hScroll;
+			// When every item fits and the bar is hidden, the display returns to the start.
+			if (ScrollBarVisibility == GoViewScrollBarVisibility.Needed && !(Orientation == Orientation.Vertical ? vScroll : hScroll)) {
+				myScrollPosition = Point.Empty;
+			}
 			// The bar values are counted in whole rows or columns, so they are derived from
 			// ScrollPosition in pixels.
 			if (update) UpdateScrollBars();
@@ -517,11 +521,19 @@ namespace Northwoods.Go.Draw {
 			if (Orientation == Orientation.Vertical) {
 				if (GetVerticalScrollBarVisibility()) {
 					int v = GetVerticalScrollBarValue();
+					if (v > myVerticalScrollBar.Maximum) {
+						v = myVerticalScrollBar.Maximum;
+						myScrollPosition = new Point(myScrollPosition.X, v * (ItemSize.Height + ItemSpacing.Height));
+					}
 					myVerticalScrollBar.Value = v;
 				}
 			} else {
 				if (GetHorizontalScrollBarVisibility()) {
 					int h = GetHorizontalScrollBarValue();
+					if (h > myHorizontalScrollBar.Maximum) {
+						h = myHorizontalScrollBar.Maximum;
+						myScrollPosition = new Point(h * (ItemSize.Width + ItemSpacing.Width), myScrollPosition.Y);
+					}
 					myHorizontalScrollBar.Value = h;
 				}
 			}
