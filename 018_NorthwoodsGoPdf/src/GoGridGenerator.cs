@@ -64,6 +64,7 @@ namespace Northwoods.Go.Pdf {
       bool doMajor = (majc>0 && majr>0);
       if (!doMajor) { majc = 1; majr = 1; }  // fake it for the loop
 
+      if (!doMajor) { setpen(grid.LineColor, grid.LineWidth, grid.LineDashPattern, sb); }
       // do all the individual cells
       for (int icol = 0; icol < majc; icol++) {
         for (int irow = 0; irow < majr; irow++) {
@@ -105,6 +106,7 @@ namespace Northwoods.Go.Pdf {
       bool doMajor = (majc>0 && majr>0);
       if (!doMajor) { majc = 1; majr = 1; }  // fake it for the loop
 
+      if (!doMajor) { Resources.addOperator(sb, "rg", (float)grid.LineColor.R/255f, (float)grid.LineColor.G/255f, (float)grid.LineColor.B/255f); }
       // do all the individual cells
       for (int icol = 0; icol < majc; icol++) {
         for (int irow = 0; irow < majr; irow++) {
