@@ -171,7 +171,7 @@ public abstract class GoPdfGenerator
       if (nopen)
       {
         tempstream.Append(closed.ToString());
-        commit(pen, brush, FillMode.Winding);
+        commit(pen, brush, path.FillMode);
         return;
       }
       // Mixed paths are filled from the closed subpaths alone, using the path's own fill mode,
@@ -563,6 +563,7 @@ public abstract class GoPdfGenerator
       // a lot less memory overhead than the image itself
       Resources.addOperator(tempstream, "re", x, y, w, h);
       Resources.addOperator(tempstream, "f");
+      commit();
       return;
     }
     Resources.addOperator(tempstream, "q");
@@ -615,7 +616,7 @@ public abstract class GoPdfGenerator
     float lineOpacity = hasPen ? p.Color.A / cmax : float.NaN; // Opacity/transparency
     float fillOpacity = float.NaN;
     // Gradients are drawn as a shading clipped to the path; the clip is saved and restored around
-    // it only when a pen follows, so the stroke is not clipped.
+    // it, so a stroke that follows is not clipped.
     if (hasBrush && !shadowing && (b is LinearGradientBrush || b is PathGradientBrush))
     {
       brushType = 3;// gradient
@@ -625,8 +626,7 @@ public abstract class GoPdfGenerator
       // offset is used as it stands.
       float adjx = (b is LinearGradientBrush ? matrix[4] + targ_l : matrix[4]);
       float adjy = (b is LinearGradientBrush ? matrix[5] + targ_t : matrix[5]);
-      if (hasPen)
-        Resources.addOperator(sb, "q");
+      Resources.addOperator(sb, "q");
       // The path text is written a second time after Q because the clip consumed the first copy.
       sb.Append(p2);
       // W* clips with even-odd to match Alternate fill mode; n ends the path without painting it.
@@ -634,9 +634,9 @@ public abstract class GoPdfGenerator
       Resources.addOperator(sb, "cm", matrix[0], matrix[1], matrix[2], matrix[3], adjx, adjy);
       fillOpacity = writer.getGradientTransparency(b);
       Resources.addOperator(sb, "sh", ns);
+      Resources.addOperator(sb, "Q");
       if (hasPen)
       {
-        Resources.addOperator(sb, "Q");
         sb.Append(p2);
         Resources.addOperator(sb, "S");
       }
