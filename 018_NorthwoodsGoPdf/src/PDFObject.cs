@@ -124,9 +124,9 @@ namespace Northwoods.Go.Pdf
             if (StreamData is MemoryStream)
             {
                 source = StreamData as MemoryStream;
-                // GetBuffer can be longer than Length; the unused tail is included in the checksum
-                // but not read.
-                arr = source.GetBuffer();
+                // Only the written bytes are checksummed and compressed, read from the start.
+                arr = source.ToArray();
+                source = new MemoryStream(arr);
             }            
             else if (StreamData is byte[])
             {
