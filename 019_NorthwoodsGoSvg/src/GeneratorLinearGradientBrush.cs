@@ -73,18 +73,18 @@ internal class GeneratorLinearGradientBrush : GoSvgGenerator
       }
       PointF pt0 = new PointF();
       PointF pt1 = new PointF();
-      // Coordinates are divided by the rectangle size to get fractions, and a size of 0.001 or
-      // less gives 0 so nothing is divided by zero.
+      // Coordinates, taken relative to the rectangle origin, are divided by the rectangle size to
+      // get fractions, and a size of 0.001 or less gives 0 so nothing is divided by zero.
       if (rect.Width > 0.001f) {
-        pt0.X = start.X / rect.Width;
-        pt1.X = end.X / rect.Width;
+        pt0.X = (start.X - rect.X) / rect.Width;
+        pt1.X = (end.X - rect.X) / rect.Width;
       } else {
         pt0.X = 0;
         pt1.X = 0;
       }
       if (rect.Height > 0.001f) {
-        pt0.Y = start.Y / rect.Height;
-        pt1.Y = end.Y / rect.Height;
+        pt0.Y = (start.Y - rect.Y) / rect.Height;
+        pt1.Y = (end.Y - rect.Y) / rect.Height;
       } else {
         pt0.Y = 0;
         pt1.Y = 0;
