@@ -73,9 +73,9 @@ internal class GeneratorPathGradientBrush : GoSvgGenerator {
           WriteEndElement();
         } else {
           // the ColorBlend generates multiple stops
-          for (int i = 0; i < cb.Colors.Length; i++) {
+          for (int i = cb.Colors.Length - 1; i >= 0; i--) {
             Color clr = cb.Colors[i];
-            float pos = cb.Positions[i];
+            float pos = 1.0f - cb.Positions[i];
             WriteStartElement("stop");
             WriteAttrVal("offset", pos);
             WriteAttrVal("stop-color", TranslateColor(clr));
