@@ -123,11 +123,11 @@ namespace Northwoods.Go.Svg {
                     WriteAttrVal("stop-opacity", TranslateAlpha(center));
                     WriteEndElement();
                 } else {
-                    // Blend positions are written as offsets unchanged, so they must already lie
-                    // in 0..1 and be in ascending order.
-                    for (int i = 0; i < blend.Colors.Length; i++) {
+                    // Blend positions are written in reverse order as one minus each position, so
+                    // they must already lie in 0..1 and be in ascending order.
+                    for (int i = blend.Colors.Length - 1; i >= 0; i--) {
                         Color c = blend.Colors[i];
-                        float off = blend.Positions[i];
+                        float off = 1 - blend.Positions[i];
                         WriteStartElement("stop");
                         WriteAttrVal("offset", off);
                         WriteAttrVal("stop-color", TranslateColor(c));
