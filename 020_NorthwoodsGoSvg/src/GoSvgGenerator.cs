@@ -207,11 +207,11 @@ namespace Northwoods.Go.Svg {
           bool closed = false;
           if ((ptype & (int)PathPointType.CloseSubpath) != 0) {
             closed = true;
-            // The 0x80 close flag is cleared before the type is read; 0x3f below also drops the
-            // marker bit 0x20.
+            // The 0x80 close flag is cleared before the type is read; the type mask below also
+            // drops the marker bit 0x20 and the dash-mode bit 0x10.
             ptype &= 0x7f;
           }
-          int ltype = ptype & 0x3f;
+          int ltype = ptype & (int)PathPointType.PathTypeMask;
           switch (ltype) {
             case (int)PathPointType.Start: desc = "M"; break;
             case (int)PathPointType.Line: desc = "L"; break;
