@@ -843,13 +843,14 @@ namespace Northwoods.Go.Svg
           }
         }
         PointF start = new PointF(), stop = new PointF();
-        // Coordinates are divided by the rectangle size to give fractions for x1, y1, x2 and y2.
+        // Coordinates are taken relative to the rectangle origin and divided by the rectangle size
+        // to give fractions for x1, y1, x2 and y2.
         // For example, a point at X 50 in a rectangle 100 wide gives 0.5. A degenerate size gives
         // 0.
         if (rectf.Width > 0.001) 
         {
-          start.X = (float)(ptf0.X / rectf.Width);
-          stop.X = (float)(ptf1.X / rectf.Width);
+          start.X = (float)((ptf0.X - rectf.X) / rectf.Width);
+          stop.X = (float)((ptf1.X - rectf.X) / rectf.Width);
         } 
         else 
         {
@@ -858,8 +859,8 @@ namespace Northwoods.Go.Svg
         }
         if (rectf.Height > 0.001) 
         {
-          start.Y = (float)(ptf0.Y / rectf.Height);
-          stop.Y = (float)(ptf1.Y / rectf.Height);
+          start.Y = (float)((ptf0.Y - rectf.Y) / rectf.Height);
+          stop.Y = (float)((ptf1.Y - rectf.Y) / rectf.Height);
         } 
         else 
         {
