@@ -78,6 +78,7 @@ public class MainForm : Form {
 
     this.goView1 = new GoView();
     this.goView1.Bounds = this.ClientRectangle;
+    this.goView1.Dock = DockStyle.Fill;
     this.goView1.DragsRealtime = true;
     this.goView1.BackgroundDoubleClicked += new GoInputEventHandler(goView1_BackgroundDoubleClicked);
     this.goView1.BackgroundContextClicked += new GoInputEventHandler(goView1_BackgroundContextClicked);
@@ -926,6 +927,7 @@ public class MainForm : Form {
   /// another 333 ms. Setting myTimer to null here lets the menu click start a fresh timer later.
   /// </summary>
   private void timer_Tick(object sender, EventArgs evt) {
+    if (myTimer == null) return;
     GoDocument doc = goView1.Document;
     // Animation edits bypass the undo manager, so random angles and brushes never fill the
     // 20-entry undo history. The flag must be reset afterwards, or later user edits would not be
