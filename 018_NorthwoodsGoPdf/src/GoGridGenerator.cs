@@ -140,6 +140,7 @@ namespace Northwoods.Go.Pdf {
       bool doMajor = (majc>0);
       if (!doMajor) { majc = 1; }  // fake it for the loop
 
+      if (!doMajor) { setpen(grid.LineColor, grid.LineWidth, grid.LineDashPattern, sb); }
       // do all the individual cells
       for (int irow = 0; irow < majc; irow++) {
         bool major = doMajor && irow==0;
@@ -169,6 +170,7 @@ namespace Northwoods.Go.Pdf {
       bool doMajor = (majc>0);
       if (!doMajor) { majc = 1; }  // fake it for the loop
 
+      if (!doMajor) { setpen(grid.LineColor, grid.LineWidth, grid.LineDashPattern, sb); }
       // do all the individual cells
       for (int icol = 0; icol < majc; icol++) {
         bool major = doMajor && icol==0;
