@@ -289,10 +289,9 @@ public abstract class Indicator : GoShape, IGoActionObject
 
   public virtual void OnAction(GoView view, GoInputEventArgs e) {
     double val = this.GetValueForPoint(e.DocPoint);
-    // If dragging already reached the final value, setting it again would record nothing. The
-    // original value is restored quietly first, so the transaction captures the full change from
-    // start to end.
-    if (this.Value == val) {
+    // The drag may have left an intermediate or snapped value. The original value is restored
+    // quietly first, so the transaction captures the full change from start to end.
+    if (this.Value != this.myOriginalValue) {
       bool skip = this.SkipsUndoManager;
       this.SkipsUndoManager = true;
       this.Value = this.myOriginalValue;
