@@ -109,6 +109,8 @@ namespace Northwoods.Go.Instruments {
       base.Remove(old);
       if (ind == null) {
         this.myIndicators.RemoveAt(index);
+        this.Changed(RemovedIndicator, index, old, NullRect, 0, null, NullRect);
+        return;
       } else {
         this.myIndicators[index] = ind;
         Add(ind);
