@@ -302,6 +302,7 @@ namespace Northwoods.GoWeb.Instruments {
           // are refreshed for the restored endpoint.
           PointF val = e.GetPoint(undo);
           myStart = val;
+          InvalidBounds = true;
           ResetPath();
           AdjustTickOffset();
           break;
@@ -309,6 +310,7 @@ namespace Northwoods.GoWeb.Instruments {
         case GraduatedScaleLinear.ChangedEndPoint: {
           PointF val = e.GetPoint(undo);
           myEnd = val;
+          InvalidBounds = true;
           ResetPath();
           AdjustTickOffset();
           break;
