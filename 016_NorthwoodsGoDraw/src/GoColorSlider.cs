@@ -538,6 +538,12 @@ namespace Northwoods.Go.Draw
 
 		private void ReconstructCursorGraphics()
 		{
+			if ((myCursorGraphics != null))
+				myCursorGraphics.Dispose();
+			myCursorGraphics = null;
+
+			if ((myCursorBitmap != null))
+				myCursorBitmap.Dispose();
 			myCursorBitmap = null;
 			InvalidateCursor();
 		}

@@ -151,8 +151,10 @@ namespace Northwoods.Go.Draw {
     }
 
     private void ReconstructBackgroundGraphics() {
-      // The bitmap is only dropped here; disposal happens in CreateBackgroundGraphics on the next
-      // paint.
+      // The old bitmap is disposed here, and a new one is created at the next paint.
+      if (myControlGraphics != null) myControlGraphics.Dispose();
+      myControlGraphics = null;
+      if (myControlBitmap != null) myControlBitmap.Dispose();
       myControlBitmap = null;
       RefreshWheelClip();
       InvalidateWheel();
@@ -213,6 +215,9 @@ namespace Northwoods.Go.Draw {
     }
 
     private void ReconstructCursorGraphics() {
+      if (myCursorGraphics != null) myCursorGraphics.Dispose();
+      myCursorGraphics = null;
+      if (myCursorBitmap != null) myCursorBitmap.Dispose();
       myCursorBitmap = null;
       InvalidateCursor();
     }

@@ -146,6 +146,9 @@ namespace Northwoods.Go.Draw {
     }
 
     private void ReconstructBackgroundGraphics() {
+      if (myControlGraphics != null) myControlGraphics.Dispose();
+      myControlGraphics = null;
+      if (myControlBitmap != null) myControlBitmap.Dispose();
       myControlBitmap = null;
       RefreshWheelClip();
       InvalidateWheel();
@@ -203,6 +206,9 @@ namespace Northwoods.Go.Draw {
     }
 
     private void ReconstructCursorGraphics() {
+      if (myCursorGraphics != null) myCursorGraphics.Dispose();
+      myCursorGraphics = null;
+      if (myCursorBitmap != null) myCursorBitmap.Dispose();
       myCursorBitmap = null;
       InvalidateCursor();
     }
