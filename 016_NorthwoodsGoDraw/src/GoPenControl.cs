@@ -186,12 +186,12 @@ namespace Northwoods.Go.Draw
       if ((PropertyModifier == null) || IsUpdating || !Enabled)
         return;
       // This marks the control as updating, so the values the children read from the objects are
-      // not written straight back as a modification.
-      StartUpdate();
+      // not written straight back as a modification; each child marks itself during its own refresh.
+      base.StartUpdate();
       myPenWidthDropDown.UpdateControl();
       myColorButton.UpdateControl();
       myPenDashStyleDropDown.UpdateControl();
-      FinishUpdate();
+      base.FinishUpdate();
     }
 
     /// <summary>
