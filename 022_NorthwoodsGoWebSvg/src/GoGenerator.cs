@@ -199,10 +199,10 @@ public class GoSvgGenerator : GoXmlTransformer {
           isclosed = true;
           type &= 127;
         }
-        // Masking with 63 also ignores the remaining high flag bits. Any kind other than start,
+        // The type mask also drops the marker and dash-mode flag bits. Any kind other than start,
         // line or Bezier is written as "?n?", which leaves the resulting path text unparseable
         // rather than silently wrong.
-        switch (type & 63) {
+        switch (type & (int)System.Drawing.Drawing2D.PathPointType.PathTypeMask) {
         case (int)System.Drawing.Drawing2D.PathPointType.Start: op = "M"; break;
         case (int)System.Drawing.Drawing2D.PathPointType.Line: op = "L"; break;
         case (int)System.Drawing.Drawing2D.PathPointType.Bezier: op = "C"; break;
