@@ -712,6 +712,7 @@ public class MainForm : Form {
       this.goOverview1 = new GoOverview();
       this.goOverview1.Observed = this.goView1;
       this.goOverview1.Bounds = this.goView1.Bounds;
+      this.goOverview1.Dock = DockStyle.Fill;
       this.goOverview1.BackgroundDoubleClicked += new GoInputEventHandler(overview_BackgroundDoubleClicked);
       // A context click on the overview also returns to the canvas.
       this.goOverview1.BackgroundContextClicked += new GoInputEventHandler(overview_BackgroundDoubleClicked);
