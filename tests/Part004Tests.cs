@@ -133,6 +133,12 @@ public class Part004Tests {
     string copied = Path.Combine(kit, "samples/Demo/bin/Go.dll");
     for (int i = 0; i < 100 && !File.Exists(copied); i++) Thread.Sleep(100);
     Assert.True(File.Exists(copied));
+    // a program that is gone: a message, and the wait cursor ends
+    File.Delete(Path.Combine(kit, "bin/CopySampleBins.exe"));
+    int shown = messageBoxes;
+    Click(node.Icon);
+    Assert.Equal(shown + 1, messageBoxes);
+    Assert.False(view.UseWaitCursor);
   }
 
   [Fact]

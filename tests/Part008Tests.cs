@@ -36,6 +36,13 @@ public class Part008Tests {
       doc.Undo();
       Assert.Equal(10, n.Value);
       Assert.False(doc.CanUndo());
+      // released where the raw value (29) is off the unit: the step still runs from 10
+      Mouse(view, "OnMouseDown", new PointF(20, 100));
+      Mouse(view, "OnMouseMove", new PointF(58, 100));
+      Mouse(view, "OnMouseUp", new PointF(58, 100));
+      Assert.Equal(30, n.Value);
+      doc.Undo();
+      Assert.Equal(10, n.Value);
     }
   }
 
@@ -61,5 +68,12 @@ public class Part008Tests {
     Assert.Equal(1, bar.PhaseCount);
     var copy = (MultipleIndicatorMeter)m.Copy();
     Assert.All(copy.Indicators, i => Assert.Same(copy.Scale, i.Scale));
+    // an emptied slot comes back with undo
+    Indicator[] before = m.Indicators.ToArray();
+    doc.StartTransaction();
+    m.SetIndicator(0, null);
+    doc.FinishTransaction("empty slot");
+    doc.Undo();
+    Assert.Equal(before, m.Indicators.ToArray());
   }
 }

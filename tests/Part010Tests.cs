@@ -39,6 +39,8 @@ public class Part010Tests {
     Near(new PointF(100, 0), s.GetPointForValue(50));
     Assert.Equal(50, s.GetValueAtPoint(new PointF(100, -40)), 1);
     Assert.Equal(100, s.GetValueAtPoint(new PointF(190, 130)), 3);
+    s.StartAngle = 90;  // bottom, through the left, to the top: just past the top is nearer the maximum
+    Assert.Equal(100, s.GetValueAtPoint(new PointF(150, 13)), 3);
   }
 
   [Fact]
@@ -121,6 +123,8 @@ public class Part010Tests {
     Assert.Equal(m.Scale.Bounds, m.Indicator.Bounds);
     Assert.Equal(120, m.Label.Bottom, 3);
     Assert.Same(m.Scale, m.Indicator.Scale);
+    m.LabelSpot = GoObject.TopCenter;  // the label's bottom middle on the background's top middle
+    Assert.Equal(0, m.Label.Bottom, 3);
   }
 
   [Fact]
@@ -199,6 +203,15 @@ public class Part010Tests {
       doc.Undo();
       Assert.Equal(10, n.Value, 3);
       Assert.False(doc.CanUndo());
+      // quantized, released where the raw value (29) is off the unit: the step still runs from 10
+      n.Quantized = true;
+      n.QuantizeUnit = 5;
+      Forms.Mouse(view, "OnMouseDown", new System.Drawing.PointF(20, 100));
+      Forms.Mouse(view, "OnMouseMove", new System.Drawing.PointF(58, 100));
+      Forms.Mouse(view, "OnMouseUp", new System.Drawing.PointF(58, 100));
+      Assert.Equal(30, n.Value, 3);
+      doc.Undo();
+      Assert.Equal(10, n.Value, 3);
     }
   }
 

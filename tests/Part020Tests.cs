@@ -98,6 +98,15 @@ public class Part020Tests {
     Assert.Single(All(svg, "radialGradient"));
     Assert.Equal(2, All(svg, "pattern").Length);
     Assert.All(All(svg, "pattern"), p => Assert.Contains(All(svg, "rect"), r => r.GetAttribute("fill") == "url(#" + p.GetAttribute("id") + ")"));
+
+    // A gradient away from the origin spans its own rectangle; a path gradient's blend runs from the centre out.
+    var blend = new ColorBlend { Colors = new[] { Color.Blue, Color.Red }, Positions = new[] { 0f, 1f } };
+    svg = Svg(new GoRectangle { Brush = new LinearGradientBrush(new RectangleF(100, 100, 50, 50), Color.White, Color.Blue, 0f), Bounds = new RectangleF(100, 100, 50, 50) },
+      new GoRectangle { Brush = new PathGradientBrush(path) { InterpolationColors = blend }, Size = new SizeF(50, 50) });
+    grad = All(svg, "linearGradient").Single();
+    Assert.Equal(new[] { "0", "1" }, new[] { grad.GetAttribute("x1"), grad.GetAttribute("x2") });
+    XmlElement first = (XmlElement)All(svg, "radialGradient").Single().FirstChild;
+    Assert.Equal(new[] { "0", "rgb(255,0,0)" }, new[] { first.GetAttribute("offset"), first.GetAttribute("stop-color") });
   }
 
   [Fact]

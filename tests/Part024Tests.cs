@@ -145,6 +145,8 @@ public class Part024Tests : IDisposable {
 
   [Fact]
   public void ViewTogglesLayersZoomsAndOverview() {
+    form.ClientSize = new Size(640, 480);
+    Assert.Equal(form.ClientSize, view.Size);  // the view fills the window
     Menu("PolygonLayerMenuItem_Click");
     Assert.False(form.PolygonLayer.AllowView);
     Assert.True(form.StrokeLayer.AllowView);
