@@ -20,7 +20,7 @@ namespace Northwoods.Go.Draw {
     private const int StrokeHighlightPen = 2;
     private const int ListLinePen = 3;
 
-    // the aspect codes as ints, by value from the GoAspect enum of Office.cs
+    // the aspect codes as ints, by value from the GoAspect enum
     private static class GoAspect {
       public const int BrushColor = (int)Draw.GoAspect.BrushPrimaryColor, BrushColor2 = (int)Draw.GoAspect.BrushSecondaryColor;
       public const int PenColor = (int)Draw.GoAspect.PenColor, PenWidth = (int)Draw.GoAspect.PenWidth, PenCompoundArray = (int)Draw.GoAspect.PenWidthFractions;
