@@ -26,7 +26,7 @@ namespace Northwoods.Go.Draw {
     private RadioButton myButtonBrushHatch;
     private RadioButton myButtonBrushSolid;
 
-    private int myProperty = 1102;
+    private int myProperty = GoShape.ChangedBrush;
 
     public GoBrushControl() {
       this.InitializeComponent();
@@ -47,7 +47,7 @@ namespace Northwoods.Go.Draw {
       myButtonBrushSolid.FlatAppearance.BorderSize = 0;
       myButtonBrushSolid.FlatAppearance.CheckedBackColor = System.Drawing.SystemColors.Control;
       myCollectionChanged = new EventHandler(myPropertyModifier_CollectionChanged);
-      Property = 1102;
+      Property = GoShape.ChangedBrush;
       PropertyChoice = GoPropertyModifierChoice.All;
       myColorButtonBrush.PropertyPart = GoPropertyModifierPart.Color;
       myColorButtonFore.PropertyPart = GoPropertyModifierPart.ForeColor;

@@ -116,7 +116,7 @@ namespace Northwoods.Go.Draw
         /// Changing Property, PropertyPart or PropertyChoice re-reads the value from the objects
         /// through UpdateControl.
         /// </summary>
-        int myProperty = 1102;
+        int myProperty = GoShape.ChangedBrush;
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public int Property
         {

@@ -16,7 +16,7 @@ namespace Northwoods.Go.Draw {
 internal class GoColorDropDown : GoPropertyDropDown {
 
   public GoColorDropDown() : base() {
-    Property = 1102;
+    Property = GoShape.ChangedBrush;
     PropertyPart = GoPropertyModifierPart.Color;
   }
 

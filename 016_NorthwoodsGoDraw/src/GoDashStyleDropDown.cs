@@ -15,7 +15,7 @@ namespace Northwoods.Go.Draw {
 public class GoDashStyleDropDown : GoPropertyDropDown {
 
   public GoDashStyleDropDown() : base() {
-    Property = 1101;
+    Property = GoShape.ChangedPen;
     PropertyPart = GoPropertyModifierPart.DashStyle;
     this.DropDownStyle = ComboBoxStyle.DropDownList;
     // Custom needs a dash pattern, which a style alone does not give

@@ -15,7 +15,7 @@ namespace Northwoods.Go.Draw {
 public class GoFontDropDown : GoPropertyDropDown {
 
   public GoFontDropDown() : base() {
-    Property = 1502;
+    Property = GoText.ChangedFamilyName;
     this.DisplayMember = "Name";
     foreach (FontFamily f in FontFamily.Families) {
       this.Items.Add(f);

@@ -13,7 +13,7 @@ namespace Northwoods.Go.Draw {
 public class GoFontSizeDropDown : GoPropertyDropDown {
 
   public GoFontSizeDropDown() : base() {
-    Property = 1503;
+    Property = GoText.ChangedFontSize;
     foreach (float sz in new float[] { 6, 7, 8, 9, 10, 11, 12, 14, 16, 18, 20, 22, 24, 26, 28, 36, 48, 72 }) {
       this.Items.Add(sz);
     }

@@ -84,7 +84,7 @@ internal class GoHorizontalAlignmentAttributeBox : GoPropertyUserControl {
 
   // property modifying support
 
-  int myProperty = 1504;
+  int myProperty = GoText.ChangedAlignment;
   [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
   public int Property {
     get {

@@ -26,7 +26,7 @@ namespace Northwoods.Go.Draw
       // The colour button is given a fixed part and property code here. The width and dash-style
       // drop-downs keep the defaults set in InitializeComponent until Property is assigned.
       myColorButton.PropertyPart = GoPropertyModifierPart.Color;
-      myColorButton.Property = 1101;
+      myColorButton.Property = GoShape.ChangedPen;
     }
 
     //--------------------------------------------------------------------------

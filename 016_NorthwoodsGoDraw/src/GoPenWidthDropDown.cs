@@ -15,7 +15,7 @@ namespace Northwoods.Go.Draw {
 public class GoPenWidthDropDown : GoPropertyDropDown {
 
   public GoPenWidthDropDown() : base() {
-    Property = 1101;
+    Property = GoShape.ChangedPen;
     PropertyPart = GoPropertyModifierPart.Width;
     foreach (float w in new float[] { 0.5f, 1, 1.5f, 2, 3, 4, 5, 6, 8, 10 }) {
       this.Items.Add(w);

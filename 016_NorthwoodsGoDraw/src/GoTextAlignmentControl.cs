@@ -53,7 +53,7 @@ namespace Northwoods.Go.Draw {
     private System.Windows.Forms.RadioButton myCenterRadioButton;
     private System.Windows.Forms.RadioButton myRightRadioButton;
     private System.Windows.Forms.RadioButton myLeftRadioButton;
-    private int myProperty = 1504;
+    private int myProperty = GoText.ChangedAlignment;
     private GoPropertyModifierChoice myPropertyChoice = GoPropertyModifierChoice.All;
 
     /// <summary>

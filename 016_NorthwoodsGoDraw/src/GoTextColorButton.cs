@@ -26,7 +26,7 @@ namespace Northwoods.Go.Draw
     /// <summary>
     /// Default property id handed to the PropertyModifier when the text colour is read or written.
     /// </summary>
-    private int myProperty = 1505;
+    private int myProperty = GoText.ChangedTextColor;
     private GoPropertyModifierChoice myPropertyChoice = GoPropertyModifierChoice.All;
     #endregion
 

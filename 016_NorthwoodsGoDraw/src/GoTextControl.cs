@@ -29,8 +29,8 @@ public class GoTextControl : GoPropertyUserControl
   {
     InitializeComponent();
 
-    myAlignment.Property = 1504;
-    myColorButton.Property = 1505;
+    myAlignment.Property = GoText.ChangedAlignment;
+    myColorButton.Property = GoText.ChangedTextColor;
   }
 
   [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
