@@ -365,12 +365,6 @@ namespace Northwoods.Go.Draw
 
 		private void CreateBackgroundGraphics()
 		{
-			if ((myControlGraphics != null))
-				myControlGraphics.Dispose();
-
-			if ((myControlBitmap != null))
-				myControlBitmap.Dispose();
-
 			// The bitmap covers the whole control. The slider and track clips both index into it
 			// in client coordinates.
 			myControlBitmap = new Bitmap(Width, Height);
@@ -550,12 +544,6 @@ namespace Northwoods.Go.Draw
 
 		private void CreateCursorGraphics()
 		{
-			if ((myCursorGraphics != null))
-				myCursorGraphics.Dispose();
-
-			if ((myCursorBitmap != null))
-				myCursorBitmap.Dispose();
-
 			if (this.Orientation == Orientation.Horizontal)
 			{
 				myCursorBitmap = new Bitmap(CursorSize.Width, CursorSize.Height);

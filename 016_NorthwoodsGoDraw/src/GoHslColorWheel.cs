@@ -155,8 +155,6 @@ namespace Northwoods.Go.Draw {
     }
 
     private void CreateBackgroundGraphics() {
-      if (myControlGraphics != null) myControlGraphics.Dispose();
-      if (myControlBitmap != null) myControlBitmap.Dispose();
       myControlBitmap = new Bitmap(Width, Height);
       myControlGraphics = Graphics.FromImage(myControlBitmap);
     }
@@ -214,8 +212,6 @@ namespace Northwoods.Go.Draw {
     }
 
     private void CreateCursorGraphics() {
-      if (myCursorGraphics != null) myCursorGraphics.Dispose();
-      if (myCursorBitmap != null) myCursorBitmap.Dispose();
       myCursorBitmap = new Bitmap(CursorSize.Width, CursorSize.Height);
       myCursorGraphics = Graphics.FromImage(myCursorBitmap);
     }
