@@ -62,9 +62,8 @@ namespace Northwoods.Go.Pdf {
       float hl = h/4;
       // With any frequency at zero or below, the tile is a single cell with no major mark.
       bool doMajor = (majc>0 && majr>0);
-      if (!doMajor) { majc = 1; majr = 1; }  // fake it for the loop
+      if (!doMajor) { majc = 1; majr = 1; setpen(grid.LineColor, grid.LineWidth, grid.LineDashPattern, sb); }  // fake it for the loop; the minor pen from the start
 
-      if (!doMajor) { setpen(grid.LineColor, grid.LineWidth, grid.LineDashPattern, sb); }
       // do all the individual cells
       for (int icol = 0; icol < majc; icol++) {
         for (int irow = 0; irow < majr; irow++) {
@@ -104,9 +103,8 @@ namespace Northwoods.Go.Pdf {
       // square dot.
       float rad = w/12;  
       bool doMajor = (majc>0 && majr>0);
-      if (!doMajor) { majc = 1; majr = 1; }  // fake it for the loop
+      if (!doMajor) { majc = 1; majr = 1; Resources.addOperator(sb, "rg", (float)grid.LineColor.R/255f, (float)grid.LineColor.G/255f, (float)grid.LineColor.B/255f); }  // fake it for the loop; the minor colour from the start
 
-      if (!doMajor) { Resources.addOperator(sb, "rg", (float)grid.LineColor.R/255f, (float)grid.LineColor.G/255f, (float)grid.LineColor.B/255f); }
       // do all the individual cells
       for (int icol = 0; icol < majc; icol++) {
         for (int irow = 0; irow < majr; irow++) {
@@ -138,9 +136,8 @@ namespace Northwoods.Go.Pdf {
       int majc = grid.MajorLineFrequency.Height;  // number of small cells per major lines.
       float h = grid.CellSize.Height;
       bool doMajor = (majc>0);
-      if (!doMajor) { majc = 1; }  // fake it for the loop
+      if (!doMajor) { majc = 1; setpen(grid.LineColor, grid.LineWidth, grid.LineDashPattern, sb); }  // fake it for the loop; the minor pen from the start
 
-      if (!doMajor) { setpen(grid.LineColor, grid.LineWidth, grid.LineDashPattern, sb); }
       // do all the individual cells
       for (int irow = 0; irow < majc; irow++) {
         bool major = doMajor && irow==0;
@@ -168,9 +165,8 @@ namespace Northwoods.Go.Pdf {
       int majc = grid.MajorLineFrequency.Width;  // number of small cells per major lines.
       float w = grid.CellSize.Width;
       bool doMajor = (majc>0);
-      if (!doMajor) { majc = 1; }  // fake it for the loop
+      if (!doMajor) { majc = 1; setpen(grid.LineColor, grid.LineWidth, grid.LineDashPattern, sb); }  // fake it for the loop; the minor pen from the start
 
-      if (!doMajor) { setpen(grid.LineColor, grid.LineWidth, grid.LineDashPattern, sb); }
       // do all the individual cells
       for (int icol = 0; icol < majc; icol++) {
         bool major = doMajor && icol==0;
