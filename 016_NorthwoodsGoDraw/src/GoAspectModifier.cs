@@ -996,8 +996,9 @@ namespace Northwoods.Go.Draw {
       Pen np = new Pen(p.Color, p.Width);
       try {
         // An exception while copying the pen's brush is swallowed, leaving the new pen with the
-        // brush its constructor gave it.
-        np.Brush = (Brush)CopyBrush(p.Brush);
+        // brush its constructor gave it. The copy goes to the constructor, which keeps a brush of
+        // its own: Mono's GDI+ only points to a brush set later, which is freed with the copy.
+        np = new Pen((Brush)CopyBrush(p.Brush), p.Width);
       } catch { }
       np.DashStyle = p.DashStyle;
       // DashPattern is copied only for custom dashes, since the named styles carry their own

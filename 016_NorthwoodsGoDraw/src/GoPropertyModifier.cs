@@ -1113,7 +1113,9 @@ public class GoPropertyModifier : INotifyPropertyChanged {
     System.Drawing.Pen np = new System.Drawing.Pen(p.Color, p.Width);
     try {
       // If the brush cannot be copied, the new pen keeps the plain colour brush made from p.Color.
-      np.Brush = CopyBrush(p.Brush);
+      // The copy goes to the constructor, which keeps a brush of its own: Mono's GDI+ only points
+      // to a brush set later, which is freed with the copy.
+      np = new System.Drawing.Pen(CopyBrush(p.Brush), p.Width);
     } catch {
       // ignore p.Brush if CopyBrush throws an exception
     }
