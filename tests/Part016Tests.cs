@@ -21,6 +21,23 @@ public class Part016Tests {
         GoColor.FromCmy(c.CmyCyan, c.CmyMagenta, c.CmyYellow), GoColor.FromCmyk(c.CmykCyan, c.CmykMagenta, c.CmykYellow, c.CmykKey) }) {
       Near(0.2f, b.RgbRed); Near(0.4f, b.RgbGreen); Near(0.6f, b.RgbBlue);
     }
+    Assert.Equal(Color.FromArgb(204, 0, 0).ToArgb(), GoColor.ColorFromHsb(360, 1, 0.8f).ToArgb());  // 360 is hue 0 again
+  }
+
+  [Fact]
+  public void AHueOrSaturationSliderWithoutDynamicShowsItsRange() {
+    Type t = typeof(GoColor).Assembly.GetType("Northwoods.Go.Draw.GoColorSlider");
+    // a quarter along: hue 90 at full saturation, or a quarter of the way from grey to red
+    foreach (var (part, rgb) in new[] { ("HsbHue", (127, 255, 0)), ("HslHue", (127, 255, 0)),
+        ("HsbSaturation", (255, 191, 191)), ("HslSaturation", (159, 95, 95)) })
+    using (var s = (Control)Activator.CreateInstance(t, true))
+    using (var bmp = new Bitmap(200, 30))
+    using (Graphics g = Graphics.FromImage(bmp)) {
+      s.Size = bmp.Size;
+      Forms.Set(s, "ColorComponent", Enum.Parse(t.Assembly.GetType("Northwoods.Go.Draw.GoColorComponent"), part));
+      Forms.Call(s, "OnPaint", new PaintEventArgs(g, new Rectangle(Point.Empty, bmp.Size)));
+      Assert.Equal(Color.FromArgb(rgb.Item1, rgb.Item2, rgb.Item3).ToArgb(), bmp.GetPixel(50, 25).ToArgb());
+    }
   }
 
   [Fact]

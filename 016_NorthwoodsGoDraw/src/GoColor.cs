@@ -647,7 +647,7 @@ public struct GoColor {
     // i is the sector and f is how far the hue lies into it. For hue 90, i = 1 and f = 0.5, so
     // with full saturation and brightness the result is red 0.5, green 1, blue 0.
     int i = (int)(Math.Floor(hue/60d) % 6);
-    float f = (hue/60) - i;
+    float f = (hue/60) - (float)Math.Floor(hue/60d);
     // vmin is the smallest channel, and m and n are the falling and rising channels inside the
     // sector. The switch picks which channel takes each value.
     float vmin = brightness * (1-saturation);

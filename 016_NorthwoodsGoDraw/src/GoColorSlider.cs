@@ -668,8 +668,9 @@ namespace Northwoods.Go.Draw
 
 		/// <summary>
 		/// This maps a 0..1 position to the color shown there. Without Dynamic, the other channels
-		/// are zero, so the gradient shows the channel alone. With Dynamic, the other channels come
-		/// from the current color.
+		/// are zero, so the gradient shows the channel alone; a hue or saturation gradient takes full
+		/// saturation and brightness, or half luminance, in their place, since zero would make it
+		/// black. With Dynamic, the other channels come from the current color.
 		/// </summary>
 		private Color ColorFromValue(float value)
 		{
@@ -716,7 +717,7 @@ namespace Northwoods.Go.Draw
 					}
 					else
 					{
-						return GoColor.ColorFromHsb(value * 360, 0, 0);
+						return GoColor.ColorFromHsb(value * 360, 1, 1);
 					}
 
 				case GoColorComponent.HsbSaturation:
@@ -726,7 +727,7 @@ namespace Northwoods.Go.Draw
 					}
 					else
 					{
-						return GoColor.ColorFromHsb(0, value, 0);
+						return GoColor.ColorFromHsb(0, value, 1);
 					}
 
 				case GoColorComponent.HsbBrightness:
@@ -746,7 +747,7 @@ namespace Northwoods.Go.Draw
 					}
 					else
 					{
-						return GoColor.ColorFromHsl(value * 360, 0, 0);
+						return GoColor.ColorFromHsl(value * 360, 1, 0.5f);
 					}
 
 				case GoColorComponent.HslSaturation:
@@ -756,7 +757,7 @@ namespace Northwoods.Go.Draw
 					}
 					else
 					{
-						return GoColor.ColorFromHsl(0, value, 0);
+						return GoColor.ColorFromHsl(0, value, 0.5f);
 					}
 
 				case GoColorComponent.HslLuminance:
